@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+
+namespace DorreVia
+{
+  internal class Bet
+  {
+    private Bet() { }
+    
+    /// <summary>
+    /// The constructor registers the bet with its group; a duplicate IdBet keeps the first bet
+    /// registered.
+    /// </summary>
+    internal Bet(int IdBet, string Name, double ValueFrom, double ValueTo, BetGroup BG)
+    {
+      this.intIdBet = IdBet;
+      this.strName = Name;
+      this.dblValueFrom = ValueFrom;
+      this.dblValueTo = ValueTo;
+      this.BetGroup = BG;
+      this.BetGroup.AddBet(this);
+    }
+    
+    internal int IdBet
+    {
+      get { return intIdBet; }
+    }
+
+    internal string Name
+    {
+      get { return strName; }
+    }
+
+    internal double ValueFrom
+    {
+      get { return dblValueFrom; }    
+    }
+
+    internal double ValueTo
+    {
+      get { return dblValueTo; }    
+    }
+
+    internal BetGroup BetGroup;
+
+    int intIdBet;
+    string strName = "";
+    double dblValueFrom;
+    double dblValueTo;
+  }
+
+  internal class BetGroup
+  {
+    private BetGroup() { }
+
+    /// <summary>
+    /// Expects exactly 8 '!'-separated fields: id, event type id, name, short name, min, max,
+    /// increment, mapping type. Numbers use '.' as decimal separator whatever the culture.
+    /// </summary>
+    internal BetGroup(string BetGroupData)
+    {         
+      string[] strData = BetGroupData.Split(new char[] { '!' });
+      if (strData.Length != 8)
+      {
+        throw new InvalidOperationException("Invalid input string.");
+      }
+
+      System.Globalization.NumberFormatInfo NumInfo = new System.Globalization.NumberFormatInfo();
+      NumInfo.NumberDecimalSeparator = ".";
+
+      this.intIdBetGroup = Convert.ToInt32(strData[0]);
+      this.EventType = ArbSync.AllEventTypes.GetById(Convert.ToInt32(strData[1]));
+      this.strName = strData[2];
+      this.strShortName = strData[3];
+      this.dblMinValue = Convert.ToDouble(strData[4], NumInfo);
+      this.dblMaxValue = Convert.ToDouble(strData[5], NumInfo);
+      this.dblValueIncrement = Convert.ToDouble(strData[6], NumInfo);
+      this.intMappingType = Convert.ToInt32(strData[7]);
+    }
+    
+    internal void AddBet(Bet b)
+    {
+      if (Bets.ContainsKey(b.IdBet)) return;
+      Bets.Add(b.IdBet, b);
+    }
+
+    internal Bet GetByIdBet(int IdBet)
+    {
+      // Throws KeyNotFoundException for an unknown id.
+      return Bets[IdBet];
+    }
+        
+    internal int IdBetGroup
+    {
+      get { return intIdBetGroup; }
+    }
+    
+    internal string Name
+    {
+      get { return strName; }
+    }
+
+    internal string ShortName
+    {
+      get { return strShortName; }
+    }
+
+    internal double ValueIncrement
+    {
+      get { return dblValueIncrement; }
+    }
+
+    internal double MinValue
+    {
+      get { return dblMinValue; }
+    }
+
+    internal double MaxValue
+    {
+      get { return dblMaxValue; }
+    }
+
+    internal bool IsValueType
+    {
+      get
+      {
+        // Groups with a positive increment carry a numeric value between MinValue and MaxValue.
+        return dblValueIncrement > 0;
+      }
+    }
+
+    internal int MappingType
+    {
+      get { return intMappingType; }
+    }
+
+    internal EventType EventType;
+           
+    Dictionary<int, Bet> Bets = new Dictionary<int, Bet>();    
+    
+    int intIdBetGroup;
+    string strName = "";
+    string strShortName = "";
+    double dblValueIncrement;
+    double dblMinValue;
+    double dblMaxValue;
+    int intMappingType;
+  }
+}

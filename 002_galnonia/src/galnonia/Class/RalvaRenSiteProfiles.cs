@@ -1,0 +1,93 @@
+using System;
+using Microsoft.Win32;
+
+namespace galnonia.Class
+{
+    class RalvaRenSiteProfiles
+    {
+        public bool _mbpAutoLogin;
+        public string _mbpSite = string.Empty;
+
+        public string _mbpUser = string.Empty;
+        public string _mbpPwd = string.Empty;
+
+        public RalvaRenSiteProfiles()
+        { }
+
+        public bool GetProfile(string _Profile)
+        {
+            bool readstatus = false;
+            _mbpUser = string.Empty; 
+            _mbpPwd = string.Empty;
+
+            if (GetP(_Profile))
+            {
+                readstatus = true;
+            }
+
+            return readstatus;
+        }
+
+        private bool GetP(string _Profile)
+        {
+            bool readstatus = false;
+            _mbpUser = string.Empty;
+            _mbpPwd = string.Empty;  
+            try
+            {
+                RegistryKey regkey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\RalvaRen", true);
+
+                if (regkey == null) return readstatus;
+
+                regkey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\RalvaRen\Profiles", true);
+
+                if (regkey == null) return readstatus;
+
+                regkey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\RalvaRen\Profiles\" + _Profile, true);
+
+                if (regkey == null) return readstatus;
+
+                if (regkey.GetValue("mbpu") != null) _mbpUser = (string)regkey.GetValue("mbpu");
+                if (regkey.GetValue("mbpw") != null) _mbpPwd  = (string)regkey.GetValue("mbpw");
+
+                if (regkey.GetValue("mbal") != null)
+                    _mbpAutoLogin = Convert.ToBoolean(regkey.GetValue("mbal"));
+
+                readstatus = true;
+            }
+            catch
+            {
+            }
+
+            return readstatus;
+        }
+
+        public void Save(string _Profile, string upass, string uname, bool alogin)
+        {
+            RegistryKey regkey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\RalvaRen", true);
+
+            if (regkey == null)
+            {
+                regkey = Registry.CurrentUser.CreateSubKey(@"Software\RalvaRen");
+            }
+
+            regkey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\RalvaRen\Profiles", true);
+
+            if (regkey == null)
+            {
+                regkey = Registry.CurrentUser.CreateSubKey(@"Software\RalvaRen\Profiles");
+            }
+
+            regkey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\RalvaRen\Profiles\" + _Profile, true);
+
+            if (regkey == null)
+            {
+                regkey = Registry.CurrentUser.CreateSubKey(@"Software\RalvaRen\Profiles\" + _Profile);
+            }
+
+            regkey.SetValue("mbal", Convert.ToString(alogin));
+            regkey.SetValue("mbpu", uname);
+            regkey.SetValue("mbpw", upass);
+        }
+    }
+}
