@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
-using GalnoNia;
+using galnonia;
 using System.Windows;
 using System.Web.Security;
 

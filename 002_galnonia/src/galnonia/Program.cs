@@ -4,6 +4,7 @@ using System.Threading;
 using galnonia.Class;
 using galnonia.UI;
 using DorreVia;
+using Application = System.Windows.Forms.Application;
 
 namespace galnonia
 {

@@ -1,4 +1,4 @@
-namespace galnonia
+namespace galnonia.UI
 {
     using System;
     using System.Collections.Generic;

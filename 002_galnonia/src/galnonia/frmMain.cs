@@ -885,7 +885,7 @@ namespace galnonia
             string url = "";
             if (DorreVia.User.Username.Length == 0 || DorreVia.User.EMail.Length == 0)
             {
-                url = "http://203.0.113.23/livezillaRalvaren/livezilla.php";
+                url = "http://" + System.Configuration.ConfigurationManager.AppSettings["ChatServer"] + "/livezillaRalvaren/livezilla.php";
             }
             else
             {
@@ -895,7 +895,7 @@ namespace galnonia
                 string encodeUserName = HttpUtility.UrlEncode(Convert.ToBase64String(encodedBytesUsername).Replace("=", "_").Replace("+", "-").Replace("/", ","));
                 string encodeUserEmail = HttpUtility.UrlEncode(Convert.ToBase64String(encodedBytesEmail).Replace("=", "_").Replace("+", "-").Replace("/", ","));
 
-                url = "http://203.0.113.23/livezillaRalvaren/livezilla.php?en=" + encodeUserName + "&ee=" + encodeUserEmail + "&eh=&ec=";
+                url = "http://" + System.Configuration.ConfigurationManager.AppSettings["ChatServer"] + "/livezillaRalvaren/livezilla.php?en=" + encodeUserName + "&ee=" + encodeUserEmail + "&eh=&ec=";
             }
 
 

@@ -9,6 +9,7 @@ using System.Collections.ObjectModel;
 using galnonia.Class;
 using System.Collections;
 using DorreVia;
+using Application = System.Windows.Forms.Application;
 
 
 

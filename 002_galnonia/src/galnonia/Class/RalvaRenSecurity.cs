@@ -38,7 +38,7 @@ namespace galnonia.Class
 
         public static void GetSavedUserData()
         {
-            string[] users = Forms.Settings.GetUsersData();
+            string[] users = Settings.GetUsersData();
             if (users != null)
             {
                 mbsUsername = users[0];

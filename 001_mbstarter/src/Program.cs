@@ -1,0 +1,10 @@
+namespace mb_starter
+{
+    internal static class Program
+    {
+        private static void Main()
+        {
+            new StartMB().Start();
+        }
+    }
+}
