@@ -1,0 +1,136 @@
+// Stand-in for the real server program: hosts MBWCFService with ServiceHost + BasicHttpBinding on 127.0.0.1
+// and serves the icon files (small PNGs drawn from the data file's colours) over HTTP.
+// Usage: Server.exe [data.xml] [wcfPort (8733)] [httpPort (8734)]; tests: StandInServer.Start(...) / Stop().
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.ServiceModel;
+using System.Threading;
+using DorreVia.MBWCF;
+
+namespace Stubs.Server
+{
+    public class StandInServer : IDisposable
+    {
+        public MBWCFService Service { get; private set; }
+        public string WcfAddress { get; private set; }
+        public string IconsLink { get; private set; }
+
+        private ServiceHost host;
+        private HttpListener listener;
+
+        public static int Main(string[] args)
+        {
+            string strData = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data.xml");
+            int wcfPort = args.Length > 1 ? int.Parse(args[1]) : 8733;
+            int httpPort = args.Length > 2 ? int.Parse(args[2]) : 8734;
+            using (StandInServer s = Start(strData, wcfPort, httpPort))
+            {
+                Console.WriteLine("Stand-in server: " + s.WcfAddress + " and " + s.IconsLink + ", data " + Path.GetFullPath(strData));
+                Thread.Sleep(Timeout.Infinite);
+            }
+            return 0;
+        }
+
+        public static StandInServer Start(string DataFile, int WcfPort, int HttpPort)
+        {
+            StandInServer s = new StandInServer();
+            s.WcfAddress = "http://127.0.0.1:" + WcfPort + "/MBWCF";
+            s.IconsLink = "http://127.0.0.1:" + HttpPort + "/icons/";
+            s.Service = new MBWCFService(DataFile, s.IconsLink);
+
+            s.listener = new HttpListener();
+            s.listener.Prefixes.Add(s.IconsLink);
+            s.listener.Start();
+            s.listener.BeginGetContext(s.OnRequest, null);
+
+            BasicHttpBinding binding = new BasicHttpBinding();
+            binding.MaxReceivedMessageSize = 64 * 1024 * 1024;
+            binding.MaxBufferSize = 64 * 1024 * 1024;
+            binding.ReaderQuotas.MaxStringContentLength = 64 * 1024 * 1024;
+            binding.ReaderQuotas.MaxArrayLength = 64 * 1024 * 1024;
+            s.host = new ServiceHost(s.Service);
+            s.host.AddServiceEndpoint(typeof(IMBWCF), binding, s.WcfAddress);
+            s.host.Open();
+            return s;
+        }
+
+        public void Stop()
+        {
+            if (host != null)
+            {
+                try { host.Close(); } catch { host.Abort(); }
+                host = null;
+            }
+            if (listener != null)
+            {
+                listener.Close();
+                listener = null;
+            }
+        }
+
+        public void Dispose()
+        {
+            Stop();
+        }
+
+        private void OnRequest(IAsyncResult ar)
+        {
+            HttpListener l = listener;
+            if (l == null)
+                return;
+            HttpListenerContext ctx;
+            try
+            {
+                ctx = l.EndGetContext(ar);
+                l.BeginGetContext(OnRequest, null);
+            }
+            catch
+            {
+                return;
+            }
+            try
+            {
+                byte[] png = Icon(Path.GetFileName(ctx.Request.Url.AbsolutePath));
+                if (png == null)
+                {
+                    ctx.Response.StatusCode = 404;
+                }
+                else
+                {
+                    ctx.Response.ContentType = "image/png";
+                    ctx.Response.OutputStream.Write(png, 0, png.Length);
+                }
+            }
+            finally
+            {
+                ctx.Response.Close();
+            }
+        }
+
+        /// <summary>A 16x16 PNG in the colour the data file gives the sport or bookmaker with this icon name.</summary>
+        private byte[] Icon(string Name)
+        {
+            DataFile d = Service.Data;
+            string color = d.EventTypes.Where(x => x.Icon == Name).Select(x => x.Color)
+                .Concat(d.Sites.Where(x => x.Icon == Name).Select(x => x.Color)).FirstOrDefault();
+            if (color == null)
+                return null;
+            using (Bitmap bmp = new Bitmap(16, 16))
+            using (Graphics g = Graphics.FromImage(bmp))
+            using (MemoryStream ms = new MemoryStream())
+            {
+                Color c = ColorTranslator.FromHtml(color);
+                using (SolidBrush b = new SolidBrush(c))
+                    g.FillRectangle(b, 1, 1, 14, 14);
+                using (Pen p = new Pen(Color.FromArgb(c.R / 2, c.G / 2, c.B / 2)))
+                    g.DrawRectangle(p, 1, 1, 13, 13);
+                bmp.Save(ms, ImageFormat.Png);
+                return ms.ToArray();
+            }
+        }
+    }
+}
