@@ -57,6 +57,17 @@ namespace DorreVia
     /// Expects exactly 8 '!'-separated fields: id, event type id, name, short name, min, max,
     /// increment, mapping type. Numbers use '.' as decimal separator whatever the culture.
     /// </summary>
+    /// <summary>
+    /// How the server maps a group's bets to results; compared with MappingType.
+    /// </summary>
+    internal enum MappingTypes
+    {
+      Unknown = 0,
+      Regular = 1,
+      CorrectScore = 2,
+      DrawHalfTime = 3
+    }
+
     internal BetGroup(string BetGroupData)
     {         
       string[] strData = BetGroupData.Split(new char[] { '!' });
