@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Galnonia.Tests
 {
-    // StartMB.GetAutoRun reads ApplicationData/RalvaRen/settings.xml; HOME points it at a folder of
-    // the test's own (Mono takes ApplicationData from XDG_CONFIG_HOME, else HOME/.config).
+    // StartMB.GetAutoRun reads ApplicationData/RalvaRen/settings.xml; the test command points
+    // ApplicationData at a folder of its own (Mono takes it from XDG_CONFIG_HOME).
     [Collection("ApplicationData")]
     public class StarterTests
     {
