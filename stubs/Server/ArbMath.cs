@@ -1,7 +1,8 @@
 // Stand-in for the real server's arb-details computations (GetArbData, GetStakes,
 // GetRegularTemplate): outcomes, returns, stakes and profits worked out from the odds and from
-// which results each bet wins or refunds. The stand-in server (Program) builds the plain inputs
-// from its data file and calls these methods; the reply formats are in stubs/README.md.
+// what each bet returns on each result of its sport (DataBet.KK/KU). The stand-in server builds
+// the plain inputs below from its data file and calls these methods; the reply formats are in
+// stubs/README.md.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -18,36 +19,24 @@ namespace StandIn
 
         #region Inputs
 
-        /// <summary>A bet group as GetStartData sends it. Increment &gt; 0: value type, its results
-        /// are MinValue, MinValue + Increment, ... MaxValue. Otherwise its results are its bets.</summary>
+        /// <summary>A bet group as GetStartData sends it; Increment &gt; 0 is a value type.</summary>
         public class Group
         {
             public int Id;
+            public int IdEventType;
             public double MinValue, MaxValue, Increment;
             public int MappingType;
-            public int[] BetIds;
         }
 
-        /// <summary>The bet returns KK x odds x stake + KU x stake when group IdBetGroup's result is
-        /// in [ValueFrom, ValueTo] (value type) or is bet IdBet (other groups).</summary>
-        public class Rule
-        {
-            public int IdBetGroup;
-            public int IdBet;
-            public double ValueFrom, ValueTo;
-            public double KK, KU;
-        }
-
-        /// <summary>Rules null or empty: the bet is one result of its own group and wins (1/0) when
-        /// it happens. Pattern: "2-1" or "*" (correct score), "X/1" (half time / full time); null
-        /// takes the name.</summary>
+        /// <summary>KK[r], KU[r]: what the bet returns on result r of its sport (index into the
+        /// sport's results): KK x odds x stake + KU x stake. ValueFrom/ValueTo: the range of the
+        /// group's value the bet wins on (value-type groups).</summary>
         public class Bet
         {
             public int Id;
             public int IdBetGroup;
-            public string Name;
-            public string Pattern;
-            public Rule[] Rules;
+            public double ValueFrom, ValueTo;
+            public double[] KK, KU;
         }
 
         public class Quote
@@ -76,11 +65,12 @@ namespace StandIn
 
         #region Outcomes
 
-        /// <summary>One outcome: a cell per determining group (a bet, or a value range) and the
-        /// (KK, KU) of each bet of the arb.</summary>
+        /// <summary>One outcome: the results on which every bet of the arb returns the same, a
+        /// cell per determinism column (a bet, or a value range), and each bet's (KK, KU).</summary>
         class Outcome
         {
             internal int Id;
+            internal List<int> Results = new List<int>();
             internal int[] CellBet;
             internal double[] From, To;
             internal double[][] Returns;
@@ -90,109 +80,133 @@ namespace StandIn
 
         static bool IsRegular(Group g) { return g.MappingType == CorrectScore || g.MappingType == DrawHalfTime; }
 
-        /// <summary>The groups whose results decide the bets: correct-score and half-time/full-time
-        /// groups first, then by id.</summary>
-        static List<Group> DeterminingGroups(int[] idBets, IDictionary<int, Bet> bets, IDictionary<int, Group> groups)
+        /// <summary>The determinism columns: the groups of the arb's bets, correct-score and
+        /// half-time/full-time groups first, then by id.</summary>
+        static List<Group> Columns(int[] idBets, IDictionary<int, Bet> bets, IDictionary<int, Group> groups)
         {
-            List<int> ids = new List<int>();
-            foreach (int idBet in idBets)
+            return idBets.Select(id => bets[id].IdBetGroup).Distinct().Select(id => groups[id])
+                .OrderBy(g => IsRegular(g) ? 0 : 1).ThenBy(g => g.Id).ToList();
+        }
+
+        /// <summary>MinValue, MinValue + Increment, ... MaxValue (value-type groups).</summary>
+        static double[] Values(Group g)
+        {
+            if (!IsValueType(g)) return null;
+            int n = (int)Math.Round((g.MaxValue - g.MinValue) / g.Increment);
+            double[] v = new double[n + 1];
+            for (int i = 0; i <= n; i++) v[i] = g.MinValue + i * g.Increment;
+            v[n] = g.MaxValue;
+            return v;
+        }
+
+        /// <summary>The values of a value-type group that fit result r, from the group's bets
+        /// (ValueFrom..ValueTo = the values a bet wins outright on): a bet that wins outright keeps
+        /// its range, a lost one rules its range out, a half win, half loss or refund keeps the
+        /// values just outside its range. Null when they contradict one another.</summary>
+        static bool[] Fit(Group g, double[] values, List<Bet> groupBets, int r)
+        {
+            bool[] fit = new bool[values.Length];
+            for (int v = 0; v < values.Length; v++)
             {
-                Bet b = bets[idBet];
-                if (b.Rules == null || b.Rules.Length == 0)
+                fit[v] = true;
+                foreach (Bet b in groupBets)
                 {
-                    if (!ids.Contains(b.IdBetGroup)) ids.Add(b.IdBetGroup);
+                    bool inside = values[v] >= b.ValueFrom - Eps && values[v] <= b.ValueTo + Eps;
+                    bool next = Math.Abs(values[v] - (b.ValueFrom - g.Increment)) < Eps || Math.Abs(values[v] - (b.ValueTo + g.Increment)) < Eps;
+                    if (b.KK[r] == 1 && b.KU[r] == 0) fit[v] &= inside;
+                    else if (b.KK[r] == 0 && b.KU[r] == 0) fit[v] &= !inside;
+                    else fit[v] &= next;
                 }
-                else
-                {
-                    foreach (Rule r in b.Rules)
-                        if (!ids.Contains(r.IdBetGroup)) ids.Add(r.IdBetGroup);
-                }
             }
-            return ids.Select(id => groups[id]).OrderBy(g => IsRegular(g) ? 0 : 1).ThenBy(g => g.Id).ToList();
+            return fit.Contains(true) ? fit : null;
         }
 
-        /// <summary>The group's results: its values (value type) or its bets' ids.</summary>
-        static double[] Results(Group g, IDictionary<int, Bet> bets)
+        /// <summary>The results grouped by what the arb's bets return on them, each group one
+        /// outcome, ordered by its cells (a bet by its place in the group, a range by its start)
+        /// and numbered 1, 2, ... in that order.</summary>
+        static List<Outcome> Outcomes(int[] idBets, IDictionary<int, Bet> bets, IDictionary<int, Group> groups)
         {
-            if (IsValueType(g))
-            {
-                int n = (int)Math.Round((g.MaxValue - g.MinValue) / g.Increment);
-                double[] v = new double[n + 1];
-                for (int i = 0; i <= n; i++) v[i] = g.MinValue + i * g.Increment;
-                v[n] = g.MaxValue;
-                return v;
-            }
-            IEnumerable<int> ids = g.BetIds ?? bets.Values.Where(b => b.IdBetGroup == g.Id).Select(b => b.Id);
-            return ids.Select(id => (double)id).ToArray();
-        }
+            Bet[] legs = idBets.Select(id => bets[id]).ToArray();
+            List<Group> cols = Columns(idBets, bets, groups);
+            List<Bet>[] colBets = cols.Select(g => bets.Values.Where(b => b.IdBetGroup == g.Id).OrderBy(b => b.Id).ToList()).ToArray();
+            double[][] values = cols.Select(g => Values(g)).ToArray();
 
-        /// <summary>What bet b returns when each determining group has the given result.</summary>
-        static double[] Return(Bet b, List<Group> det, double[] result)
-        {
-            if (b.Rules == null || b.Rules.Length == 0)
-            {
-                int i = det.FindIndex(g => g.Id == b.IdBetGroup);
-                return new double[] { (int)result[i] == b.Id ? 1 : 0, 0 };
-            }
-            foreach (Rule r in b.Rules)
-            {
-                int i = det.FindIndex(g => g.Id == r.IdBetGroup);
-                if (i < 0) continue;
-                bool hit = IsValueType(det[i])
-                    ? result[i] >= r.ValueFrom - Eps && result[i] <= r.ValueTo + Eps
-                    : (int)result[i] == r.IdBet;
-                if (hit) return new double[] { r.KK, r.KU };
-            }
-            return new double[] { 0, 0 };
-        }
-
-        /// <summary>Every combination of the determining groups' results, the first group
-        /// outermost; neighbouring values of the last group (value type) with the same returns and
-        /// the same other cells make one outcome with a range. Ids 1, 2, ... in that order.</summary>
-        static List<Outcome> Outcomes(int[] idBets, List<Group> det, IDictionary<int, Bet> bets)
-        {
-            double[][] res = det.Select(g => Results(g, bets)).ToArray();
+            Dictionary<string, Outcome> byReturns = new Dictionary<string, Outcome>();
             List<Outcome> list = new List<Outcome>();
-            int k = det.Count;
-            int[] idx = new int[k];
-            while (true)
+            for (int r = 0; r < legs[0].KK.Length; r++)
             {
-                double[] result = new double[k];
-                for (int i = 0; i < k; i++) result[i] = res[i][idx[i]];
-                double[][] ret = idBets.Select(id => Return(bets[id], det, result)).ToArray();
-
-                Outcome last = list.Count > 0 ? list[list.Count - 1] : null;
-                bool merge = last != null && IsValueType(det[k - 1]) && idx[k - 1] > 0;
-                for (int i = 0; merge && i < k - 1; i++)
-                    merge = last.From[i] == result[i];
-                for (int j = 0; merge && j < ret.Length; j++)
-                    merge = last.Returns[j][0] == ret[j][0] && last.Returns[j][1] == ret[j][1];
-
-                if (merge)
+                string key = string.Join(";", legs.Select(b => Num(b.KK[r]) + "/" + Num(b.KU[r])));
+                Outcome o;
+                if (!byReturns.TryGetValue(key, out o))
                 {
-                    last.To[k - 1] = result[k - 1];
-                }
-                else
-                {
-                    Outcome o = new Outcome();
-                    o.Id = list.Count + 1;
-                    o.CellBet = new int[k];
-                    o.From = new double[k];
-                    o.To = new double[k];
-                    for (int i = 0; i < k; i++)
-                    {
-                        o.From[i] = o.To[i] = result[i];
-                        o.CellBet[i] = IsValueType(det[i]) ? 0 : (int)result[i];
-                    }
-                    o.Returns = ret;
+                    o = new Outcome();
+                    o.Returns = legs.Select(b => new double[] { b.KK[r], b.KU[r] }).ToArray();
+                    byReturns.Add(key, o);
                     list.Add(o);
                 }
-
-                int d = k - 1;
-                while (d >= 0 && ++idx[d] == res[d].Length) idx[d--] = 0;
-                if (d < 0) break;
+                o.Results.Add(r);
             }
-            return list;
+
+            double[][] sortKeys = new double[list.Count][];
+            for (int n = 0; n < list.Count; n++)
+            {
+                Outcome o = list[n];
+                int r0 = o.Results[0];
+                o.CellBet = new int[cols.Count];
+                o.From = new double[cols.Count];
+                o.To = new double[cols.Count];
+                sortKeys[n] = new double[cols.Count + 1];
+                for (int i = 0; i < cols.Count; i++)
+                {
+                    if (IsValueType(cols[i]))
+                    {
+                        // the range from the smallest to the largest value that fits one of the
+                        // outcome's results; the whole range when none does
+                        o.From[i] = cols[i].MaxValue;
+                        o.To[i] = cols[i].MinValue;
+                        foreach (int r in o.Results)
+                        {
+                            bool[] fit = Fit(cols[i], values[i], colBets[i], r);
+                            for (int v = 0; fit != null && v < fit.Length; v++)
+                            {
+                                if (!fit[v]) continue;
+                                o.From[i] = Math.Min(o.From[i], values[i][v]);
+                                o.To[i] = Math.Max(o.To[i], values[i][v]);
+                            }
+                        }
+                        if (o.From[i] > o.To[i])
+                        {
+                            o.From[i] = cols[i].MinValue;
+                            o.To[i] = cols[i].MaxValue;
+                        }
+                        sortKeys[n][i] = o.From[i];
+                    }
+                    else
+                    {
+                        // the arb's bet of this group that returns something here, else the
+                        // group's bet that wins here, else the arb's first bet of the group
+                        Bet cell = legs.FirstOrDefault(b => b.IdBetGroup == cols[i].Id && (b.KK[r0] > 0 || b.KU[r0] > 0))
+                            ?? colBets[i].FirstOrDefault(b => b.KK[r0] > 0)
+                            ?? legs.First(b => b.IdBetGroup == cols[i].Id);
+                        o.CellBet[i] = cell.Id;
+                        sortKeys[n][i] = colBets[i].IndexOf(cell);
+                    }
+                }
+                sortKeys[n][cols.Count] = n;
+            }
+            List<Outcome> sorted = Enumerable.Range(0, list.Count).OrderBy(n => sortKeys[n], new KeyOrder()).Select(n => list[n]).ToList();
+            for (int n = 0; n < sorted.Count; n++) sorted[n].Id = n + 1;
+            return sorted;
+        }
+
+        class KeyOrder : IComparer<double[]>
+        {
+            public int Compare(double[] x, double[] y)
+            {
+                for (int i = 0; i < x.Length; i++)
+                    if (x[i] != y[i]) return x[i].CompareTo(y[i]);
+                return 0;
+            }
         }
 
         /// <summary>Income of each outcome per unit staked on each bet: KK x odds + KU.</summary>
@@ -356,11 +370,16 @@ namespace StandIn
         public static void Profits(int[] idBets, double[] odds, IDictionary<int, Bet> bets, IDictionary<int, Group> groups,
             out double minProfit, out double maxProfit)
         {
-            List<Outcome> outcomes = Outcomes(idBets, DeterminingGroups(idBets, bets, groups), bets);
-            double[][] inc = Incomes(outcomes, odds);
+            double[] x;
+            Profits(Incomes(Outcomes(idBets, bets, groups), odds), out x, out minProfit, out maxProfit);
+        }
+
+        static void Profits(double[][] inc, out double[] x, out double minProfit, out double maxProfit)
+        {
             double z;
-            double[] x = Balanced(inc, out z);
-            double[] income = inc.Select(row => row.Select((v, j) => v * x[j]).Sum()).ToArray();
+            x = Balanced(inc, out z);
+            double[] shares = x;
+            double[] income = inc.Select(row => row.Select((v, j) => v * shares[j]).Sum()).ToArray();
             minProfit = Math.Round((income.Min() - 1) * 100, 2);
             maxProfit = Math.Round((income.Max() - 1) * 100, 2);
         }
@@ -376,27 +395,35 @@ namespace StandIn
                 && ar.Legs.All(l => idBets.Contains(l.IdBet))).ToList();
             if (found.Count == 0) return new string[] { "error" };
 
-            List<Group> det = DeterminingGroups(idBets, bets, groups);
-            List<Outcome> outcomes = Outcomes(idBets, det, bets);
-            bool explained = !det.Any(IsRegular);
+            List<Group> cols = Columns(idBets, bets, groups);
+            List<Outcome> outcomes = Outcomes(idBets, bets, groups);
+            // correct-score and half-time/full-time arbs get no matrix: the client asks
+            // GetRegularTemplate for a typed result instead
+            bool explained = !cols.Any(IsRegular);
 
             List<string>[] s = new List<string>[7];
             for (int i = 0; i < 7; i++) s[i] = new List<string>();
 
+            // a column whose cell is the same on every outcome tells nothing and is left out,
+            // unless no column tells anything
+            List<int> shown = Enumerable.Range(0, cols.Count).Where(i => !explained || outcomes.Any(o => o.CellBet[i] != outcomes[0].CellBet[i]
+                || o.From[i] != outcomes[0].From[i] || o.To[i] != outcomes[0].To[i])).ToList();
+            if (shown.Count == 0) shown.Add(0);
+
             // 0 determinism rows "Version!IdBetGroup!OrderIndex"
-            for (int i = 0; i < det.Count; i++)
-                s[0].Add("1!" + det[i].Id + "!" + (i + 1));
+            for (int n = 0; n < shown.Count; n++)
+                s[0].Add("1!" + cols[shown[n]].Id + "!" + (n + 1));
             if (explained)
             {
                 foreach (Outcome o in outcomes)
                 {
                     // 1 determinism matrix "Version!IdOutgo!IdBetGroup!IdBet!ValueFrom!ValueTo"
-                    for (int i = 0; i < det.Count; i++)
-                        s[1].Add("1!" + o.Id + "!" + det[i].Id + "!" + o.CellBet[i] + "!"
-                            + (o.CellBet[i] == 0 ? Num(o.From[i]) + "!" + Num(o.To[i]) : "0!0"));
+                    foreach (int i in shown)
+                        s[1].Add("1!" + o.Id + "!" + cols[i].Id + "!" + o.CellBet[i] + "!"
+                            + (IsValueType(cols[i]) ? Num(o.From[i]) + "!" + Num(o.To[i]) : "0!0"));
                     // 2 outgo "Version!IdOutgo"
                     s[2].Add("1!" + o.Id);
-                    // 3 outgo matrix "Version!IdOutgo!IdBet!KK!KU", bets that return something
+                    // 3 outgo matrix "Version!IdOutgo!IdBet!KK!KU", the bets that return something
                     for (int j = 0; j < idBets.Length; j++)
                         if (o.Returns[j][0] > 0 || o.Returns[j][1] > 0)
                             s[3].Add("1!" + o.Id + "!" + idBets[j] + "!" + Num(o.Returns[j][0]) + "!" + Num(o.Returns[j][1]));
@@ -407,15 +434,12 @@ namespace StandIn
             {
                 // legs in the order of betSignature, so every arb has the same columns
                 Leg[] legs = idBets.Select(id => ar.Legs.First(l => l.IdBet == id)).ToArray();
-                double[] odds = legs.Select(l => l.Odds).ToArray();
-                double[][] inc = Incomes(outcomes, odds);
-                double z;
-                double[] x = Balanced(inc, out z);
-                double[] income = inc.Select(row => row.Select((v, j) => v * x[j]).Sum()).ToArray();
+                double[] x;
+                double minProfit, maxProfit;
+                Profits(Incomes(outcomes, legs.Select(l => l.Odds).ToArray()), out x, out minProfit, out maxProfit);
 
                 // 4 arbs "IdArb!IdParentArb!Signature!MinProfit!MaxProfit"
-                s[4].Add(ar.IdArb + "!" + ar.IdParentArb + "!" + Signature(idEvent, legs) + "!"
-                    + Num(Math.Round((income.Min() - 1) * 100, 2)) + "!" + Num(Math.Round((income.Max() - 1) * 100, 2)));
+                s[4].Add(ar.IdArb + "!" + ar.IdParentArb + "!" + Signature(idEvent, legs) + "!" + Num(minProfit) + "!" + Num(maxProfit));
                 for (int j = 0; j < legs.Length; j++)
                 {
                     // 5 stakes "IdArb!IdBet!Odds!Stake" for a total of 100, the odds as in the signature
@@ -430,7 +454,7 @@ namespace StandIn
                 }
             }
 
-            // header: number of versions, then each section's row count
+            // header: the number of versions, then each section's row count
             List<string> reply = new List<string>();
             reply.Add((trialRemaining >= 0 ? trialRemaining + "$" : "") + "1," + string.Join(",", s.Select(l => l.Count.ToString(CultureInfo.InvariantCulture))));
             foreach (List<string> l in s) reply.AddRange(l);
@@ -444,7 +468,7 @@ namespace StandIn
         public static double[] GetStakes(int[] idBets, double[] odds, int versionForced, double totalStake,
             int idOutgoForced, IDictionary<int, Bet> bets, IDictionary<int, Group> groups)
         {
-            List<Outcome> outcomes = Outcomes(idBets, DeterminingGroups(idBets, bets, groups), bets);
+            List<Outcome> outcomes = Outcomes(idBets, bets, groups);
             double[][] inc = Incomes(outcomes, odds);
             double z;
             double[] x = Balanced(inc, out z);
@@ -454,62 +478,40 @@ namespace StandIn
             return x.Select(v => v * totalStake).ToArray();
         }
 
-        /// <summary>The bets that win or refund when the group's result is the typed one, as
-        /// "idBet;KK;KU" entries; {"implausible"} for a result that can't be.</summary>
-        public static string[] GetRegularTemplate(int idBetGroup, string result, IDictionary<int, Bet> bets,
-            IDictionary<int, Group> groups)
+        /// <summary>The bets of the group's sport that win or are refunded on the typed result
+        /// ("2-1", or "1-0 | 2-1" half time | full time), as "idBet;KK;KU" entries; a bet counts
+        /// only when the typed scores decide it. {"implausible"} when no result of the sport
+        /// (results: {H, A, HH, HA} each) fits the text.</summary>
+        public static string[] GetRegularTemplate(int idBetGroup, string result, IList<int[]> results,
+            IDictionary<int, Bet> bets, IDictionary<int, Group> groups)
         {
             Group g = groups[idBetGroup];
-            int limit = g.MaxValue > 0 ? (int)g.MaxValue : 15;
             string[] parts = (result ?? "").Split('|');
-            int[][] scores = new int[parts.Length][];
-            for (int i = 0; i < parts.Length; i++)
+            int[] typed = new int[4];
+            for (int i = 0; i < parts.Length && i < 2; i++)
             {
                 string[] ha = parts[i].Split('-');
-                int h, a;
-                if (ha.Length != 2 || !int.TryParse(ha[0].Trim(), out h) || !int.TryParse(ha[1].Trim(), out a)
-                    || h < 0 || a < 0 || h > limit || a > limit)
+                if (ha.Length != 2 || !int.TryParse(ha[0].Trim(), out typed[2 * i]) || !int.TryParse(ha[1].Trim(), out typed[2 * i + 1]))
                     return new string[] { "implausible" };
-                scores[i] = new int[] { h, a };
             }
-            string wanted;
-            if (g.MappingType == DrawHalfTime)
+            List<int> fits = new List<int>();
+            for (int r = 0; r < results.Count; r++)
             {
-                if (scores.Length != 2 || scores[0][0] > scores[1][0] || scores[0][1] > scores[1][1])
-                    return new string[] { "implausible" };
-                wanted = Sign(scores[0]) + "/" + Sign(scores[1]);
+                int[] res = results[r];
+                if (parts.Length == 1 && res[0] == typed[0] && res[1] == typed[1]) fits.Add(r);
+                // half time first, then full time
+                if (parts.Length == 2 && res[2] == typed[0] && res[3] == typed[1] && res[0] == typed[2] && res[1] == typed[3]) fits.Add(r);
             }
-            else
-            {
-                if (scores.Length != 1) return new string[] { "implausible" };
-                wanted = scores[0][0] + "-" + scores[0][1];
-            }
-
-            // the group's bet that is this result, else its "*" bet
-            List<Bet> own = (g.BetIds != null ? g.BetIds.Select(id => bets[id]) : bets.Values.Where(b => b.IdBetGroup == g.Id)).ToList();
-            Bet hit = own.FirstOrDefault(b => Norm(b) == wanted) ?? own.FirstOrDefault(b => Norm(b) == "*");
-            int idResult = hit == null ? 0 : hit.Id;
+            if (fits.Count == 0) return new string[] { "implausible" };
 
             List<string> reply = new List<string>();
-            List<Group> det = new List<Group> { g };
-            foreach (Bet b in bets.Values.OrderBy(b => b.Id))
+            foreach (Bet b in bets.Values.Where(b => groups[b.IdBetGroup].IdEventType == g.IdEventType).OrderBy(b => b.Id))
             {
-                bool decided = (b.Rules == null || b.Rules.Length == 0) ? b.IdBetGroup == g.Id : b.Rules.Any(r => r.IdBetGroup == g.Id);
-                if (!decided) continue;
-                double[] ret = Return(b, det, new double[] { idResult });
-                if (ret[0] > 0 || ret[1] > 0) reply.Add(b.Id + ";" + Num(ret[0]) + ";" + Num(ret[1]));
+                int r0 = fits[0];
+                if (fits.Any(r => b.KK[r] != b.KK[r0] || b.KU[r] != b.KU[r0])) continue;
+                if (b.KK[r0] > 0 || b.KU[r0] > 0) reply.Add(b.Id + ";" + Num(b.KK[r0]) + ";" + Num(b.KU[r0]));
             }
             return reply.ToArray();
-        }
-
-        static string Sign(int[] score)
-        {
-            return score[0] > score[1] ? "1" : score[0] == score[1] ? "X" : "2";
-        }
-
-        static string Norm(Bet b)
-        {
-            return (b.Pattern ?? b.Name ?? "").Replace(" ", "").Replace(':', '-').ToUpperInvariant();
         }
 
         #endregion
