@@ -76,25 +76,8 @@ namespace Stubs.Server
         public string BetSignature;
         public double MinProfit, MaxProfit;
 
-        /// <summary>
-        /// Equal-return stakes (1/odds, normalised); the return on every result gives the lowest and highest profit, in percent.
-        /// </summary>
-        public void ComputeProfits()
-        {
-            double sum = Bets.Sum(b => 1 / b.Odds);
-            double min = double.MaxValue, max = double.MinValue;
-            // The results are those of the bets' event type (an event's own type may only be displayed as it).
-            for (int r = 0; r < Bets[0].Bet.BetGroup.EventType.Results.Count; r++)
-            {
-                double ret = 0;
-                foreach (DataArbBet b in Bets)
-                    ret += (1 / b.Odds / sum) * (b.Odds * b.Bet.KK[r] + b.Bet.KU[r]);
-                min = Math.Min(min, ret);
-                max = Math.Max(max, ret);
-            }
-            MinProfit = Math.Round(100 * (min - 1), 2);
-            MaxProfit = Math.Round(100 * (max - 1), 2);
-        }
+        /// <summary>The arb as ArbMath takes it (a quote per site).</summary>
+        public StandIn.ArbMath.Arb MathArb;
     }
 
     public class DataFilter
@@ -129,6 +112,9 @@ namespace Stubs.Server
         public List<DataBet> Bets = new List<DataBet>();
         public List<DataEvent> Events = new List<DataEvent>();
         public List<DataArb> Arbs = new List<DataArb>();
+        /// <summary>Bets and bet groups as ArbMath takes them.</summary>
+        public Dictionary<int, StandIn.ArbMath.Bet> MathBets = new Dictionary<int, StandIn.ArbMath.Bet>();
+        public Dictionary<int, StandIn.ArbMath.Group> MathGroups = new Dictionary<int, StandIn.ArbMath.Group>();
 
         private static long lastSessionId;
         internal static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
@@ -149,6 +135,19 @@ namespace Stubs.Server
         public static long IdSiteEventOdds(long idEvent, int idBet, int idSite)
         {
             return idEvent * 100000 + idBet * 100 + idSite;
+        }
+
+        /// <summary>What the bookmaker's page shows for this event and bet (ArbBetSite's site data).</summary>
+        private StandIn.ArbMath.Quote Quote(DataEvent e, DataBet b, int idSite)
+        {
+            DataSite site = Site(idSite);
+            return new StandIn.ArbMath.Quote
+            {
+                IdSite = idSite, IdSiteEventOdds = IdSiteEventOdds(e.Id, b.Id, idSite),
+                Link = (site == null ? "" : site.Link) + "event/" + e.Id, BetSiteRaw = b.Name, BetGroupSiteRaw = b.BetGroup.Name,
+                EventSiteId = e.Id.ToString(Inv), EventSiteName = e.Name, EventTypeSiteId = e.IdEventType.ToString(Inv), EventTypeSiteName = e.EventType.Name,
+                EventGroupSiteId = e.Path, EventGroupSiteName = e.Path, BetSiteId = b.Id.ToString(Inv)
+            };
         }
 
         private static string S(XElement e, string name, string def = "")
@@ -215,6 +214,10 @@ namespace Stubs.Server
                 f.Bets.Add(b);
             }
             SettleBets(f);
+            foreach (DataBetGroup bg in f.BetGroups)
+                f.MathGroups.Add(bg.Id, new StandIn.ArbMath.Group { Id = bg.Id, IdEventType = bg.IdEventType, MinValue = bg.Min, MaxValue = bg.Max, Increment = bg.Increment, MappingType = bg.MappingType });
+            foreach (DataBet b in f.Bets.Where(x => x.KK != null))
+                f.MathBets.Add(b.Id, new StandIn.ArbMath.Bet { Id = b.Id, IdBetGroup = b.IdBetGroup, ValueFrom = b.ValueFrom, ValueTo = b.ValueTo, KK = b.KK, KU = b.KU });
             foreach (XElement x in root.Elements("events").Elements("event"))
             {
                 DataEvent e = new DataEvent { Id = I(x, "id"), IdEventType = I(x, "eventType"), Name = S(x, "name"), Path = S(x, "path") };
@@ -237,7 +240,9 @@ namespace Stubs.Server
                     ar.Bets.Add(ab);
                 }
                 ar.BetSignature = string.Join(",", ar.Bets.Select(b => b.IdBet.ToString(Inv)));
-                ar.ComputeProfits();
+                ar.MathArb = new StandIn.ArbMath.Arb { IdArb = ar.Id, IdParentArb = ar.IdParent, Legs = ar.Bets.Select(b => new StandIn.ArbMath.Leg { IdBet = b.IdBet, Odds = b.Odds, Quotes = b.Sites.Select(id => f.Quote(ar.Event, b.Bet, id)).ToArray() }).ToArray() };
+                // Profits at ArbMath's balanced stakes, as the details tab shows them.
+                StandIn.ArbMath.Profits(ar.Bets.Select(b => b.IdBet).ToArray(), ar.Bets.Select(b => b.Odds).ToArray(), f.MathBets, f.MathGroups, out ar.MinProfit, out ar.MaxProfit);
                 f.Arbs.Add(ar);
             }
             return f;

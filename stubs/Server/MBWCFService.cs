@@ -232,8 +232,7 @@ namespace Stubs.Server
                     string.Join("|", changes.Select(x => x.Key + ":" + string.Join(",", x.Value))) };
                 foreach (DataArb a in current.Where(x => !kept.Contains(x.Id)))
                 {
-                    string sig = a.IdEvent + string.Concat(a.Bets.Select(b => ";" + b.IdBet + "," + N(b.Odds) + string.Concat(b.Sites.Select(x => "," + x))));
-                    rv.Add(a.Id + "|" + a.IdParent + "|" + a.IdEvent + "|" + a.Version + "|" + N(a.MinProfit) + "|" + N(a.MaxProfit) + "|" + a.BetSignature + "|" + sig);
+                    rv.Add(a.Id + "|" + a.IdParent + "|" + a.IdEvent + "|" + a.Version + "|" + N(a.MinProfit) + "|" + N(a.MaxProfit) + "|" + a.BetSignature + "|" + StandIn.ArbMath.Signature(a.IdEvent, a.MathArb.Legs));
                     s.SentParents[a.Id] = a.IdParent;
                 }
                 return rv.ToArray();
@@ -257,26 +256,39 @@ namespace Stubs.Server
 
         public string[] GetArbData(string strSessionID, long lngIdEvent, string strBetSignature)
         {
-            // TODO: computed by ArbMath (stubs/Server/ArbMath.cs) once /work/notes/arbmath.md exists.
-            throw new NotSupportedException();
+            DataFile d = Data;
+            string msg;
+            lock (objLock)
+                if (SessionUser(strSessionID, out msg) == null)
+                    return new string[] { "logout", msg };
+            // No trial arbs: the plain header.
+            return StandIn.ArbMath.GetArbData(lngIdEvent, strBetSignature, d.ArbsOf(lngIdEvent, strBetSignature).Select(x => x.MathArb), d.MathBets, d.MathGroups, -1);
         }
 
         public double[] GetStakes(string strSessionID, int[] intSBets, double[] dblSOdds, int intVersionForced, double dblTotalStake, int intIdOutgoForced)
         {
-            // TODO: computed by ArbMath (stubs/Server/ArbMath.cs) once /work/notes/arbmath.md exists.
-            throw new NotSupportedException();
+            DataFile d = Data;
+            string msg;
+            lock (objLock)
+                if (SessionUser(strSessionID, out msg) == null)
+                    return null;
+            return StandIn.ArbMath.GetStakes(intSBets, dblSOdds, intVersionForced, dblTotalStake, intIdOutgoForced, d.MathBets, d.MathGroups);
         }
 
         public string[] GetRegularTemplate(int IdBetGroup, string BetName)
         {
-            // TODO: computed by ArbMath (stubs/Server/ArbMath.cs) once /work/notes/arbmath.md exists.
-            throw new NotSupportedException();
+            DataFile d = Data;
+            List<int[]> results = d.BetGroup(IdBetGroup).EventType.Results.Select(r => new[] { r.H, r.A, r.HH, r.HA }).ToList();
+            return StandIn.ArbMath.GetRegularTemplate(IdBetGroup, BetName, results, d.MathBets, d.MathGroups);
         }
 
+        /// <summary>From autologin.xml beside the data file (else beside the server).</summary>
         public System.Data.DataSet GetAutoLoginSteps(int IdSite)
         {
-            // TODO: AutoLoginSteps (stubs/Server/AutoLoginSteps.cs) once /work/notes/autologin.md exists.
-            throw new NotSupportedException();
+            string strFile = Path.Combine(Path.GetDirectoryName(strDataFile), "autologin.xml");
+            if (!File.Exists(strFile))
+                strFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "autologin.xml");
+            return global::Server.AutoLoginSteps.GetAutoLoginSteps(strFile, IdSite);
         }
 
         public void MarkArbError(string strSessionID, long lngIdArb, string strComment)
