@@ -90,7 +90,7 @@ namespace Stubs.Server
 
     public class DataMessage
     {
-        public int Id, Param;
+        public int Id, Type;
         public string Icon, Text;
     }
 
@@ -174,7 +174,7 @@ namespace Stubs.Server
                 foreach (XElement x in u.Elements("filter"))
                     du.Filters.Add(new DataFilter { Name = S(x, "name"), IsDefault = S(x, "default") == "true", Forbidden = S(x, "forbidden"), MustHave = S(x, "mustHave"), StartOffset = I(x, "startOffset", -1), MaxBets = I(x, "maxBets"), MinProfit = D(x, "minProfit"), MaxProfit = D(x, "maxProfit") });
                 foreach (XElement x in u.Elements("message"))
-                    du.Messages.Add(new DataMessage { Id = I(x, "id"), Icon = S(x, "icon", "Information"), Param = I(x, "param", -1), Text = x.Value.Trim() });
+                    du.Messages.Add(new DataMessage { Id = I(x, "id"), Icon = S(x, "icon", "Information"), Type = I(x, "type", -1), Text = x.Value.Trim() });
                 f.Users.Add(du);
             }
             foreach (XElement x in root.Elements("eventTypes").Elements("eventType"))

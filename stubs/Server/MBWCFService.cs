@@ -143,11 +143,6 @@ namespace Stubs.Server
                 Reports.Add("ApplicationID_Old " + ApplicationID + " " + ApplicationID_Old1);
         }
 
-        public DateTime ServerTime()
-        {
-            return DateTime.UtcNow;
-        }
-
         public string[] UserLogin_New(string ApplicationID, string AppSessionID, string AppVersion, string Username, string Password)
         {
             DateTime now = DateTime.UtcNow;
@@ -409,7 +404,7 @@ namespace Stubs.Server
         #endregion
 
         #region Messages
-        /// <summary>The user's first unread message: { id, text, icon type, param }; null when none.</summary>
+        /// <summary>The user's first unread message: { id, text, icon type, message type }; null when none.</summary>
         public object[] GetUserMessage(string SessionID)
         {
             DataFile d = Data;
@@ -422,7 +417,7 @@ namespace Stubs.Server
                     return null;
                 UserState us = State(user);
                 DataMessage m = du.Messages.FirstOrDefault(x => !us.ReadMessages.Contains(x.Id));
-                return m == null ? null : new object[] { m.Id, m.Text, m.Icon, m.Param };
+                return m == null ? null : new object[] { m.Id, m.Text, m.Icon, m.Type };
             }
         }
 
@@ -439,6 +434,7 @@ namespace Stubs.Server
         #endregion
 
         #region Operations the program doesn't call
+        public DateTime ServerTime() { throw new NotSupportedException(); }
         public object[] GetArbCacheInfo(string AdminKey) { throw new NotSupportedException(); }
         public void RestartArbCache(string AdminKey) { throw new NotSupportedException(); }
         public string[] GetStats() { throw new NotSupportedException(); }
