@@ -75,6 +75,8 @@ namespace galnonia.UI
                     {
                         Program.IsAutoLogin = true;
                     }
+                    // Mono doesn't close a disabled form, and button1_Click disables it during the login.
+                    base.Enabled = true;
                     base.Close();
                     return;
             }

@@ -616,17 +616,17 @@ namespace galnonia
                 case "IsFavorite":
                     {
                         if ((bool)this.arbsGridViewVithFilter1.Rows[e.RowIndex].Cells["IsFavorite"].Value)
-                            e.Value = galnonia.Properties.Resources.favoritearb;
+                            e.Value = galnonia.Properties.Resources.favoritearb.ToBitmap();
                         else
-                            e.Value = galnonia.Properties.Resources.unfavoritearb;
+                            e.Value = galnonia.Properties.Resources.unfavoritearb.ToBitmap();
                         break;
                     }
                 case "IsDeleted":
                     {
                         if ((bool)this.arbsGridViewVithFilter1.Rows[e.RowIndex].Cells["IsDeleted"].Value)
-                            e.Value = galnonia.Properties.Resources.addarb;
+                            e.Value = galnonia.Properties.Resources.addarb.ToBitmap();
                         else
-                            e.Value = galnonia.Properties.Resources.deletearb;
+                            e.Value = galnonia.Properties.Resources.deletearb.ToBitmap();
                         break;
                     }
                 case "IsAvailable":
