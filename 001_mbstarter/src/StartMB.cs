@@ -19,7 +19,9 @@ namespace mb_starter
                 if(GetAutoRun())
                 {
                     Process process = new Process();
-                    process.StartInfo.FileName = Application.StartupPath + "\\galnonia.exe";
+                    // Combined, not joined with a backslash: under Mono the new copy would look for its
+                    // assemblies in the wrong folder.
+                    process.StartInfo.FileName = Path.Combine(Application.StartupPath, "galnonia.exe");
                     process.StartInfo.Arguments = "SystemStartUp";
                     process.Start();
                 }

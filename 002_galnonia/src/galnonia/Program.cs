@@ -140,7 +140,9 @@ namespace galnonia
                 // The restart path is fixed to this file name in the startup folder, and no
                 // arguments are passed, so a restarted copy never takes the system start branch.
                 // Any failure to start is swallowed.
-                prc.StartInfo.FileName = Application.StartupPath + "\\galnonia.exe";
+                // Combined, not joined with a backslash: under Mono the new copy would look for its
+                // assemblies in the wrong folder.
+                prc.StartInfo.FileName = System.IO.Path.Combine(Application.StartupPath, "galnonia.exe");
                 prc.Start();
             }
             catch {}
