@@ -37,6 +37,7 @@ namespace Stubs.Server
         private DateTime dtDataWritten;
         private DataFile data;
         private readonly string strIconsLink;
+        private readonly string strSessionsFile;
         private readonly Dictionary<string, Session> sessions = new Dictionary<string, Session>();
         private readonly Dictionary<string, UserState> users = new Dictionary<string, UserState>(StringComparer.OrdinalIgnoreCase);
 
@@ -49,6 +50,17 @@ namespace Stubs.Server
             strIconsLink = IconsLink;
             dtDataWritten = File.GetLastWriteTimeUtc(strDataFile);
             data = Server.DataFile.Load(strDataFile);
+            // Live sessions are kept beside the data file ("id user" lines), so a restarted stand-in
+            // still knows them, as the real server does: the program goes on without logging in again.
+            strSessionsFile = strDataFile + ".sessions";
+            if (File.Exists(strSessionsFile))
+                foreach (string[] p in File.ReadAllLines(strSessionsFile).Select(x => x.Split(new[] { ' ' }, 2)).Where(x => x.Length == 2))
+                    sessions[p[0]] = new Session { User = p[1] };
+        }
+
+        private void SaveSessions()
+        {
+            File.WriteAllLines(strSessionsFile, sessions.Where(x => x.Value.LoggedOutMessage == null).Select(x => x.Key + " " + x.Value.User));
         }
 
         /// <summary>The current data; read again when the file has changed (a file that fails to load keeps the old data).</summary>
@@ -158,6 +170,7 @@ namespace Stubs.Server
                         old.LoggedOutMessage = ReplacedMessage;
                     strSession = Guid.NewGuid().ToString("N");
                     sessions.Add(strSession, new Session { User = du.Name });
+                    SaveSessions();
                     UserState us = State(du.Name);
                     if (us.PaidUntil > now)
                         strValidTo = us.PaidUntil.ToString(DateFormat, DataFile.Inv);
@@ -171,7 +184,10 @@ namespace Stubs.Server
         public void UserLogout(string strSessionID)
         {
             lock (objLock)
+            {
                 sessions.Remove(strSessionID);
+                SaveSessions();
+            }
         }
         #endregion
 

@@ -8,16 +8,22 @@ namespace Galnonia.Tests
     /// <summary>
     /// The stand-in server started in-process on the ports of the tests' App.config, with a copy of its
     /// data file (tests may change the copy; the server reads it again). Share it with [Collection("Server")].
+    /// A test may stop Server and Start it again (sessions survive, as in the stand-in's own restarts).
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
         public readonly string DataFile;
-        public readonly Stubs.Server.StandInServer Server;
+        public Stubs.Server.StandInServer Server;
 
         public ServerFixture()
         {
             DataFile = Path.Combine(Path.GetTempPath(), "standin-" + Guid.NewGuid().ToString("N") + ".xml");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data.xml"), DataFile);
+            Start();
+        }
+
+        public void Start()
+        {
             Server = Stubs.Server.StandInServer.Start(DataFile,
                 int.Parse(ConfigurationManager.AppSettings["StandInWcfPort"]),
                 int.Parse(ConfigurationManager.AppSettings["StandInHttpPort"]));
@@ -27,6 +33,7 @@ namespace Galnonia.Tests
         {
             Server.Stop();
             File.Delete(DataFile);
+            File.Delete(DataFile + ".sessions");
         }
     }
 
