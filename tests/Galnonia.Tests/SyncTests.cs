@@ -42,10 +42,20 @@ namespace Galnonia.Tests
                 User.Logout();
         }
 
-        // ArbSync's timer callback, run once on the test thread.
+        // ArbSync's timer callback, run once off the test thread as the timer runs it, while this thread
+        // pumps messages as the program's UI thread does (a grid made here gives it a WinForms context).
         private static void Refresh()
         {
-            typeof(ArbSync).GetMethod("Refresh", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null });
+            Exception error = null;
+            Thread t = new Thread(() =>
+            {
+                try { typeof(ArbSync).GetMethod("Refresh", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null }); }
+                catch (Exception ex) { error = ex; }
+            });
+            t.Start();
+            while (!t.Join(20))
+                System.Windows.Forms.Application.DoEvents();
+            Assert.Null(error);
         }
 
         // As frmMain starts after the login: the arb dictionary, then one refresh.
