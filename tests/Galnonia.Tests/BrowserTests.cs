@@ -2,12 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using DorreVia;
 using galnonia;
 using galnonia.Class;
 using Xunit;
+
+// The program's state is static (User, ArbSync, the ApplicationData files): collections run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Galnonia.Tests
 {
@@ -128,6 +132,75 @@ namespace Galnonia.Tests
             Assert.Equal(new DateTime(2024, 3, 11, 1, 0, 0), Converter.ConvertToDateTime(baseDate, "23:00", "hh:mm H+2"));
             Assert.Equal(new DateTime(2024, 3, 10, 19, 30, 0), Converter.ConvertToDateTime(baseDate, "1930", "hh:mm SJ"));
             Assert.Equal(baseDate, Converter.ConvertToDateTime(baseDate, "no date", "dd/MM/yyyy"));
+        }
+    }
+
+    // Arb details from the in-process stand-in, as frmMain opens them; "Open all" and "check" open frmBrowser.
+    [Collection("Server")]
+    public class BrowserFromArbDetailsTests
+    {
+        private static void Call(Control c, string Method, EventArgs e)
+        {
+            typeof(Control).Assembly.GetType(c.GetType().FullName).GetMethod(Method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
+        }
+
+        [Fact]
+        public void OpenAllAndCheckOpenOneWindowWithATabPerSiteAndTheSitesSteps()
+        {
+            Assert.Equal(1, User.Login("demo", "demo"));
+            frmArbsDetails details = null;
+            try
+            {
+                Assert.True(ArbSync.Initialize(Path.GetTempPath()));
+                new ArbSync().Initialize(60, 60, 500, AppType.NewGrid);
+                ArbSync.Start();
+                for (int i = 0; i < 200 && !ArbSync.AllArbs.ContainsKey(13); i++) System.Threading.Thread.Sleep(50);
+                ArbSync.Stop();
+                // frmMain only for the subscription check after loading (unpaid: nothing to do).
+                frmMain main = (frmMain)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(frmMain));
+                GC.SuppressFinalize(main);
+                details = new frmArbsDetails(main);
+                details.Show();
+                details.AddNewTab(ArbSync.AllArbs[13], new System.Collections.ArrayList());
+                ucArbDetails uc = (ucArbDetails)details.Controls.Find("tabControl1", true)[0].Controls[0].Controls[0];
+                Control table = uc.Controls.Find("tlpArb", true)[0];
+                for (int i = 0; i < 500 && !table.Visible; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+                List<LinkLabel> links = new List<LinkLabel>();
+                foreach (Control c in table.Controls) if (c is LinkLabel) links.Add((LinkLabel)c);
+
+                Call(links.Find(l => l.Text == "Open all"), "OnClick", EventArgs.Empty);
+                List<frmBrowser> windows = new List<frmBrowser>();
+                foreach (Form f in System.Windows.Forms.Application.OpenForms) if (f is frmBrowser) windows.Add((frmBrowser)f);
+                Assert.Single(windows);
+                frmBrowser frm = windows[0];
+                Assert.StartsWith("Redford U21 - Blueton U21 || England / U21 League || Starts: ", frm.Text);
+                Assert.EndsWith(" || Profit: 0.29", frm.Text);
+                TabCtlEx tabs = (TabCtlEx)frm.Controls.Find("tabControl1", true)[0];
+                Assert.Equal(new[] { "Bookie North", "Bookie South", "Bookie East" }, tabs.TabPages.Cast<TabPage>().Select(t => t.Text.Trim()));
+                // Site 3 has no steps: "Loading..." hides.
+                Assert.False(frm.GetTab(3).Controls.Find("pnlWorking", true)[0].Visible);
+
+                Call(links.Find(l => l.Text == "check" && l.Tag.Equals(2)), "OnLinkClicked", new LinkLabelLinkClickedEventArgs(null));
+                Assert.Equal(3, tabs.TabCount);
+                Assert.Same(frm.GetTab(1).Parent, tabs.SelectedTab);
+                // Site 1 has steps (autologin.xml): "Loading..." stays for the run that a loaded page starts.
+                Assert.True(frm.GetTab(1).Controls.Find("pnlWorking", true)[0].Visible);
+                Assert.Equal("On Bookie North check following bets:", frm.GetTab(1).Controls.Find("label1", true)[0].Text);
+
+                // A new total stake in the arb details reaches the open tabs.
+                TableLayoutPanel tlp = (TableLayoutPanel)table;
+                DataGridView grid = (DataGridView)frm.GetTab(3).Controls.Find("dataGridView1", true)[0];
+                object before = grid.Rows[0].Cells["Stake"].Value;
+                tlp.GetControlFromPosition(tlp.ColumnCount - 3, 5).Text = "200";
+                Assert.NotEqual(before, grid.Rows[0].Cells["Stake"].Value);
+                Assert.Equal(tlp.GetControlFromPosition(tlp.ColumnCount - 4, 5).Text, grid.Rows[0].Cells["Stake"].Value);
+            }
+            finally
+            {
+                foreach (Form f in new List<Form>(System.Windows.Forms.Application.OpenForms.Cast<Form>())) if (f is frmBrowser) f.Close();
+                if (details != null) details.Close();
+                User.Logout();
+            }
         }
     }
 }

@@ -111,7 +111,7 @@ namespace galnonia
 				cb.Items.Add( abs );
 			}
 
-			cb.ItemHeight = intItemHeight;
+			if ( intItemHeight > 0 ) cb.ItemHeight = intItemHeight; // Mono measures the items only when the list drops down
 
 			cb.Width = 114;
 
@@ -228,7 +228,7 @@ namespace galnonia
 					cb.Items.Add( absFor );
 				}
 
-				cb.ItemHeight = intItemHeight;
+				if ( intItemHeight > 0 ) cb.ItemHeight = intItemHeight; // Mono measures the items only when the list drops down
 
 				cb.SelectedItem = absOld;
 
@@ -270,7 +270,7 @@ namespace galnonia
 					cb.Items.Add( absAdd );
 				}
 
-				cb.ItemHeight = intItemHeight;
+				if ( intItemHeight > 0 ) cb.ItemHeight = intItemHeight; // Mono measures the items only when the list drops down
 
 				// Index 0 is the highest odds because InsertItemInCollection keeps the list in
 				// descending odds order.
@@ -1950,6 +1950,8 @@ namespace galnonia
 		}
 
 		private void ucArbDetails_Resize( object sender, EventArgs e ) {
+			// Mono: its font metrics rescale the control in InitializeComponent, before ownerTab is set.
+			if ( ownerTab == null ) return;
 			this.pbAnimation.Location = new Point( ownerTab.Width / 2 - this.pbAnimation.Width / 2, ownerTab.Height / 2 - this.pbAnimation.Height / 2 );
 		}
 
