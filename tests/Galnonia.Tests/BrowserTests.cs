@@ -10,9 +10,6 @@ using galnonia;
 using galnonia.Class;
 using Xunit;
 
-// The program's state is static (User, ArbSync, the ApplicationData files): collections run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Galnonia.Tests
 {
     // frmBrowser as ucArbDetails drives it. Mono has no web engine: pages don't load, so only what
@@ -147,6 +144,8 @@ namespace Galnonia.Tests
         [Fact]
         public void OpenAllAndCheckOpenOneWindowWithATabPerSiteAndTheSitesSteps()
         {
+            // As Program.Main: server calls from a thread with forms on it (see UISynchronizationContext).
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new galnonia.Class.UISynchronizationContext());
             Assert.Equal(1, User.Login("demo", "demo"));
             frmArbsDetails details = null;
             try

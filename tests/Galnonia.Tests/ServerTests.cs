@@ -3,6 +3,10 @@ using System.Configuration;
 using System.IO;
 using Xunit;
 
+// The program's state is static (User, ArbSync, ServerProxy, the ApplicationData files):
+// test collections run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Galnonia.Tests
 {
     /// <summary>

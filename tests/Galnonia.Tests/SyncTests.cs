@@ -15,10 +15,6 @@ using DorreVia.MBWCF;
 using DorreVia.Windows.Forms;
 using Xunit;
 
-// The program keeps its session, arbs and connection state in statics (User, ArbSync, ServerProxy):
-// test collections run one after another.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Galnonia.Tests
 {
     // Issue 3: login, the live arb list and its refresh, the connection, the server's logout and the log,
