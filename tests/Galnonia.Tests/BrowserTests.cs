@@ -145,7 +145,7 @@ namespace Galnonia.Tests
         public void OpenAllAndCheckOpenOneWindowWithATabPerSiteAndTheSitesSteps()
         {
             // As Program.Main: server calls from a thread with forms on it (see UISynchronizationContext).
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new galnonia.Class.UISynchronizationContext());
+            galnonia.Class.UISynchronizationContext.Install();
             Assert.Equal(1, User.Login("demo", "demo"));
             frmArbsDetails details = null;
             try

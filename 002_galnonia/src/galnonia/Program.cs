@@ -32,7 +32,7 @@ namespace galnonia
                 if (isNew)
                 {
                     // Under Mono, server calls made on this thread need it (see UISynchronizationContext).
-                    SynchronizationContext.SetSynchronizationContext(new UISynchronizationContext());
+                    UISynchronizationContext.Install();
                     // Handlers are attached before any form is created so errors raised during
                     // login are also caught.
                     Application.ThreadException += new ThreadExceptionEventHandler(Form1_UIThreadException);

@@ -591,6 +591,8 @@ namespace galnonia
             if (this.IsAutoStart && DorreVia.User.SessionID.Length > 5)
             {
                 this.Hide();
+                // Mono shows a form in its normal state whatever WindowState says: minimise it once shown.
+                this.Shown += delegate { this.BeginInvoke(new MethodInvoker(delegate { this.WindowState = FormWindowState.Minimized; })); };
             }
 
             // Should not be null. some reports this as a problem - we need to see why.

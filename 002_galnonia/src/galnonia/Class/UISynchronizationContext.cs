@@ -14,6 +14,16 @@ namespace galnonia.Class
     {
         private readonly SynchronizationContext winForms = new WindowsFormsSynchronizationContext();
 
+        /// <summary>
+        /// Makes it the current thread's context; WinForms no longer puts its own in its place
+        /// when a control is made.
+        /// </summary>
+        internal static void Install()
+        {
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            SynchronizationContext.SetSynchronizationContext(new UISynchronizationContext());
+        }
+
         public override void Post(SendOrPostCallback d, object state)
         {
             if (d.Method.DeclaringType.FullName.StartsWith("System.Threading.Tasks."))
