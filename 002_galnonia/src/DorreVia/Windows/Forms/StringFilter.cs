@@ -75,8 +75,10 @@ namespace DorreVia.Windows.Forms
             }
             set
             {
+                // ArbFilter hands back the typed text in lower case: the text that differs only in case
+                // is the same filter and stays as typed (setting it would also move the caret).
                 string strValue = value == null ? "" : value.ToString();
-                if (this.txtFilter.Text != strValue)
+                if (!string.Equals(this.txtFilter.Text, strValue, StringComparison.OrdinalIgnoreCase))
                 {
                     this.txtFilter.Text = strValue;
                 }
