@@ -49,11 +49,10 @@ namespace Galnonia.Tests
             return g;
         }
 
-        // A window made on the test thread leaves its synchronization context there, and Mono's WCF client then
-        // waits on calls from this (unpumped) thread; the program's UI thread pumps.
+        // As Program.Main: server calls from a thread with windows on it (see UISynchronizationContext).
         private static void NoWindowContext()
         {
-            SynchronizationContext.SetSynchronizationContext(null);
+            galnonia.Class.UISynchronizationContext.Install();
         }
 
         // The grid marshals its changes through its dispatcher: let them run.
@@ -71,6 +70,18 @@ namespace Galnonia.Tests
             for (int i = 0; i < 100 && !(got = ServerProxy.UserFilterGet(User.SessionID)).SequenceEqual(Expected); i++)
                 Thread.Sleep(50);
             Assert.Equal(Expected, got);
+        }
+
+        // The program marks arbs on threads of its own: the stand-in's marks settle.
+        private static void AssertMarked(int Hidden, int Favourites)
+        {
+            string[] got = null;
+            for (int i = 0; i < 100; i++, Thread.Sleep(50))
+            {
+                got = ServerProxy.GetFavoritesAndDeleted(User.SessionID);
+                if (got[0].StartsWith(Hidden + ",") && got.Length - 1 - Hidden == Favourites) return;
+            }
+            Assert.Equal(Hidden + "," + Favourites, got[0] + " " + (got.Length - 1));
         }
 
         private static T Inner<T>(ArbsGridViewVithFilter g, string Column, string Name) where T : Control
@@ -140,6 +151,7 @@ namespace Galnonia.Tests
                     ArbSync.AllArbs.MarkArbAsFavorite(fav, !fav.IsFavorite);
                     ArbSync.AllArbs.MarkArbAsDeleted(hid, !hid.IsDeleted);
                     Pump();
+                    AssertMarked(1, 1);
                     Assert.True((bool)g.Rows.Cast<DataGridViewRow>().Skip(1).Single(r => g.GetByRow(r) == fav).Cells["IsFavorite"].Value);
                     AssertRows(g, a => a != hid);
                     Inner<CheckBox>(g, "IsFavorite", "chkFilter").Checked = true;
@@ -149,12 +161,14 @@ namespace Galnonia.Tests
                     AssertRows(g, a => a == hid);
                     ArbSync.AllArbs.MarkArbAsFavorite(hid, true); // a favourite is no longer hidden
                     AssertRows(g, a => false);
+                    AssertMarked(0, 2);
 
                     User.Logout();
                     LogIn("demo");
                     Assert.True(ArbSync.AllArbs[fav.IdArb].IsFavorite);
                     Assert.True(ArbSync.AllArbs[hid.IdArb].IsFavorite);
                     ArbSync.AllArbs.MarkArbAsDeleted(ArbSync.AllArbs[hid.IdArb], true);
+                    AssertMarked(1, 1);
                     User.Logout();
                     LogIn("demo");
                     Assert.Equal(new[] { false, true }, new[] { ArbSync.AllArbs[hid.IdArb].IsFavorite, ArbSync.AllArbs[hid.IdArb].IsDeleted });
@@ -163,6 +177,7 @@ namespace Galnonia.Tests
                 {
                     ArbSync.AllArbs.MarkArbAsFavorite(ArbSync.AllArbs[fav.IdArb], false);
                     ArbSync.AllArbs.MarkArbAsDeleted(ArbSync.AllArbs[hid.IdArb], false);
+                    AssertMarked(0, 0);
                 }
             }
         }
