@@ -33,7 +33,7 @@ namespace galnonia
         /// browser object once it exists.
         /// </summary>
         [DefaultValue(false)]
-        public new bool RegisterAsBrowser
+        public bool RegisterAsBrowser
         {
             get { return registerAsBrowser; }
             set
