@@ -19,7 +19,8 @@ namespace mb_starter
                 if(GetAutoRun())
                 {
                     Process process = new Process();
-                    process.StartInfo.FileName = Application.StartupPath + "\\galnonia.exe";
+                    // Mono: a backslash in the path makes the program's folder count as its parent, where its assemblies are not found.
+                    process.StartInfo.FileName = Path.Combine(Application.StartupPath, "galnonia.exe");
                     process.StartInfo.Arguments = "SystemStartUp";
                     process.Start();
                 }

@@ -97,6 +97,23 @@ namespace Galnonia.Tests
         }
 
         [Fact]
+        public void OptionsCancelWritesNothing()
+        {
+            WithCleanSettings(() =>
+            {
+                using (frmOptions frm = new frmOptions())
+                {
+                    frm.Show();
+                    Find<NumericUpDown>(frm, "nudRefresh").Value = 3;
+                    Find<CheckBox>(frm, "chkAutoRun").Checked = false;
+                    Find<Button>(frm, "btnCancel").PerformClick();
+                    Assert.Equal(DialogResult.Cancel, frm.DialogResult); // frmMain.Options then keeps its refresh period
+                }
+                Assert.False(File.Exists(SettingsFile) || File.Exists(LoginFile));
+            });
+        }
+
+        [Fact]
         public void RefreshTimeAndAutoRunDefaultsAndBadValues()
         {
             WithCleanSettings(() =>
@@ -146,6 +163,16 @@ namespace Galnonia.Tests
             Assert.Equal("Newer", Compare("1.2.0.10", "1.2.0.9"));
             Assert.Equal("Older", Compare("1.2.3.4", "1.10.0.0"));
             Assert.Equal("Same", Compare("2.0.1.0", "2.0.1"));
+        }
+
+        [Fact]
+        public void UpdateCheckThatCannotReachItsAddressSaysSo()
+        {
+            galnonia.UI.frmLogin login = (galnonia.UI.frmLogin)FormatterServices.GetUninitializedObject(typeof(galnonia.UI.frmLogin));
+            Label status = new Label();
+            typeof(galnonia.UI.frmLogin).GetField("lblStatus", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(login, status);
+            login.CheckForUpdates();
+            Assert.Equal("Error connecting to server", status.Text);
         }
     }
 }
