@@ -405,8 +405,9 @@ namespace StandIn
             for (int i = 0; i < 7; i++) s[i] = new List<string>();
 
             // a column whose cell is the same on every outcome tells nothing and is left out,
-            // unless no column tells anything
-            List<int> shown = Enumerable.Range(0, cols.Count).Where(i => !explained || outcomes.Any(o => o.CellBet[i] != outcomes[0].CellBet[i]
+            // unless no column tells anything; an arb without a matrix sends only its correct-score or
+            // half-time/full-time column (ucArbDetails lays the typed-result cell out for one column)
+            List<int> shown = Enumerable.Range(0, cols.Count).Where(i => explained && outcomes.Any(o => o.CellBet[i] != outcomes[0].CellBet[i]
                 || o.From[i] != outcomes[0].From[i] || o.To[i] != outcomes[0].To[i])).ToList();
             if (shown.Count == 0) shown.Add(0);
 
@@ -474,7 +475,7 @@ namespace StandIn
             double[] x = Balanced(inc, out z);
             int f = outcomes.FindIndex(o => o.Id == idOutgoForced);
             if (f >= 0)
-                x = Forced(inc, f, Math.Min(1, z) - 1e-9) ?? x;
+                x = Forced(inc, f, Math.Min(1, z)) ?? x;
             return x.Select(v => v * totalStake).ToArray();
         }
 

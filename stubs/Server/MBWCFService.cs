@@ -30,6 +30,7 @@ namespace Stubs.Server
             internal int MarksVersion = 1;
             internal HashSet<int> ReadMessages = new HashSet<int>();
             internal DateTime PaidUntil = DateTime.MinValue;
+            internal int TrialArbs = -1;
         }
 
         private readonly object objLock = new object();
@@ -81,6 +82,14 @@ namespace Stubs.Server
         {
             lock (objLock)
                 State(Username).PaidUntil = ValidToUtc;
+        }
+
+        /// <summary>For tests only (not on the contract): GetArbData of the user answers with the trial count ("N$"), one
+        /// arb less each time; at 0 the bare "0$" (trial used up). -1: no trial count.</summary>
+        public void SetTrialArbs(string Username, int Count)
+        {
+            lock (objLock)
+                State(Username).TrialArbs = Count;
         }
 
         private UserState State(string user)
@@ -253,11 +262,18 @@ namespace Stubs.Server
         {
             DataFile d = Data;
             string msg;
+            int trial;
             lock (objLock)
-                if (SessionUser(strSessionID, out msg) == null)
+            {
+                string user = SessionUser(strSessionID, out msg);
+                if (user == null)
                     return new string[] { "logout", msg };
-            // No trial arbs: the plain header.
-            return StandIn.ArbMath.GetArbData(lngIdEvent, strBetSignature, d.ArbsOf(lngIdEvent, strBetSignature).Select(x => x.MathArb), d.MathBets, d.MathGroups, -1);
+                UserState us = State(user);
+                if (us.TrialArbs == 0)
+                    return new string[] { "0$" };
+                trial = us.TrialArbs > 0 ? --us.TrialArbs : -1;
+            }
+            return StandIn.ArbMath.GetArbData(lngIdEvent, strBetSignature, d.ArbsOf(lngIdEvent, strBetSignature).Select(x => x.MathArb), d.MathBets, d.MathGroups, trial);
         }
 
         public double[] GetStakes(string strSessionID, int[] intSBets, double[] dblSOdds, int intVersionForced, double dblTotalStake, int intIdOutgoForced)

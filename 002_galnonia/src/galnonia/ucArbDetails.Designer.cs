@@ -56,8 +56,8 @@ namespace galnonia
 			this.tlpArb.Location = new System.Drawing.Point( 25, 15 );
 			this.tlpArb.Name = "tlpArb";
 			this.tlpArb.RowCount = 2;
-			this.tlpArb.RowStyles.Add( new System.Windows.Forms.RowStyle( System.Windows.Forms.SizeType.Percent, 50F ) );
-			this.tlpArb.RowStyles.Add( new System.Windows.Forms.RowStyle( System.Windows.Forms.SizeType.Percent, 50F ) );
+			this.tlpArb.RowStyles.Add( new System.Windows.Forms.RowStyle( System.Windows.Forms.SizeType.AutoSize ) );
+			this.tlpArb.RowStyles.Add( new System.Windows.Forms.RowStyle( System.Windows.Forms.SizeType.AutoSize ) );
 			this.tlpArb.Size = new System.Drawing.Size( 481, 212 );
 			this.tlpArb.TabIndex = 0;
 			// 

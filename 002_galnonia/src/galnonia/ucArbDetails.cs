@@ -44,11 +44,12 @@ namespace galnonia
 		/// background worker has loaded the arb details.
 		/// </summary>
 		internal ucArbDetails( TabPageEx ownerT, Arb arb, ArrayList alForbidden, Form owner ) {
+			// Set first: Mono scales the control in InitializeComponent's ResumeLayout, which raises Resize.
+			ownerTab = ownerT;
 			InitializeComponent();
 
 			this.owner = owner;
 
-			ownerTab = ownerT;
 			this.BasicArb = arb;
 			this.alForbiddenSites = alForbidden;
 
@@ -111,7 +112,8 @@ namespace galnonia
 				cb.Items.Add( abs );
 			}
 
-			cb.ItemHeight = intItemHeight;
+			// Mono raises MeasureItem only when it draws the items, so nothing is measured yet there.
+			if ( intItemHeight > 0 ) cb.ItemHeight = intItemHeight;
 
 			cb.Width = 114;
 
@@ -228,7 +230,7 @@ namespace galnonia
 					cb.Items.Add( absFor );
 				}
 
-				cb.ItemHeight = intItemHeight;
+				if ( intItemHeight > 0 ) cb.ItemHeight = intItemHeight;
 
 				cb.SelectedItem = absOld;
 
@@ -270,7 +272,7 @@ namespace galnonia
 					cb.Items.Add( absAdd );
 				}
 
-				cb.ItemHeight = intItemHeight;
+				if ( intItemHeight > 0 ) cb.ItemHeight = intItemHeight;
 
 				// Index 0 is the highest odds because InsertItemInCollection keeps the list in
 				// descending odds order.
@@ -613,14 +615,15 @@ namespace galnonia
 
 			nudSBet = new NumericUpDown();
 			nudSBet.TextAlign = HorizontalAlignment.Center;
+			// Set before Text: Mono doesn't read a Text set before them and shows 0 when they are set.
+			nudSBet.DecimalPlaces = 2;
+			nudSBet.Increment = 1;
+			nudSBet.Maximum = 100000;
 			// Text is set before the TextChanged handler is attached, so filling in the initial
 			// total does not trigger a recalculation.
 			nudSBet.Text = this.dblStake.ToString();
 			nudSBet.Margin = new Padding( 1 );
 			nudSBet.TextChanged += nud_TextChanged;
-			nudSBet.DecimalPlaces = 2;
-			nudSBet.Increment = 1;
-			nudSBet.Maximum = 100000;
 
 			this.tlpArb.Controls.Add( nudSBet, this.tlpArb.ColumnCount - 3, 5 );
 			nudSBet.Dock = DockStyle.Fill;
@@ -2000,8 +2003,11 @@ namespace galnonia
 
 		private void btnClear_Click(object sender, EventArgs e) {
 			ClearCheckedRB();
+			// As in the other handlers that redo the stakes: their Text changes must not run nud_TextChangedOneColumn.
+			isToFireTextChanged = false;
 			SetStakes();
 			Recalculate();
+			isToFireTextChanged = true;
 		}
 
 		/// <summary>
