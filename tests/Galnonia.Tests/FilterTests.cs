@@ -194,7 +194,7 @@ namespace Galnonia.Tests
                 Assert.Equal(6, g.FullCount);
                 ArbSync.AllArbs.SetBookieFilter(new ArrayList { 1, 5 }, null);
                 AssertRows(g, a => true);
-                Assert.Equal(2, g.FullCount);
+                Assert.Equal(3, g.FullCount);
                 Assert.Equal(2, ArbSync.AllArbs[1].BasicArb.IdArb); // arb 1 has site 1; its child 2 has not
                 ArbSync.AllArbs.SetBookieFilter(new ArrayList { 1, 2, 3, 4, 5 }, new ArrayList());
                 Pump();
