@@ -160,8 +160,18 @@ namespace Galnonia.Tests
             Assert.Equal(new[] { "202", "126.05" }, Texts(uc, "lblSIncomes"));
 
             ((ComboBox)Cell(uc, -2, 5)).SelectedIndex = 3;   // 5
-            Assert.Equal(new[] { 60m, 100m }, F<NumericUpDown[]>(uc, "nudSBetStakes").Select(n => n.Value).ToArray());
-            Assert.Equal(160m, ((NumericUpDown)Cell(uc, -3, 5)).Value);
+            Assert.Equal(new[] { 60m, 100m }, Texts(uc, "nudSBetStakes").Select(decimal.Parse).ToArray());
+            Assert.Equal(160m, decimal.Parse(Cell(uc, -3, 5).Text));
+
+            // Typed key by key, the window drawn in between: Mono's Value then lags the stakes shown.
+            uc = Open(ArbSync.AllArbs[13]);
+            foreach (string typed in new[] { "2", "20", "200" })
+            {
+                Cell(uc, -3, 5).Text = typed;
+                for (int i = 0; i < 10; i++) System.Windows.Forms.Application.DoEvents();
+            }
+            ((ComboBox)Cell(uc, -2, 5)).SelectedIndex = 2;   // 1
+            Assert.Equal(new[] { 80m, 59m, 61m }, Texts(uc, "nudSBetStakes").Select(decimal.Parse).ToArray());
         }
 
         [Fact]

@@ -834,12 +834,12 @@ namespace galnonia
 			ComboBox cbR = (ComboBox)sender;
 			int RoundingValue = Convert.ToInt32( ( (ComboItem)cbR.SelectedItem ).Value );
 			if ( RoundingValue > 0 ) {
-				// Stops each Value change from running nud_TextChangedOneColumn once per box; one
+				// Stops each stake change from running nud_TextChangedOneColumn once per box; one
 				// recalculation follows the loop.
 				isToFireTextChanged = false;
 
 				for ( int intNud = 0; intNud < this.nudSBetStakes.Length; intNud++ ) {
-					this.nudSBetStakes[intNud].Value = Math.Round( this.nudSBetStakes[intNud].Value / (decimal)RoundingValue, 0 ) * RoundingValue;
+					this.nudSBetStakes[intNud].Text = ( Math.Round( Convert.ToDecimal( this.nudSBetStakes[intNud].Text ) / RoundingValue, 0 ) * RoundingValue ).ToString();
 				}
 
 				this.RecalculateOneColumn();
