@@ -154,6 +154,15 @@ namespace Galnonia.Tests
                     AssertMarked(1, 1);
                     Assert.True((bool)g.Rows.Cast<DataGridViewRow>().Skip(1).Single(r => g.GetByRow(r) == fav).Cells["IsFavorite"].Value);
                     AssertRows(g, a => a != hid);
+                    // frmMain's tips on the mark cells; the pointer can reach row 0, the filter row with no marks,
+                    // while the grid refills.
+                    frmMain owner = (frmMain)FormatterServices.GetUninitializedObject(typeof(frmMain));
+                    typeof(frmMain).GetField("arbsGridViewVithFilter1", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, g);
+                    MethodInfo enter = typeof(frmMain).GetMethod("arbsGridViewVithFilter1_CellMouseEnter", BindingFlags.NonPublic | BindingFlags.Instance);
+                    DataGridViewCell favCell = g.Rows.Cast<DataGridViewRow>().Skip(1).Single(r => g.GetByRow(r) == fav).Cells["IsFavorite"];
+                    enter.Invoke(owner, new object[] { g, new DataGridViewCellEventArgs(favCell.ColumnIndex, favCell.RowIndex) });
+                    Assert.Equal("Remove from favorites", favCell.ToolTipText);
+                    enter.Invoke(owner, new object[] { g, new DataGridViewCellEventArgs(favCell.ColumnIndex, 0) });
                     Inner<CheckBox>(g, "IsFavorite", "chkFilter").Checked = true;
                     AssertRows(g, a => a == fav);
                     Inner<CheckBox>(g, "IsDeleted", "chkFilter").Checked = true;

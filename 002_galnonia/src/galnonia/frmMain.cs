@@ -909,7 +909,7 @@ namespace galnonia
 
         private void arbsGridViewVithFilter1_CellMouseEnter(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.RowIndex < 0 || e.ColumnIndex < 0)
+            if (e.RowIndex < 1 || e.ColumnIndex < 0)
             {
                 return;
             }
