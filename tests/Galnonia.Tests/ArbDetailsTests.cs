@@ -179,6 +179,7 @@ namespace Galnonia.Tests
         {
             ucArbDetails uc = Open(ArbSync.AllArbs[4]);
             ComboBox under = (ComboBox)Cell(uc, 3, 1);
+            Assert.True(under.DropDownWidth > 20);   // the list shows its sites (none measured yet under Mono)
             under.SelectedIndex = 1;
             Assert.Equal("2", Cell(uc, 3, 4).Text);
             Assert.Equal("102;21,22", uc.EventBetSignature);   // one arb left: arb 5

@@ -117,7 +117,7 @@ namespace galnonia
 
 			cb.Width = 114;
 
-			cb.DropDownWidth = intItemWidth + 4;
+			if ( intItemWidth > 0 ) cb.DropDownWidth = intItemWidth + 4;
 
 			// Picks the first site not in the forbidden list, or index 0 if there is none.
 			this.SelectComboItem( ref cb );
