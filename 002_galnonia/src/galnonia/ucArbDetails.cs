@@ -431,7 +431,8 @@ namespace galnonia
 			LinkLabel lblReadMore = new LinkLabel();
 			lblReadMore.Margin = new Padding( 1 );
 			lblReadMore.BorderStyle = BorderStyle.FixedSingle;
-			lblReadMore.TextAlign = ContentAlignment.MiddleCenter;
+			// Left aligned: Mono draws a centred link's text outside the label.
+			lblReadMore.TextAlign = ContentAlignment.MiddleLeft;
 
 			if ( (intRow) % 2 == 0 ) {
 				lblReadMore.BackColor = Color.White;
@@ -714,7 +715,7 @@ namespace galnonia
 				LinkLabel lblBtn = new LinkLabel();
 
 				lblBtn.Margin = new Padding( 1 );
-				lblBtn.TextAlign = ContentAlignment.MiddleCenter;
+				lblBtn.TextAlign = ContentAlignment.MiddleLeft;
 
 				lblBtn.LinkClicked += btnClear_Click;
 				lblBtn.Text = "Clear forced";
