@@ -31,8 +31,6 @@ namespace galnonia
             
                 if (isNew)
                 {
-                    // Under Mono, server calls made on this thread need it (see UISynchronizationContext).
-                    UISynchronizationContext.Install();
                     // Handlers are attached before any form is created so errors raised during
                     // login are also caught.
                     Application.ThreadException += new ThreadExceptionEventHandler(Form1_UIThreadException);
@@ -44,6 +42,10 @@ namespace galnonia
                     DorreVia.User.UserLoggedOut += new DorreVia.User.LoguoutDelegate(User_UserLoggedOut);
                     Application.EnableVisualStyles();
                     Application.SetCompatibleTextRenderingDefault(false);
+                    // Under Mono, server calls made on this thread need it (see UISynchronizationContext).
+                    // It makes the thread's marshaling window, so it comes after the calls above,
+                    // which .NET refuses once a window exists.
+                    UISynchronizationContext.Install();
 
                     // Only the first argument is checked, and a substring match is enough to take
                     // the minimized, automatic login path.
