@@ -387,6 +387,7 @@ namespace galnonia.UI
         {
             if (disposing && (this.components != null))
             {
+                this.notifyIcon1.Visible = false;
                 this.components.Dispose();
             }
             base.Dispose(disposing);
