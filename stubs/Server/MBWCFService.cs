@@ -168,9 +168,11 @@ namespace Stubs.Server
         {
             DateTime now = DateTime.UtcNow;
             DataUser du = Data.User(Username);
+            // A wrong password answers as an unknown user does.
+            if (du != null && du.Password != Password) du = null;
             string strSession = "";
             string strValidTo = now.AddDays(-1).ToString(DateFormat, DataFile.Inv);
-            if (du != null && du.Activated && du.Password == Password)
+            if (du != null && du.Activated)
             {
                 lock (objLock)
                 {
