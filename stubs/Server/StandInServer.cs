@@ -1,5 +1,5 @@
 // Stand-in for the real server program: hosts MBWCFService with ServiceHost + BasicHttpBinding on 127.0.0.1
-// and serves the icon files (small PNGs drawn from the data file's colours) over HTTP.
+// and serves the icon files (PNGs drawn from the data file's colours and site names) over HTTP.
 // Usage: Server.exe [data.xml] [wcfPort (8733)] [httpPort (8734)]; tests: StandInServer.Start(...) / Stop().
 using System;
 using System.Drawing;
@@ -111,23 +111,38 @@ namespace Stubs.Server
             }
         }
 
-        /// <summary>A 16x16 PNG in the colour the data file gives the sport or bookmaker with this icon name.</summary>
+        /// <summary>
+        /// A PNG for this icon name in the colour the data file gives it: a sport's is a 16x16 square;
+        /// a bookmaker's is an 86x17 logo with the site's name, which fits the bookie filter's
+        /// 88x19 picture box (border included).
+        /// </summary>
         private byte[] Icon(string Name)
         {
             DataFile d = Service.Data;
-            string color = d.EventTypes.Where(x => x.Icon == Name).Select(x => x.Color)
-                .Concat(d.Sites.Where(x => x.Icon == Name).Select(x => x.Color)).FirstOrDefault();
+            DataSite site = d.Sites.FirstOrDefault(x => x.Icon == Name);
+            string color = site != null ? site.Color : d.EventTypes.Where(x => x.Icon == Name).Select(x => x.Color).FirstOrDefault();
             if (color == null)
                 return null;
-            using (Bitmap bmp = new Bitmap(16, 16))
+            using (Bitmap bmp = site != null ? new Bitmap(86, 17) : new Bitmap(16, 16))
             using (Graphics g = Graphics.FromImage(bmp))
             using (MemoryStream ms = new MemoryStream())
             {
                 Color c = ColorTranslator.FromHtml(color);
-                using (SolidBrush b = new SolidBrush(c))
-                    g.FillRectangle(b, 1, 1, 14, 14);
-                using (Pen p = new Pen(Color.FromArgb(c.R / 2, c.G / 2, c.B / 2)))
-                    g.DrawRectangle(p, 1, 1, 13, 13);
+                if (site != null)
+                {
+                    g.Clear(c);
+                    g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
+                    using (Font f = new Font(FontFamily.GenericSansSerif, 7.5f, FontStyle.Bold))
+                    using (StringFormat sf = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter, FormatFlags = StringFormatFlags.NoWrap })
+                        g.DrawString(site.Name, f, c.GetBrightness() > 0.6f ? Brushes.Black : Brushes.White, new RectangleF(0, 0, bmp.Width, bmp.Height), sf);
+                }
+                else
+                {
+                    using (SolidBrush b = new SolidBrush(c))
+                        g.FillRectangle(b, 1, 1, 14, 14);
+                    using (Pen p = new Pen(Color.FromArgb(c.R / 2, c.G / 2, c.B / 2)))
+                        g.DrawRectangle(p, 1, 1, 13, 13);
+                }
                 bmp.Save(ms, ImageFormat.Png);
                 return ms.ToArray();
             }
