@@ -54,10 +54,6 @@ namespace DorreVia
     private BetGroup() { }
 
     /// <summary>
-    /// Expects exactly 8 '!'-separated fields: id, event type id, name, short name, min, max,
-    /// increment, mapping type. Numbers use '.' as decimal separator whatever the culture.
-    /// </summary>
-    /// <summary>
     /// How the server maps a group's bets to results; compared with MappingType.
     /// </summary>
     internal enum MappingTypes
@@ -68,6 +64,10 @@ namespace DorreVia
       DrawHalfTime = 3
     }
 
+    /// <summary>
+    /// Expects exactly 8 '!'-separated fields: id, event type id, name, short name, min, max,
+    /// increment, mapping type. Numbers use '.' as decimal separator whatever the culture.
+    /// </summary>
     internal BetGroup(string BetGroupData)
     {         
       string[] strData = BetGroupData.Split(new char[] { '!' });
