@@ -40,7 +40,7 @@ namespace Galnonia.Tests
 
         private static void LoadArbs()
         {
-            new ArbSync().Initialize(60, 60, 500, AppType.NewGrid);
+            new ArbSync(new System.ComponentModel.Container()).Initialize(60, 60, 500, AppType.NewGrid);
             ArbSync.Start();
             Pump(() => ArbSync.AllArbs.ContainsKey(11));
             ArbSync.Stop();
@@ -290,7 +290,7 @@ namespace Galnonia.Tests
             Assert.Equal(1, User.Login("demo", "demo"));
             try
             {
-                new ArbSync().Initialize(60, 60, 500, AppType.WindowsForms);
+                new ArbSync(new System.ComponentModel.Container()).Initialize(60, 60, 500, AppType.WindowsForms);
                 ArbExplanation ae;
                 Dictionary<long, Arb> arbs = ArbSync.AllArbs.GetArbDetails(Arb4(), out ae);
                 Assert.Equal(new long[] { 4, 5 }, arbs.Keys.ToArray());
@@ -315,7 +315,7 @@ namespace Galnonia.Tests
             Assert.Equal(1, User.Login("demo", "demo"));
             try
             {
-                new ArbSync().Initialize(60, 60, 500, AppType.WindowsForms);
+                new ArbSync(new System.ComponentModel.Container()).Initialize(60, 60, 500, AppType.WindowsForms);
                 ArbExplanation ae;
                 Arb gone = new Arb(99, 99, ArbSync.AllArbs.Events.FindByIdEvent(102, true), "102;21,2.02,2;24,2.02,3", "21,24", 0.5, 0.5, false);
                 Assert.Null(ArbSync.AllArbs.GetArbDetails(gone, out ae));   // "error"

@@ -151,7 +151,7 @@ namespace Galnonia.Tests
             try
             {
                 Assert.True(ArbSync.Initialize(Path.GetTempPath()));
-                new ArbSync().Initialize(60, 60, 500, AppType.NewGrid);
+                new ArbSync(new System.ComponentModel.Container()).Initialize(60, 60, 500, AppType.NewGrid);
                 ArbSync.Start();
                 for (int i = 0; i < 200 && !ArbSync.AllArbs.ContainsKey(13); i++) System.Threading.Thread.Sleep(50);
                 ArbSync.Stop();

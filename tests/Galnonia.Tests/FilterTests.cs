@@ -35,7 +35,7 @@ namespace Galnonia.Tests
         private static void LogIn(string Name)
         {
             Assert.Equal(1, User.Login(Name, Name));
-            new ArbSync().Initialize(60, 60, 500, AppType.NewGrid);
+            new ArbSync(new System.ComponentModel.Container()).Initialize(60, 60, 500, AppType.NewGrid);
             typeof(ArbSync).GetMethod("Refresh", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null });
         }
 

@@ -58,7 +58,7 @@ namespace Galnonia.Tests
         private static void LogIn()
         {
             Assert.Equal(1, User.Login("demo", "demo"));
-            new ArbSync().Initialize(60, 60, 500, AppType.NewGrid);
+            new ArbSync(new Container()).Initialize(60, 60, 500, AppType.NewGrid);
             Refresh();
         }
 

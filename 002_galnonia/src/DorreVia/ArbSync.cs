@@ -42,10 +42,6 @@ namespace DorreVia
         private static long lngIdArbServerSession;
         private static Dictionary<long, int> dctVersions = new Dictionary<long, int>();
 
-        public ArbSync()
-        {
-        }
-
         public ArbSync(IContainer container)
         {
             container.Add(this);
