@@ -172,6 +172,12 @@ namespace Galnonia.Tests
             }
             ((ComboBox)Cell(uc, -2, 5)).SelectedIndex = 2;   // 1
             Assert.Equal(new[] { 80m, 59m, 61m }, Texts(uc, "nudSBetStakes").Select(decimal.Parse).ToArray());
+
+            // Only a sign typed so far: nothing is worked out, and the next text still is.
+            uc = Open(ArbSync.AllArbs[4]);
+            Cell(uc, -3, 5).Text = "-";
+            Cell(uc, -3, 5).Text = "300";
+            Assert.Equal(new[] { "150", "150" }, Texts(uc, "nudSBetStakes"));
         }
 
         [Fact]

@@ -126,6 +126,7 @@ namespace Galnonia.Tests
             DateTime baseDate = new DateTime(2024, 3, 10, 8, 0, 0);
             Assert.Equal(new DateTime(2024, 1, 31, 19, 30, 0), Converter.ConvertToDateTime(baseDate, "31/01/2024 19:30", "dd/MM/yyyy hh:mm"));
             Assert.Equal(new DateTime(2024, 3, 21, 19, 30, 0), Converter.ConvertToDateTime(baseDate, "21st Mar 7:30 pm", "d MMM h:m"));
+            Assert.Equal(new DateTime(2024, 3, 21, 12, 30, 0), Converter.ConvertToDateTime(baseDate, "21st Mar 12:30 pm", "d MMM h:m"));
             Assert.Equal(new DateTime(2024, 3, 11, 1, 0, 0), Converter.ConvertToDateTime(baseDate, "23:00", "hh:mm H+2"));
             Assert.Equal(new DateTime(2024, 3, 10, 19, 30, 0), Converter.ConvertToDateTime(baseDate, "1930", "hh:mm SJ"));
             Assert.Equal(baseDate, Converter.ConvertToDateTime(baseDate, "no date", "dd/MM/yyyy"));

@@ -127,6 +127,13 @@ namespace Galnonia.Tests
                 AssertRows(g, a => a.Starts < DateTime.Now.AddDays(1));
                 Inner<CheckBox>(g, "MaxProfit", "chkFilter").Checked = true;
                 Inner<TextBox>(g, "MinProfit", "txtTo").Text = "2";
+                Inner<TextBox>(g, "MinProfit", "txtFrom").Text = "-"; // a negative bound is typed sign first
+                Inner<TextBox>(g, "MinProfit", "txtTo").Text = "-";
+                Assert.Equal(new[] { "-", "-" }, new[] { Inner<TextBox>(g, "MinProfit", "txtFrom").Text, Inner<TextBox>(g, "MinProfit", "txtTo").Text });
+                Inner<TextBox>(g, "MinProfit", "txtTo").Text = "2";
+                Inner<TextBox>(g, "MinProfit", "txtFrom").Text = "-0.5";
+                Pump();
+                Assert.Equal(-0.5, g.Filter.MinProfit);
                 Inner<TextBox>(g, "NoOfBets", "txtFilter").Text = "x"; // a letter is refused
                 Assert.Equal("", Inner<TextBox>(g, "NoOfBets", "txtFilter").Text);
                 Assert.Equal(-1, g.Filter.MaxNoOfBets);
@@ -354,6 +361,11 @@ namespace Galnonia.Tests
                 bfs.Remove(bfs.DefaultFilter);
                 Assert.Equal("B", bfs.DefaultFilter.Name);
                 AssertStored("B!True!!!-1!-1!-1!-1");
+
+                BookieFilter again = bfs.Add("b", null, null, -1, -1, false, -1, -1); // the default saved again, not as default
+                Assert.Same(again, bfs.DefaultFilter);
+                Assert.True(again.IsDefault);
+                AssertStored("b!True!!!-1!-1!-1!-1");
             }
             finally
             {
@@ -361,6 +373,64 @@ namespace Galnonia.Tests
                     ServerProxy.UserFilterDelete(User.SessionID, f.Split('!')[0]);
                 AssertStored();
             }
+        }
+
+        [Fact]
+        public void FilterRowSortsFirstAndANewSourceLetsTheOldOneGo()
+        {
+            using (ArbsGridViewVithFilter g = Grid())
+            {
+                // Mono's grid sorts without asking OnSortCompare: it is asked here as .NET's grid asks it,
+                // which turns the answer round for a descending sort.
+                MethodInfo compare = typeof(ArbsGridViewVithFilter).GetMethod("OnSortCompare", BindingFlags.NonPublic | BindingFlags.Instance);
+                DataGridViewColumn profit = g.Columns["MinProfit"];
+                foreach (var d in new[] { System.ComponentModel.ListSortDirection.Ascending, System.ComponentModel.ListSortDirection.Descending })
+                {
+                    g.Sort(profit, d);
+                    int turn = d == System.ComponentModel.ListSortDirection.Ascending ? 1 : -1;
+                    DataGridViewSortCompareEventArgs first = new DataGridViewSortCompareEventArgs(profit, null, 2.5, 0, 3);
+                    DataGridViewSortCompareEventArgs second = new DataGridViewSortCompareEventArgs(profit, 2.5, null, 3, 0);
+                    compare.Invoke(g, new object[] { first });
+                    compare.Invoke(g, new object[] { second });
+                    Assert.True(first.Handled && second.Handled);
+                    Assert.Equal(new[] { -1, 1 }, new[] { first.SortResult * turn, second.SortResult * turn });
+                }
+
+                ArbDictionary old = ArbSync.AllArbs;
+                g.DataSource = new ArbDictionary();
+                Pump();
+                old.SetBookieFilter(new ArrayList { 1, 5 }, null); // new basic arbs in the old source
+                Pump();
+                Assert.Equal(0, g.FullCount);
+                Assert.Equal(1, g.Rows.Count);
+            }
+        }
+
+        [Fact]
+        public void BindingListKeepsRemovedArbsOutTheSortOrderAndItsBindingsTold()
+        {
+            LogIn("demo");
+            List<Arb> arbs = ArbSync.AllArbs.GetBasicArbs().GroupBy(a => a.MinProfit).Select(a => a.First()).OrderBy(a => a.MinProfit).ToList();
+            FDBindingList<long, Arb> l = new FDBindingList<long, Arb>("IdArb");
+            l.ApplySort("MinProfit", System.ComponentModel.ListSortDirection.Ascending);
+            arbs.ForEach(l.Add);
+            l.SetFilter(a => !a.IsFavorite);
+            arbs[1].IsFavorite = true;
+            Assert.DoesNotContain(arbs[1], l);
+            arbs[1].IsFavorite = false; // passes again: back at its sorted place
+            Assert.Equal(arbs, l.ToList());
+
+            arbs[1].IsFavorite = true;
+            l.Remove(arbs[1]);
+            arbs[1].IsFavorite = false; // removed: stays out
+            Assert.DoesNotContain(arbs[1], l);
+
+            int resets = 0;
+            l.ListChanged += (s, e) => { if (e.ListChangedType == System.ComponentModel.ListChangedType.Reset) resets++; };
+            l.RemoveSort();
+            l.ResetFilter();
+            Assert.Equal(1, resets);
+            Assert.Equal(arbs.Count - 1, l.Count);
         }
 
         private class Probe : FilterControl
@@ -378,6 +448,8 @@ namespace Galnonia.Tests
                 Assert.False(p.Equal(new object[] { 1.0 }, new object[] { 1.0, -1.0 }));
                 Assert.False(p.Equal(new object[] { 1.0 }, 1.0));
                 Assert.True(p.Equal(null, null));
+                Assert.False(p.Equal(new object[] { null, 1.0 }, new object[] { 1.0, 1.0 }));
+                Assert.True(p.Equal(new object[] { null, 1.0 }, new object[] { null, 1.0 }));
             }
         }
         #endregion

@@ -96,6 +96,33 @@ namespace Galnonia.Tests
             }
         }
 
+        // The login window's saved user and a site profile keep their passwords, however long, and not as typed.
+        [Fact]
+        public void SavedPasswordsComeBackWhateverTheirLengthAndSiteProfilesHideThem()
+        {
+            WithCleanSettings(() =>
+            {
+                string pass = "a password long enough to pass fifty bytes once encrypted";
+                Settings.SaveUserData("demo", pass, true);
+                Assert.Equal(new[] { "demo", "True", pass }, Settings.GetUsersData());
+                Settings.ClearPassword();
+            });
+
+            galnonia.Class.RalvaRenSiteProfiles profiles = new galnonia.Class.RalvaRenSiteProfiles();
+            profiles.Save("TestSite", "site pass", "user1", true);
+            try
+            {
+                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\RalvaRen\Profiles\TestSite"))
+                    Assert.NotEqual("site pass", key.GetValue("mbpw"));
+                Assert.True(profiles.GetProfile("TestSite"));
+                Assert.Equal(new object[] { "user1", "site pass", true }, new object[] { profiles._mbpUser, profiles._mbpPwd, profiles._mbpAutoLogin });
+            }
+            finally
+            {
+                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\RalvaRen\Profiles\TestSite");
+            }
+        }
+
         [Fact]
         public void OptionsCancelWritesNothing()
         {

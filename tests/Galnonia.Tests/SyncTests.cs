@@ -293,6 +293,22 @@ namespace Galnonia.Tests
             d.Update(null, new Collection<Arb> { NewArb(3, 0, "3/4", 1) }, null);
             Assert.Same(d[3], d[2].ParentArb);
             Assert.Equal(2, d.RootArbsCount);
+
+            // A root moved under another leaves the roots and its basic arb goes; its children wait under its id.
+            Arb three = d[3];
+            d.Update(null, null, new Dictionary<long, ArrayList> { { 1, new ArrayList { 3L } } });
+            Assert.Equal(1, d.RootArbsCount);
+            Assert.Contains(three, root.Children);
+            Assert.Same(three, deleted.Last());
+            Assert.Equal(2, d.dctOrphans[3].Single().IdArb);
+
+            // An arb passes on its event's changes, which are made when listeners hear of them.
+            Event ev = new Event(null, 102, null, "C - D", "League", DateTime.Now);
+            Arb onEv = new Arb(9, 0, ev, "102;11,2.1,1;12,2.2,2", "11,12", 1, 1, false);
+            string heard = null;
+            onEv.PropertyChanged += (s, e) => heard = e.PropertyName + " " + onEv.EventName;
+            ev.Name = "C - E";
+            Assert.Equal("EventName C - E", heard);
         }
 
         [Fact]
@@ -309,6 +325,13 @@ namespace Galnonia.Tests
             d.SetBookieFilter(new ArrayList { 5 }, new ArrayList { 5 });
             Assert.Null(root.BasicArb);
             Assert.Empty(d.GetBasicArbs());
+
+            // Clearing reports the basic arbs shown, not their roots.
+            d.SetBookieFilter(new ArrayList { 1 }, null);
+            List<Arb> gone = new List<Arb>();
+            d.BasicArbsChanged += (s, e) => gone.AddRange(e.BasicArbsToDelete);
+            d.Clear();
+            Assert.Equal(new[] { child }, gone);
 
             // A bet passes with one allowed site; a must-have site counts even when forbidden.
             Arb a = new Arb(4, 0, Ev, "101;11,2.1,1,2;13,2.2,3", "11,13", 1, 1, false);

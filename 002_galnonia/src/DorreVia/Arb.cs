@@ -65,9 +65,8 @@ namespace DorreVia
 
             this.strSignature = Signature;
             this.strBetSignature = BetSignature;
-            // Reads Event.IdEvent even when the event is null, so a null event throws here despite
-            // the check above.
-            this.strEventBetSignature = this.Event.IdEvent + ";" + this.strBetSignature;
+            // A null event leaves its id out of the signature.
+            this.strEventBetSignature = this.Event?.IdEvent + ";" + this.strBetSignature;
 
             this.dblMinProfit = MinProfit;
             this.dblMaxProfit = MaxProfit;
@@ -456,13 +455,22 @@ namespace DorreVia
             // treats the arb as passing.
             this.owner = null;
 
+            if (this.Event != null)
+            {
+                this.Event.PropertyChanged -= new PropertyChangedEventHandler(Event_PropertyChanged);
+            }
+
             if (this.ParentArb != null)
             {
                 this.ParentArb.Children.Remove(this);
             }
         }
 
-        internal void ChangeParent(long lngNewParent)
+        /// <summary>
+        /// A root that moves under another arb leaves the roots, and its basic arb goes into the
+        /// list passed in, as FindBasic reports one.
+        /// </summary>
+        internal void ChangeParent(long lngNewParent, System.Collections.Generic.List<Arb> BasicArbsToDelete)
         {
             if (this.lngIdParentArb == lngNewParent)
             {
@@ -488,6 +496,22 @@ namespace DorreVia
             }
             else
             {
+                // Its children wait as orphans under its id, as Remove leaves them.
+                if (this.ParentArb == this)
+                {
+                    this.owner.colRootArbs.Remove(this);
+                    if (this.BasicArb != null)
+                    {
+                        BasicArbsToDelete.Add(this.BasicArb);
+                    }
+                    this.BasicArb = null;
+                    foreach (Arb arb in this.Children)
+                    {
+                        this.owner.AddOrphan(arb);
+                    }
+                    this.Children.Clear();
+                }
+
                 // When the new parent is not in the dictionary yet, the arb waits as an orphan
                 // until that parent is added.
                 ParentArb = this.owner.Find(lngIdParentArb);

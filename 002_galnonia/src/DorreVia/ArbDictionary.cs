@@ -151,7 +151,7 @@ namespace DorreVia {
 				if (BasicArbsChangedDelegates != null) {
 					List<Arb> colBasicArbstoDelete = new List<Arb>();
 					foreach (Arb ar in colRootArbs)
-						if (ar.BasicArb != null) colBasicArbstoDelete.Add(ar);
+						if (ar.BasicArb != null) colBasicArbstoDelete.Add(ar.BasicArb);
 					if (colBasicArbstoDelete.Count > 0)
 						if (BasicArbsChangedDelegates != null)
 							BasicArbsChangedDelegates(this, new BasicArbsChangedEventArgs(null, colBasicArbstoDelete));
@@ -215,7 +215,7 @@ namespace DorreVia {
 					foreach (long IdParent in dctChangeParents.Keys) {
 						foreach (long IdArb in dctChangeParents[IdParent]) {
 							Arb ar = Find(IdArb);
-							if (ar != null) ar.ChangeParent(IdParent);
+							if (ar != null) ar.ChangeParent(IdParent, basicArbsToDelete);
 						}
 					}
 				}
@@ -229,7 +229,7 @@ namespace DorreVia {
 					foreach (Arb ar in arbsToAdd) {
 						if (ContainsKey(ar.IdArb)) {
 							//can this happen?
-							this[ar.IdArb].ChangeParent(ar.IdParentArb);
+							this[ar.IdArb].ChangeParent(ar.IdParentArb, basicArbsToDelete);
 						} else {
 							ar.Owner = this;
 							// Hidden and favourite state is keyed by event+bet signature rather
@@ -352,40 +352,46 @@ namespace DorreVia {
 		}
 
 		internal void MarkArbAsFavorite(Arb a, bool isFavorite) {
-			// Nothing happens, and no server call is made, when the state already matches.
-			if (colFavoriteArbs.Contains(a.EventBetSignature) == isFavorite) return;
+			// Update runs on the sync thread under the same lock, and reads and sets these marks too.
+			lock (objLock) {
+				// Nothing happens, and no server call is made, when the state already matches.
+				if (colFavoriteArbs.Contains(a.EventBetSignature) == isFavorite) return;
 
-			// Favourite and hidden exclude each other, so marking a favourite unhides it.
-			if (isFavorite) {
-				colDeletedArbs.Remove(a.EventBetSignature);
-				colFavoriteArbs.Add(a.EventBetSignature);
-			} else {
-				colFavoriteArbs.Remove(a.EventBetSignature);
-			}
-			// Every loaded arb with the same signature is updated, not just the one passed in.
-			foreach (Arb ar in this.Values) {
-				if (ar.EventBetSignature == a.EventBetSignature) {
-					ar.IsFavorite = isFavorite;
-					if (isFavorite) ar.IsDeleted = false;
+				// Favourite and hidden exclude each other, so marking a favourite unhides it.
+				if (isFavorite) {
+					colDeletedArbs.Remove(a.EventBetSignature);
+					colFavoriteArbs.Add(a.EventBetSignature);
+				} else {
+					colFavoriteArbs.Remove(a.EventBetSignature);
+				}
+				// Every loaded arb with the same signature is updated, not just the one passed in.
+				foreach (Arb ar in this.Values) {
+					if (ar.EventBetSignature == a.EventBetSignature) {
+						ar.IsFavorite = isFavorite;
+						if (isFavorite) ar.IsDeleted = false;
+					}
 				}
 			}
 			ServerProxy.MarkArbFavorite(User.SessionID, a.IdEvent, a.BetSignature, isFavorite);
 		}
 
 		internal void MarkArbAsDeleted(Arb a, bool isDelete) {
-			if (colDeletedArbs.Contains(a.EventBetSignature) == isDelete) return;
+			// Under Update's lock, as in MarkArbAsFavorite.
+			lock (objLock) {
+				if (colDeletedArbs.Contains(a.EventBetSignature) == isDelete) return;
 
-			// Hiding an arb also removes its favourite mark.
-			if (isDelete) {
-				colDeletedArbs.Add(a.EventBetSignature);
-				colFavoriteArbs.Remove(a.EventBetSignature);
-			} else {
-				colDeletedArbs.Remove(a.EventBetSignature);
-			}
-			foreach (Arb ar in this.Values) {
-				if (ar.EventBetSignature == a.EventBetSignature) {
-					ar.IsDeleted = isDelete;
-					if (isDelete) ar.IsFavorite = false;
+				// Hiding an arb also removes its favourite mark.
+				if (isDelete) {
+					colDeletedArbs.Add(a.EventBetSignature);
+					colFavoriteArbs.Remove(a.EventBetSignature);
+				} else {
+					colDeletedArbs.Remove(a.EventBetSignature);
+				}
+				foreach (Arb ar in this.Values) {
+					if (ar.EventBetSignature == a.EventBetSignature) {
+						ar.IsDeleted = isDelete;
+						if (isDelete) ar.IsFavorite = false;
+					}
 				}
 			}
 			ServerProxy.MarkArbDeleted(User.SessionID, a.IdEvent, a.BetSignature, isDelete);

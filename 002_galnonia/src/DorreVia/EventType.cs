@@ -54,12 +54,12 @@ namespace DorreVia
                 string newVal = value.Trim();
                 if (newVal != strName)
                 {
+                    strName = newVal;
+
                     if (PropertyChanged != null)
                     {
                         PropertyChanged(this, new PropertyChangedEventArgs("Name"));
                     }
-
-                    strName = newVal;
                 }
             }
         }
@@ -72,12 +72,12 @@ namespace DorreVia
                 string newVal = value.Trim();
                 if (newVal != strPath)
                 {
+                    strPath = newVal;
+
                     if (PropertyChanged != null)
                     {
                         PropertyChanged(this, new PropertyChangedEventArgs("Path"));
                     }
-
-                    strPath = newVal;
                 }
             }
         }
@@ -89,12 +89,12 @@ namespace DorreVia
             {
                 if (value != dtStarts)
                 {
+                    dtStarts = value;
+
                     if (PropertyChanged != null)
                     {
                         PropertyChanged(this, new PropertyChangedEventArgs("Starts"));
                     }
-
-                    dtStarts = value;
                 }
             }
         }
@@ -171,7 +171,10 @@ namespace DorreVia
             MemoryStream mem = new MemoryStream(imgData);
             try
             {
-                bmpIcon = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(mem);
+                // GDI+ reads an image from its stream for as long as it lives, so the icon is a copy
+                // that outlives the stream closed below.
+                using (System.Drawing.Image img = System.Drawing.Image.FromStream(mem))
+                    bmpIcon = new System.Drawing.Bitmap(img);
             }
             catch
             {
@@ -269,7 +272,10 @@ namespace DorreVia
             MemoryStream mem = new MemoryStream(imgData);
             try
             {
-                bmpIcon = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(mem);
+                // GDI+ reads an image from its stream for as long as it lives, so the icon is a copy
+                // that outlives the stream closed below.
+                using (System.Drawing.Image img = System.Drawing.Image.FromStream(mem))
+                    bmpIcon = new System.Drawing.Bitmap(img);
             }
             catch
             {

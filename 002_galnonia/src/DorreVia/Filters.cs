@@ -223,6 +223,9 @@ namespace DorreVia
             }
             base.Add(bf);
             dctByName.Add(bf.Name.ToLower(), bf);
+            // When the filter replaced was the default and the new one is not, a default is picked
+            // as Remove picks one.
+            SetDefaultFilter();
 
             return bf;
         }

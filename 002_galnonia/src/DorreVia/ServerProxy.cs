@@ -60,10 +60,11 @@ namespace DorreVia
             get
             {
                 // A faulted or closed channel cannot be reused in WCF, so any state other than
-                // Opened replaces the client; the old instance is not closed or aborted. Callers
+                // Opened replaces the client, and the old one is aborted to release it. Callers
                 // hold objConnectionLock, which keeps two threads from replacing it at once.
                 if (clnt == null || clnt.State != CommunicationState.Opened)
                 {
+                    if (clnt != null) clnt.Abort();
                     clnt = new DorreVia.MBWCF.MBWCFClient();
                     clnt.Open();
                 }

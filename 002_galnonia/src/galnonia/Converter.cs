@@ -425,8 +425,8 @@ namespace galnonia
               break;
             case "h":
               intHour = Convert.ToInt32(strInptValue);
-              // A PM marker adds 12 to hours up to 12, so 12 PM turns into 0; AM turns 12 into 0.
-              if (intHour < 13)
+              // A PM marker adds 12 to hours below 12, so 12 PM stays noon; AM turns 12 into 0.
+              if (intHour < 12)
               {
                 if (isPMInput || isPM)
                 {

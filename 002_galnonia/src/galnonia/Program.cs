@@ -131,25 +131,29 @@ namespace galnonia
 
         private static void RestartApplication()
         {
-            // Exit only posts close requests; the short sleep gives forms time to close before a
-            // new copy starts. The new copy will find the mutex still held if this process has not
-            // yet left Main, and then only brings this one to the front.
+            // Exit only posts close requests; the short sleep gives forms time to close and Main
+            // time to release the mutex before a new copy starts, which would otherwise only bring
+            // this one to the front. It runs on a thread of its own, as sleeping on the UI thread
+            // would hold the forms and the mutex, and that thread keeps the process until it is done.
             Application.Exit();
 
-            Thread.Sleep(300);
-
-            try
+            new Thread(delegate()
             {
-                System.Diagnostics.Process prc = new System.Diagnostics.Process();
-                // The restart path is fixed to this file name in the startup folder, and no
-                // arguments are passed, so a restarted copy never takes the system start branch.
-                // Any failure to start is swallowed.
-                // Combined, not joined with a backslash: under Mono the new copy would look for its
-                // assemblies in the wrong folder.
-                prc.StartInfo.FileName = System.IO.Path.Combine(Application.StartupPath, "galnonia.exe");
-                prc.Start();
-            }
-            catch {}
+                Thread.Sleep(300);
+
+                try
+                {
+                    System.Diagnostics.Process prc = new System.Diagnostics.Process();
+                    // The restart path is fixed to this file name in the startup folder, and no
+                    // arguments are passed, so a restarted copy never takes the system start branch.
+                    // Any failure to start is swallowed.
+                    // Combined, not joined with a backslash: under Mono the new copy would look for its
+                    // assemblies in the wrong folder.
+                    prc.StartInfo.FileName = System.IO.Path.Combine(Application.StartupPath, "galnonia.exe");
+                    prc.Start();
+                }
+                catch {}
+            }).Start();
         }
 
         public static void ShowMessage()

@@ -218,7 +218,7 @@ namespace galnonia
                 string strBinFie = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/RalvaRen/user.bin";
                 upass = Encrypt(upass);
                 byte[] b = Class.SerializeHelp.BinarySerialize(upass, false);
-                System.IO.FileStream fs = new System.IO.FileStream(strBinFie, System.IO.FileMode.OpenOrCreate);
+                System.IO.FileStream fs = new System.IO.FileStream(strBinFie, System.IO.FileMode.Create);
                 System.IO.BinaryWriter br = new System.IO.BinaryWriter(fs);
                 br.Write(b);
                 br.Close();
@@ -450,8 +450,8 @@ namespace galnonia
                     BinaryReader r = new BinaryReader(fs);
                     if (fs.Length > 0)
                     {
-                        byte[] b = new byte[50];
-                        r.Read(b, 0, 50);
+                        byte[] b = new byte[fs.Length];
+                        r.Read(b, 0, b.Length);
                         strUserPassword = (string)Class.SerializeHelp.BinaryDeserialize(b, false);
                         strUserPassword = Decrypt(strUserPassword);
                     }

@@ -160,11 +160,12 @@ namespace galnonia
 					TabPageEx tp = (TabPageEx)TabPages[i];
 					{  
 						string title = tp.Text; 
+						using (StringFormat drawFormat = new StringFormat())
+						using (SolidBrush titleBrush = new SolidBrush(tp.ForeColor))
 						{
-							StringFormat drawFormat = new StringFormat();
 							drawFormat.Alignment = StringAlignment.Center;
 							// Title is centred horizontally within the tab rectangle.
-							e.Graphics.DrawString(title, this.Font,new SolidBrush(tp.ForeColor), tabRect, drawFormat);
+							e.Graphics.DrawString(title, this.Font, titleBrush, tabRect, drawFormat);
 					
 							// The page image is drawn 5 px in from the tab's left edge at y 3.
 							if (tp.Image != null) 
@@ -181,13 +182,14 @@ namespace galnonia
 		/// <param name="e">see MSDN</param>
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
+			base.OnMouseDown(e);
 			// Only the selected tab's close box responds, and never in the designer.
 			if (!DesignMode && SelectedIndex >= 0)
 			{  
 				RectangleF rc = GetTabRect(SelectedIndex);
-				// Hit area starts 22 px left of the tab's right edge at y 4; a 20 px tab gives a
-				// 17 by 15 area.
-				rc = new RectangleF (rc.X+rc.Width-22,4,rc.Height-3,rc.Height-5);
+				// Hit area is the drawn close box, 18 px left of the tab's right edge at y 4; a 20 px
+				// tab gives a 17 by 15 area.
+				rc = new RectangleF (rc.X+rc.Width-18,4,rc.Height-3,rc.Height-5);
 				Point p = new Point(e.X,e.Y);
 				if (rc.Contains(p))
 					if (OnClose!=null)

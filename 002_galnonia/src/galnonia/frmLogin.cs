@@ -94,6 +94,7 @@ namespace galnonia.UI
                     System.Net.WebClient client = new System.Net.WebClient();
                     Stream streamFromLink = this.GetStreamFromLink("http://www.ralvaren.example/galnonia/update/UpdateList.xml");
                     set.ReadXml(streamFromLink);
+                    streamFromLink.Close();
                     bool flag = false;
                     bool flag2 = false;
                     foreach (DataRow row in set.Tables[0].Rows)
@@ -164,8 +165,9 @@ namespace galnonia.UI
                                         process.Start();
                                         process.WaitForExit();
                                     }
-                                    catch
+                                    catch (Exception ex)
                                     {
+                                        DorreVia.Log.LogError("Update", ex);
                                         base.Close();
                                     }
                                 }
@@ -180,8 +182,9 @@ namespace galnonia.UI
                                         process2.Start();
                                         process2.WaitForExit();
                                     }
-                                    catch
+                                    catch (Exception ex)
                                     {
+                                        DorreVia.Log.LogError("Update", ex);
                                         base.Close();
                                     }
                                 }

@@ -149,6 +149,9 @@ namespace galnonia
 
         private void ConnectionToServer()
         {
+            // Each call makes a new light, so the one it replaces is let go.
+            if (pbStatus.Image != null)
+                pbStatus.Image.Dispose();
             if (DorreVia.ServerProxy.IsConnected)
             {
                 pbStatus.Image = new Bitmap(galnonia.Properties.Resources.traffic_light_green);
@@ -357,6 +360,7 @@ namespace galnonia
                     DorreVia.ArbSync.RefreshPeriodSec = period / 1000;
                 }
             }
+            frmOptions.Dispose();
         }
 
         private void SelectFilter()
@@ -473,6 +477,10 @@ namespace galnonia
                     MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
+
+            // A double click on a header or an empty grid comes here with no row selected.
+            if (this.arbsGridViewVithFilter1.SelectedRows.Count == 0)
+                return;
 
             object o =
                     this.arbsGridViewVithFilter1.SelectedRows[0].Cells["IsAvailable"].Value;
@@ -805,6 +813,7 @@ namespace galnonia
                     galnonia.Class.ComboItem.SelectItem(cbFilters, strLastSelectedFilter);
                 }
             }
+            frmS.Dispose();
         }
 
         private void checkBox1_Click(object sender, EventArgs e)
@@ -891,7 +900,7 @@ namespace galnonia
             }
             else
             {
-                ASCIIEncoding enc = new ASCIIEncoding();
+                Encoding enc = Encoding.UTF8;
                 byte[] encodedBytesUsername = enc.GetBytes(DorreVia.User.Username);
                 byte[] encodedBytesEmail = enc.GetBytes(DorreVia.User.EMail);
                 string encodeUserName = HttpUtility.UrlEncode(Convert.ToBase64String(encodedBytesUsername).Replace("=", "_").Replace("+", "-").Replace("/", ","));
@@ -996,7 +1005,11 @@ namespace galnonia
         private void tmrClock_Tick(object sender, EventArgs e)
         {
             if (DorreVia.ArbSync.LastRefresh.AddMonths(5) > DateTime.Now)
-                lblLastUpdate.Text = "Last refresh " + (DateTime.Now - DorreVia.ArbSync.LastRefresh).ToString("mm\\:ss") + " ago";
+            {
+                // Minutes and seconds, with the hours in front once there are any.
+                TimeSpan tsAgo = DateTime.Now - DorreVia.ArbSync.LastRefresh;
+                lblLastUpdate.Text = "Last refresh " + (tsAgo.TotalHours >= 1 ? (int)tsAgo.TotalHours + ":" : "") + tsAgo.ToString("mm\\:ss") + " ago";
+            }
 
         }
 

@@ -359,7 +359,9 @@ namespace galnonia
 			string strOdds = dblOdds.ToString();
 
 			Label lbl = new Label();
-			SizeF strSize = lbl.CreateGraphics().MeasureString( abs.Owner.Odds.ToString(), e.Font );
+			Graphics g = lbl.CreateGraphics();
+			SizeF strSize = g.MeasureString( abs.Owner.Odds.ToString(), e.Font );
+			g.Dispose();
 			lbl.Dispose();
 
 			e.Graphics.DrawImage( abs.BookieSite.Icon, new Point( e.Bounds.Left + 2, e.Bounds.Top + 2 ) );
@@ -368,7 +370,9 @@ namespace galnonia
 			float intLeftPos = abs.BookieSite.Icon.Width + 4;
 			float intTopPos = ( e.Bounds.Height - strSize.Height ) / 2 + e.Bounds.Y;
 
-			e.Graphics.DrawString( strOdds, e.Font, new SolidBrush( e.ForeColor ), intLeftPos, intTopPos );
+			using ( SolidBrush brush = new SolidBrush( e.ForeColor ) ) {
+				e.Graphics.DrawString( strOdds, e.Font, brush, intLeftPos, intTopPos );
+			}
 		}
 
 		/// <summary>
@@ -707,7 +711,7 @@ namespace galnonia
 				lblA.BackColor = Color.FromArgb( 199, 24, 39 );
 				lblA.ForeColor = Color.White;
 
-				this.tlpArb.Controls.Add( lblA, tlpArb.ColumnCount, 6 );
+				this.tlpArb.Controls.Add( lblA, tlpArb.ColumnCount - 1, 6 );
 				lblA.Dock = DockStyle.Fill;
 
 				this.FillOutgos( 1 );
@@ -770,9 +774,11 @@ namespace galnonia
 
 			NumericUpDown nudSBet = (NumericUpDown)sender;
 
-			// An empty field leaves the stakes untouched; the user is still typing.
-			if ( nudSBet.Text.Trim().Length > 0 ) {
-				this.dblStake = Convert.ToDouble( nudSBet.Text );
+			// An empty field, or one with only a sign or separator so far, leaves the stakes
+			// untouched; the user is still typing.
+			double dblTyped;
+			if ( nudSBet.Text.Trim().Length > 0 && double.TryParse( nudSBet.Text, out dblTyped ) ) {
+				this.dblStake = dblTyped;
 
 				ClearCheckedRB();
 

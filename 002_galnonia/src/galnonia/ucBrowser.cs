@@ -100,7 +100,7 @@ namespace galnonia
             if (!page.Equals("") && !page.Equals("about:blank"))
             {
                 // Pages are opened with a fixed referrer header string.
-                browser.Navigate(page, null, null, "http://www.google.com");
+                browser.Navigate(page, null, null, "Referer: http://www.google.com\r\n");
             }
         }
         public void AddDescription(string page)
@@ -108,7 +108,7 @@ namespace galnonia
             pnlDescription.Visible = false;
             if (!page.Equals("") && !page.Equals("about:blank"))
             {
-                browser.Navigate(page, null, null, "http://www.google.com");
+                browser.Navigate(page, null, null, "Referer: http://www.google.com\r\n");
             }
         }
         /// <summary>
@@ -357,11 +357,11 @@ namespace galnonia
                         break;
                     case "FIND_ODDS_CONTROL_BF":
                         pnlWorking.Visible = true;
+                        IsGoToNext = false;
                         foreach (BetSiteData item in liBetData)
                         {
                             strName1 = GetName((String)drSub["Name"], item);
                             strName2 = GetName(drSub["Other"].ToString(), item);
-                            IsGoToNext = false;
                             // Result codes from the finder: -9999 means the odds control was not
                             // found, -1 means the odds are unchanged, any other value is the new
                             // odds sent to the server.
@@ -573,8 +573,8 @@ namespace galnonia
             {
                 // Searches named frames two levels deep, matching by frame name or a URL
                 // substring. Frames from another domain throw on access and are skipped by the
-                // empty catch. The inner loop runs only when a frame has more than one child, and
-                // its break leaves only the inner loop.
+                // empty catch. The inner loop runs when a frame has children, and its break leaves
+                // only the inner loop.
                 foreach (HtmlWindow frame in browser.Document.Window.Frames)
                 {
                     try
@@ -586,7 +586,7 @@ namespace galnonia
                         }
                         else
                         {
-                            if (frame.Document.Window.Frames.Count > 1)
+                            if (frame.Document.Window.Frames.Count > 0)
                             {
                                 foreach (HtmlWindow frame1 in frame.Document.Window.Frames)
                                 {

@@ -1,4 +1,6 @@
 using System;
+using System.Security.Cryptography;
+using System.Text;
 using Microsoft.Win32;
 
 namespace galnonia.Class
@@ -38,20 +40,25 @@ namespace galnonia.Class
                 RegistryKey regkey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\RalvaRen", true);
 
                 if (regkey == null) return readstatus;
+                regkey.Close();
 
                 regkey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\RalvaRen\Profiles", true);
 
                 if (regkey == null) return readstatus;
+                regkey.Close();
 
                 regkey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\RalvaRen\Profiles\" + _Profile, true);
 
                 if (regkey == null) return readstatus;
 
                 if (regkey.GetValue("mbpu") != null) _mbpUser = (string)regkey.GetValue("mbpu");
-                if (regkey.GetValue("mbpw") != null) _mbpPwd  = (string)regkey.GetValue("mbpw");
+                // Save stores the password protected for this user; a plain one saved before is read as it is.
+                if (regkey.GetValue("mbpw") is byte[]) _mbpPwd = Encoding.UTF8.GetString(ProtectedData.Unprotect((byte[])regkey.GetValue("mbpw"), null, DataProtectionScope.CurrentUser));
+                else if (regkey.GetValue("mbpw") != null) _mbpPwd  = (string)regkey.GetValue("mbpw");
 
                 if (regkey.GetValue("mbal") != null)
                     _mbpAutoLogin = Convert.ToBoolean(regkey.GetValue("mbal"));
+                regkey.Close();
 
                 readstatus = true;
             }
@@ -70,6 +77,7 @@ namespace galnonia.Class
             {
                 regkey = Registry.CurrentUser.CreateSubKey(@"Software\RalvaRen");
             }
+            regkey.Close();
 
             regkey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\RalvaRen\Profiles", true);
 
@@ -77,6 +85,7 @@ namespace galnonia.Class
             {
                 regkey = Registry.CurrentUser.CreateSubKey(@"Software\RalvaRen\Profiles");
             }
+            regkey.Close();
 
             regkey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\RalvaRen\Profiles\" + _Profile, true);
 
@@ -87,7 +96,8 @@ namespace galnonia.Class
 
             regkey.SetValue("mbal", Convert.ToString(alogin));
             regkey.SetValue("mbpu", uname);
-            regkey.SetValue("mbpw", upass);
+            regkey.SetValue("mbpw", ProtectedData.Protect(Encoding.UTF8.GetBytes(upass), null, DataProtectionScope.CurrentUser));
+            regkey.Close();
         }
     }
 }

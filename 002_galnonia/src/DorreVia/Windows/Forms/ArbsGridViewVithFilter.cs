@@ -185,11 +185,11 @@ namespace DorreVia.Windows.Forms
         protected override void OnSortCompare(DataGridViewSortCompareEventArgs e)
         {
             #region Method Code
-            // Only checks the first row of each comparison. Row 0 compares equal to anything here,
-            // and base sorting handles every other pair.
-            if (e.RowIndex1 == 0)
+            // Row 0 sorts before every other row in either direction (the grid turns the result
+            // round for a descending sort), and base sorting handles every other pair.
+            if (e.RowIndex1 == 0 || e.RowIndex2 == 0)
             {
-                e.SortResult = 0;
+                e.SortResult = (e.RowIndex1 == 0 ? -1 : 1) * (SortOrder == SortOrder.Descending ? -1 : 1);
                 e.Handled = true;
                 return;
             }
@@ -542,6 +542,7 @@ namespace DorreVia.Windows.Forms
                             }
                             dctArbRows.Remove(tmpFoundArb);
                             dctRowArbs.Remove(tmpRow);
+                            tmpFoundArb.PropertyChanged -= new PropertyChangedEventHandler(Arb_PropertyChanged);
                         }
                         #endregion
                     }
@@ -986,9 +987,15 @@ namespace DorreVia.Windows.Forms
                 // Any other value, including null, throws.
                 if (value is ArbDictionary)
                 {
-                    // Row 0 must be re-added after clearing, before any data row.
+                    // A source set before, and its arbs, are let go. Row 0 must be re-added after
+                    // clearing, before any data row.
+                    if (adSource != null)
+                        adSource.BasicArbsChanged -= new ArbDictionary.BasicArbsChangedDelegate(adSource_BasicArbsChanged);
+                    foreach (Arb tmpArb in dctArbRows.Keys)
+                        tmpArb.PropertyChanged -= new PropertyChangedEventHandler(Arb_PropertyChanged);
                     Rows.Clear();
                     dctArbRows.Clear();
+                    dctRowArbs.Clear();
                     AddDummyRow();
                     adSource = ((ArbDictionary)(value));
                     AddFilterControls();

@@ -115,7 +115,10 @@ namespace DorreVia.Windows.Forms
             }
             else
             {
-                e.Graphics.DrawString(o.ToString(), e.Font, new SolidBrush(this.cbDDLFilter.ForeColor), e.Bounds, StringFormat.GenericDefault);
+                using (SolidBrush brush = new SolidBrush(this.cbDDLFilter.ForeColor))
+                {
+                    e.Graphics.DrawString(o.ToString(), e.Font, brush, e.Bounds, StringFormat.GenericDefault);
+                }
             }
         }
 

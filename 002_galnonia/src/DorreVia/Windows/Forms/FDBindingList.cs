@@ -155,6 +155,9 @@ namespace DorreVia.Windows.Forms
       lstOriginalList.Remove(item);
       // Removes from the visible list too; harmless when the filter had already hidden the item.
       base.Remove(item);
+
+      if (item is INotifyPropertyChanged)
+        ((INotifyPropertyChanged)item).PropertyChanged -= new PropertyChangedEventHandler(FDBindingList_PropertyChanged);
     }
 
     internal void AddNew()
@@ -174,6 +177,9 @@ namespace DorreVia.Windows.Forms
         if (dctPrimaryKey != null)
           dctPrimaryKey.Clear();
 
+        foreach (T item in lstOriginalList)
+          if (item is INotifyPropertyChanged)
+            ((INotifyPropertyChanged)item).PropertyChanged -= new PropertyChangedEventHandler(FDBindingList_PropertyChanged);
         lstOriginalList.Clear();
         base.Clear();
       }
@@ -356,13 +362,16 @@ namespace DorreVia.Windows.Forms
       lock (objLock)
       {
         FilterFunction = null;
-        // Rebuilds from lstOriginalList in insertion order, then re-sorts, which does nothing if
-        // no sort property is set.
+        // Rebuilds from lstOriginalList in insertion order, then re-sorts; with no sort property
+        // set, bound controls are told of the rebuilt list instead.
         Items.Clear();
         lstOriginalList.ForEach(a => Items.Add(a));
       }
 
-      ApplySortCore(sortProperty, sortDirection);
+      if (sortProperty == null)
+        ResetBindings();
+      else
+        ApplySortCore(sortProperty, sortDirection);
     }
 
     #endregion
@@ -402,7 +411,14 @@ namespace DorreVia.Windows.Forms
       if (FilterFunction(item))
       {
         if (!base.Contains(item))
-          base.Add(item);
+        {
+          // Comes back at its sorted position, as in SetFilter.
+          int Index = IndexOfNewItem(item);
+          if (Index < 0)
+            base.Add(item);
+          else
+            base.Insert(Index, item);
+        }
       }
       else
       {

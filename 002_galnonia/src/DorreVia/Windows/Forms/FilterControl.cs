@@ -146,7 +146,7 @@ namespace DorreVia.Windows.Forms
                     {
                         for (int i = 0; i < ParamList1.Length; i++)
                         {
-                            if (!ParamList1[i].Equals(ParamList2[i]))
+                            if (!object.Equals(ParamList1[i], ParamList2[i]))
                             {
                                 return false;
                             }

@@ -129,6 +129,11 @@ namespace DorreVia.Windows.Forms
                 }
                 catch
                 {
+                    // A lone minus sign starts a negative number: it stays, and the value with it.
+                    if (txtFrom.Text.Trim() == System.Globalization.NumberFormatInfo.CurrentInfo.NegativeSign)
+                    {
+                        return;
+                    }
                     //If Invalid input revert back the input to currentvalue
                     if (((object[])objCurrentValue)[0].Equals(((object[])objDefaultValue)[0]))
                     {
@@ -177,6 +182,11 @@ namespace DorreVia.Windows.Forms
                 }
                 catch
                 {
+                    // A lone minus sign starts a negative number: it stays, and the value with it.
+                    if (txtTo.Text.Trim() == System.Globalization.NumberFormatInfo.CurrentInfo.NegativeSign)
+                    {
+                        return;
+                    }
                     //If Invalid input revert back the input to currentvalue
                     if (((object[])objCurrentValue)[1].Equals(((object[])objDefaultValue)[1]))
                     {
