@@ -144,6 +144,13 @@ namespace Galnonia.Tests
             Assert.Equal(1, Tabs.TabCount);
             Call(frm, "tabControl1_OnClose", Tabs, new CloseEventArgs(0));
             Assert.True(frm.IsDisposed || !frm.Visible);
+
+            // A double click on a header, with no row selected, opens nothing.
+            using (DorreVia.Windows.Forms.ArbsGridViewVithFilter grid = new DorreVia.Windows.Forms.ArbsGridViewVithFilter())
+            {
+                typeof(frmMain).GetField("arbsGridViewVithFilter1", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, grid);
+                Call(main, "OpenDetails");
+            }
         }
 
         [Fact]
