@@ -2,6 +2,7 @@
 // and serves the icon files (PNGs drawn from the data file's colours and site names) over HTTP.
 // Usage: Server.exe [data.xml] [wcfPort (8733)] [httpPort (8734)]; tests: StandInServer.Start(...) / Stop().
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -41,6 +42,10 @@ namespace Stubs.Server
             s.WcfAddress = "http://127.0.0.1:" + WcfPort + "/MBWCF";
             s.IconsLink = "http://127.0.0.1:" + HttpPort + "/icons/";
             s.Service = new MBWCFService(DataFile, s.IconsLink);
+            // Drawn here, on the starting thread, so the requests, which come in together while the
+            // program draws its windows, find them ready (see Icon).
+            foreach (string name in s.Service.Data.Sites.Select(x => x.Icon).Concat(s.Service.Data.EventTypes.Select(x => x.Icon)))
+                s.Icon(name);
 
             s.listener = new HttpListener();
             s.listener.Prefixes.Add(s.IconsLink);
@@ -111,6 +116,8 @@ namespace Stubs.Server
             }
         }
 
+        private static readonly Dictionary<string, byte[]> drawn = new Dictionary<string, byte[]>();
+
         /// <summary>
         /// A PNG for this icon name in the colour the data file gives it: a sport's is a 16x16 square;
         /// a bookmaker's is an 86x17 logo with the site's name, which fits the bookie filter's
@@ -123,28 +130,39 @@ namespace Stubs.Server
             string color = site != null ? site.Color : d.EventTypes.Where(x => x.Icon == Name).Select(x => x.Color).FirstOrDefault();
             if (color == null)
                 return null;
-            using (Bitmap bmp = site != null ? new Bitmap(86, 17) : new Bitmap(16, 16))
-            using (Graphics g = Graphics.FromImage(bmp))
-            using (MemoryStream ms = new MemoryStream())
+            // Each is drawn once, under a lock: libgdiplus draws text with pango, which crashes when
+            // several threads draw at once.
+            string key = Name + "|" + color + "|" + (site != null ? site.Name : "");
+            lock (drawn)
             {
-                Color c = ColorTranslator.FromHtml(color);
-                if (site != null)
+                byte[] png;
+                if (drawn.TryGetValue(key, out png))
+                    return png;
+                using (Bitmap bmp = site != null ? new Bitmap(86, 17) : new Bitmap(16, 16))
+                using (Graphics g = Graphics.FromImage(bmp))
+                using (MemoryStream ms = new MemoryStream())
                 {
-                    g.Clear(c);
-                    g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
-                    using (Font f = new Font(FontFamily.GenericSansSerif, 7.5f, FontStyle.Bold))
-                    using (StringFormat sf = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter, FormatFlags = StringFormatFlags.NoWrap })
-                        g.DrawString(site.Name, f, c.GetBrightness() > 0.6f ? Brushes.Black : Brushes.White, new RectangleF(0, 0, bmp.Width, bmp.Height), sf);
+                    Color c = ColorTranslator.FromHtml(color);
+                    if (site != null)
+                    {
+                        g.Clear(c);
+                        g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
+                        using (Font f = new Font(FontFamily.GenericSansSerif, 7.5f, FontStyle.Bold))
+                        using (StringFormat sf = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter, FormatFlags = StringFormatFlags.NoWrap })
+                            g.DrawString(site.Name, f, c.GetBrightness() > 0.6f ? Brushes.Black : Brushes.White, new RectangleF(0, 0, bmp.Width, bmp.Height), sf);
+                    }
+                    else
+                    {
+                        using (SolidBrush b = new SolidBrush(c))
+                            g.FillRectangle(b, 1, 1, 14, 14);
+                        using (Pen p = new Pen(Color.FromArgb(c.R / 2, c.G / 2, c.B / 2)))
+                            g.DrawRectangle(p, 1, 1, 13, 13);
+                    }
+                    bmp.Save(ms, ImageFormat.Png);
+                    png = ms.ToArray();
                 }
-                else
-                {
-                    using (SolidBrush b = new SolidBrush(c))
-                        g.FillRectangle(b, 1, 1, 14, 14);
-                    using (Pen p = new Pen(Color.FromArgb(c.R / 2, c.G / 2, c.B / 2)))
-                        g.DrawRectangle(p, 1, 1, 13, 13);
-                }
-                bmp.Save(ms, ImageFormat.Png);
-                return ms.ToArray();
+                drawn[key] = png;
+                return png;
             }
         }
     }
