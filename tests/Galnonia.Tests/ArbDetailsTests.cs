@@ -42,7 +42,8 @@ namespace Galnonia.Tests
         {
             new ArbSync(new System.ComponentModel.Container()).Initialize(60, 60, 500, AppType.NewGrid);
             ArbSync.Start();
-            Pump(() => ArbSync.AllArbs.ContainsKey(11));
+            // Asked under the dictionary's lock, as the sync thread fills it meanwhile; one refresh adds all.
+            Pump(() => ArbSync.AllArbs.GetBasicArbs().Count > 0);
             ArbSync.Stop();
         }
 

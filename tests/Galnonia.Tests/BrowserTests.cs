@@ -154,7 +154,8 @@ namespace Galnonia.Tests
                 Assert.True(ArbSync.Initialize(Path.GetTempPath()));
                 new ArbSync(new System.ComponentModel.Container()).Initialize(60, 60, 500, AppType.NewGrid);
                 ArbSync.Start();
-                for (int i = 0; i < 200 && !ArbSync.AllArbs.ContainsKey(13); i++) System.Threading.Thread.Sleep(50);
+                // Asked under the dictionary's lock, as the sync thread fills it meanwhile; one refresh adds all.
+                for (int i = 0; i < 200 && ArbSync.AllArbs.GetBasicArbs().Count == 0; i++) System.Threading.Thread.Sleep(50);
                 ArbSync.Stop();
                 // frmMain only for the subscription check after loading (unpaid: nothing to do).
                 frmMain main = (frmMain)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(frmMain));

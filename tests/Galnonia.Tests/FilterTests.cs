@@ -347,6 +347,7 @@ namespace Galnonia.Tests
             {
                 BookieFilter a = bfs.Add("A", null, null, -1, -1, false, -1, -1);
                 Assert.True(a.IsDefault); // the first filter
+                AssertStored("A!True!!!-1!-1!-1!-1"); // stored before its demotion below, which would race with it
                 BookieFilter b = bfs.Add("B", null, null, -1, -1, true, -1, -1);
                 Assert.Same(b, bfs.DefaultFilter);
                 Assert.False(a.IsDefault);
@@ -356,16 +357,20 @@ namespace Galnonia.Tests
                 AssertStored("A!True!!!-1!-1!-1!-1", "B!True!!!-1!-1!-1!-1");
                 bfs = new BookieFilters(); // two defaults stored: the second is demoted
                 Assert.Equal(new[] { true, false }, bfs.Select(f => f.IsDefault));
-                AssertStored("A!True!!!-1!-1!-1!-1", "B!False!!!-1!-1!-1!-1");
+                // Loading saves B back, and its demotion saves it again, each on a thread of its own: the
+                // stored flag is the one that lands last. Both land before the next step.
+                Thread.Sleep(1000);
 
                 bfs.Remove(bfs.DefaultFilter);
                 Assert.Equal("B", bfs.DefaultFilter.Name);
                 AssertStored("B!True!!!-1!-1!-1!-1");
 
-                BookieFilter again = bfs.Add("b", null, null, -1, -1, false, -1, -1); // the default saved again, not as default
-                Assert.Same(again, bfs.DefaultFilter);
-                Assert.True(again.IsDefault);
-                AssertStored("b!True!!!-1!-1!-1!-1");
+                BookieFilter c = bfs.Add("C", null, null, -1, -1, false, -1, -1);
+                AssertStored("B!True!!!-1!-1!-1!-1", "C!False!!!-1!-1!-1!-1");
+                bfs.Add("b", null, null, -1, -1, false, -1, -1); // the default saved again, not as default
+                Assert.Same(c, bfs.DefaultFilter);
+                Assert.True(c.IsDefault);
+                AssertStored("b!False!!!-1!-1!-1!-1", "C!True!!!-1!-1!-1!-1");
             }
             finally
             {
