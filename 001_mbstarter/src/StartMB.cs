@@ -8,10 +8,6 @@ namespace mb_starter
 { 
     internal class StartMB
     {
-        public StartMB()
-        {
-        }
-
         public void Start()
         {
             try
@@ -35,35 +31,35 @@ namespace mb_starter
 
         public static bool GetAutoRun()
         {
-            string str = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + @"\RalvaRen\settings.xml";
+            string settingsPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\RalvaRen\settings.xml";
 
             // A missing settings file counts as autostart enabled, so a first run still launches
             // the app.
-            if (!File.Exists(@str))
+            if (!File.Exists(settingsPath))
             {
                 return true;
             }
 
-            XmlDocument xmlDOC = new XmlDocument();
+            XmlDocument settingsXml = new XmlDocument();
             // No resolver is set, so external DTDs and entities are not fetched while loading.
-            xmlDOC.XmlResolver = null;
-            xmlDOC.Load(@str);
+            settingsXml.XmlResolver = null;
+            settingsXml.Load(settingsPath);
 
             bool autostart = true;
 
             // Only a root element named Settings is matched; any other root, or a missing AutoRun
             // element or IsAutoRun attribute, leaves autostart true.
-            XmlElement tempSetting = (XmlElement)xmlDOC.SelectSingleNode("Settings");
+            XmlElement settingsElement = (XmlElement)settingsXml.SelectSingleNode("Settings");
 
-            if (tempSetting != null)
+            if (settingsElement != null)
             {
-                XmlElement tempElement = (XmlElement)tempSetting.SelectSingleNode("AutoRun");
-                if (tempElement != null && tempElement.Attributes["IsAutoRun"] != null)
+                XmlElement autoRunElement = (XmlElement)settingsElement.SelectSingleNode("AutoRun");
+                if (autoRunElement != null && autoRunElement.Attributes["IsAutoRun"] != null)
                 {
                     // Convert.ToBoolean accepts only "True" or "False" in any case; other text
                     // throws FormatException, which Start's empty catch swallows, so nothing is
                     // launched.
-                    autostart = Convert.ToBoolean(tempElement.Attributes["IsAutoRun"].Value.ToString());
+                    autostart = Convert.ToBoolean(autoRunElement.Attributes["IsAutoRun"].Value);
                 }
             }
 
