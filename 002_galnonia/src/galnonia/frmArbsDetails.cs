@@ -23,13 +23,13 @@ namespace galnonia
         {
             if (arb != null)
             {
-                bool flag = false;
-                foreach (TabPageEx ex in tabControl1.Controls)
+                bool blnFound = false;
+                foreach (TabPageEx tpArb in tabControl1.Controls)
                 {
-                    if (((ucArbDetails)ex.Controls[0]).EventBetSignature == arb.EventBetSignature)
+                    if (((ucArbDetails)tpArb.Controls[0]).EventBetSignature == arb.EventBetSignature)
                     {
-                        flag = true;
-                        tabControl1.SelectTab(ex);
+                        blnFound = true;
+                        tabControl1.SelectTab(tpArb);
                         if (base.WindowState != FormWindowState.Minimized)
                         {
                             break;
@@ -38,7 +38,7 @@ namespace galnonia
                         break;
                     }
                 }
-                if (!flag)
+                if (!blnFound)
                 {
                     TabPageEx page = new TabPageEx {
                         AutoScroll = true,
