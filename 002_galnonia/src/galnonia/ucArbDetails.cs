@@ -197,8 +197,8 @@ namespace galnonia
 					continue;
 				}
 
-				int intIdBet2 = absOld.Owner.IdBet;
-				int intIdSite2 = absOld.IdSite;
+				int intIdBetKept = absOld.Owner.IdBet;
+				int intIdSiteKept = absOld.IdSite;
 
 				// Filled again only if the old site is found among the rebuilt items; the box then
 				// reselects the equivalent item from the new list.
@@ -210,11 +210,11 @@ namespace galnonia
 				Collection<int> colIds = new Collection<int>();
 
 				foreach ( Arb arb in this.colPossibleArbs ) {
-					foreach ( ArbBetSite absFor in arb.ArbBets[intIdBet2].Sites.Values ) {
+					foreach ( ArbBetSite absFor in arb.ArbBets[intIdBetKept].Sites.Values ) {
 						if ( !colIds.Contains( absFor.IdSite ) ) {
 							colIds.Add( absFor.IdSite );
 
-							if ( absFor.IdSite == intIdSite2 ) {
+							if ( absFor.IdSite == intIdSiteKept ) {
 								absOld = absFor;
 							}
 
@@ -239,7 +239,7 @@ namespace galnonia
 				for ( int intArb = 0; intArb < this.colPossibleArbs.Count; intArb++ ) {
 					Arb arb = this.colPossibleArbs[intArb];
 
-					if ( !arb.ArbBets[intIdBet2].Sites.ContainsKey( intIdSite2 ) ) {
+					if ( !arb.ArbBets[intIdBetKept].Sites.ContainsKey( intIdSiteKept ) ) {
 
 						this.colPossibleArbs.Remove( arb );
 						intArb--;
@@ -454,12 +454,12 @@ namespace galnonia
 		private void SelectComboItem( ref ComboBox cb ) {
 			// select first valid combo item
 			int intIdx = 0;
-			bool blnAx = false;
+			bool blnFound = false;
 
 			if ( alForbiddenSites != null ) {
 				foreach ( ArbBetSite abs in cb.Items ) {
 					if ( !alForbiddenSites.Contains( abs.IdSite ) ) {
-						blnAx = true;
+						blnFound = true;
 						break;
 					}
 
@@ -467,7 +467,7 @@ namespace galnonia
 				}
 			}
 
-			if ( blnAx ) {
+			if ( blnFound ) {
 				cb.SelectedIndex = intIdx;
 			}
 			else {
@@ -608,15 +608,15 @@ namespace galnonia
 			this.dblRefStake = dblStake;
 
 			// select initial combo box items
-			ComboBox cbSite2 = (ComboBox)this.tlpArb.GetControlFromPosition( intDet + 1, 1 );
+			ComboBox cbFirstSite = (ComboBox)this.tlpArb.GetControlFromPosition( intDet + 1, 1 );
 			// Cleared first so the selection below always counts as a change, even when it lands
 			// on index 0. That raises cb_SelectedIndexChanged, which fills colPossibleArbs and
 			// sets the stakes; SetArbHeader and the rest of this method read colPossibleArbs[0].
-			cbSite2.SelectedIndex = -1;
+			cbFirstSite.SelectedIndex = -1;
 
 			// set to true after cb has been loaded
 			this.isToFireIndexChanged = true;
-			this.SelectComboItem( ref cbSite2 );
+			this.SelectComboItem( ref cbFirstSite );
 
 			nudSBet = new NumericUpDown();
 			nudSBet.TextAlign = HorizontalAlignment.Center;
@@ -874,9 +874,9 @@ namespace galnonia
 			LinkLabel lbl = (LinkLabel)sender;
 			// Tag holds the table column of this link; the bookmaker box sits in the same column
 			// on row 1.
-			int intcell = Convert.ToInt32( lbl.Tag );
+			int intColumn = Convert.ToInt32( lbl.Tag );
 
-			ComboBox cb = (ComboBox)tlpArb.GetControlFromPosition( intcell, 1 );
+			ComboBox cb = (ComboBox)tlpArb.GetControlFromPosition( intColumn, 1 );
 
 			ArbBetSite abs = (ArbBetSite)cb.SelectedItem;
 
@@ -911,9 +911,9 @@ namespace galnonia
 
 			{
 				for ( int intIdx=0; intIdx<this.nudSBetStakes.Length; intIdx++ ) {
-					ArbBetSite abs2 = this.GetArbBetSite( nudSBetStakes[intIdx] );
-					if ( abs2.IdSite == abs.IdSite ) {
-						colBD.Add( new BetSiteData( abs2, Convert.ToDouble( this.nudSBetStakes[intIdx].Text.ToString() ), abs2.Owner.Odds ) );
+					ArbBetSite absBet = this.GetArbBetSite( nudSBetStakes[intIdx] );
+					if ( absBet.IdSite == abs.IdSite ) {
+						colBD.Add( new BetSiteData( absBet, Convert.ToDouble( this.nudSBetStakes[intIdx].Text.ToString() ), absBet.Owner.Odds ) );
 					}
 				}
 
@@ -1607,9 +1607,9 @@ namespace galnonia
 			Dictionary<int, double[]> colBetWithOutcomes = ArbSync.GetRegularTemplate( d.BetGroup.IdBetGroup, strFilter );
 			this.lblSOutgoMatrix = new Label[1, nudSBetStakes.Length];
 
-			string strX = "";
+			string strValue = "";
 			Label lbl = null;
-			double statRetun = 0.0;
+			double dblIncome = 0.0;
 			int i = 0;
 			if ( colBetWithOutcomes == null && ServerProxy.IsConnected ) {
 				MessageBox.Show( "Invalid entry! The result you have entered is implausible.", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning );
@@ -1637,7 +1637,7 @@ namespace galnonia
 
 					// Income for a bet: (KK * odds + KU) * stake. Example: KK 1, KU 0, odds 2.1,
 					// stake 50 gives 105.
-					statRetun += ( arrVal[0] * arbb.Odds + arrVal[1] ) * dblBetStake;
+					dblIncome += ( arrVal[0] * arbb.Odds + arrVal[1] ) * dblBetStake;
 
 				}
 				else {
@@ -1673,39 +1673,39 @@ namespace galnonia
 				lbl.Dock = DockStyle.Fill;
 			}
 
-			strX = statRetun.ToString( "####0.##" );
+			strValue = dblIncome.ToString( "####0.##" );
 			lbl = (Label)this.tlpArb.GetControlFromPosition( this.tlpArb.ColumnCount - 3, 9 );
 			if ( lbl == null ) {
 				lbl = GetLabel( 9 );
-				lbl.Text = strX;
+				lbl.Text = strValue;
 				this.tlpArb.Controls.Add( lbl, this.tlpArb.ColumnCount - 3, 9 );
 				lbl.Dock = DockStyle.Fill;
 			}
 			else {
-				lbl.Text = strX;
+				lbl.Text = strValue;
 			}
 
 			this.lblSIncomes = new Label[1];
 			this.lblSIncomes[0] = lbl;
 
 			// With no winning bet there is no return, so profit shows "-".
-			if ( statRetun > 0 ) {
-				statRetun = ( statRetun - this.dblStake ) / this.dblStake;
-				strX = statRetun.ToString( "####0.## %" );
+			if ( dblIncome > 0 ) {
+				dblIncome = ( dblIncome - this.dblStake ) / this.dblStake;
+				strValue = dblIncome.ToString( "####0.## %" );
 			}
 			else {
-				strX = "-";
+				strValue = "-";
 			}
 
 			lbl = (Label)this.tlpArb.GetControlFromPosition( this.tlpArb.ColumnCount - 2, 9 );
 			if ( lbl == null ) {
 				lbl = GetLabel( 9 );
-				lbl.Text = strX;
+				lbl.Text = strValue;
 				this.tlpArb.Controls.Add( lbl, this.tlpArb.ColumnCount - 2, 9 );
 				lbl.Dock = DockStyle.Fill;
 			}
 			else {
-				lbl.Text = strX;
+				lbl.Text = strValue;
 			}
 
 			this.lblSProfits = new Label[1];
@@ -1751,22 +1751,22 @@ namespace galnonia
 			Label lbl;
 			for ( int i = 7; i < RowCount; i++ ) {
 				for ( int j = this.DeterminismColumns + this.intOffset; j < ColumnCount; j++ ) {
-					object col = this.tlpArb.GetControlFromPosition( j, i );
-					if ( col == null ) {
+					object objExisting = this.tlpArb.GetControlFromPosition( j, i );
+					if ( objExisting == null ) {
 						lbl = GetLabel( i );
 						lbl.Text = "";
 						this.tlpArb.Controls.Add( lbl, j, i );
 						lbl.Dock = DockStyle.Fill;
 					}
 
-					object lbll = this.tlpArb.GetControlFromPosition( j, i );
-					if ( lbll is Label ) {
+					object objCell = this.tlpArb.GetControlFromPosition( j, i );
+					if ( objCell is Label ) {
 						if ( i != 6 && !( i == 7 && IsRegularTemplate ) ) {
 							if ( i % 2 != 0 ) {
-								( (Label)lbll ).BackColor = Color.WhiteSmoke;
+								( (Label)objCell ).BackColor = Color.WhiteSmoke;
 							}
 							else {
-								( (Label)lbll ).BackColor = Color.White;
+								( (Label)objCell ).BackColor = Color.White;
 							}
 						}
 					}
