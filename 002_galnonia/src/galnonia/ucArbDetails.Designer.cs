@@ -281,7 +281,7 @@ namespace galnonia
 			// bwData
 			// 
 			this.bwData.WorkerReportsProgress = true;
-			this.bwData.DoWork += new System.ComponentModel.DoWorkEventHandler( this.bwGetData_DoWork );
+			this.bwData.DoWork += new System.ComponentModel.DoWorkEventHandler( this.bwData_DoWork );
 			this.bwData.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler( this.bwData_RunWorkerCompleted );
 			// 
 			// toolTip1

@@ -135,10 +135,10 @@ namespace galnonia
 			Label lbl = new Label();
 			SizeF strSize = lbl.CreateGraphics().MeasureString( abs.Owner.Odds.ToString(), ((ComboBox)sender).Font );
 			lbl.Dispose();
-			int intLeftPos = Convert.ToInt32( strSize.Width );
+			int intTextWidth = Convert.ToInt32( strSize.Width );
 
 			e.ItemHeight = abs.BookieSite.Icon.Height + 4;
-			e.ItemWidth = abs.BookieSite.Icon.Width + intLeftPos + 6;
+			e.ItemWidth = abs.BookieSite.Icon.Width + intTextWidth + 6;
 
 			if ( this.intItemHeight < e.ItemHeight ) {
 				this.intItemHeight = e.ItemHeight;
@@ -367,11 +367,11 @@ namespace galnonia
 			e.Graphics.DrawImage( abs.BookieSite.Icon, new Point( e.Bounds.Left + 2, e.Bounds.Top + 2 ) );
 
 			// The text starts just right of the icon and is centred vertically in the item bounds.
-			float intLeftPos = abs.BookieSite.Icon.Width + 4;
-			float intTopPos = ( e.Bounds.Height - strSize.Height ) / 2 + e.Bounds.Y;
+			float fltLeftPos = abs.BookieSite.Icon.Width + 4;
+			float fltTopPos = ( e.Bounds.Height - strSize.Height ) / 2 + e.Bounds.Y;
 
 			using ( SolidBrush brush = new SolidBrush( e.ForeColor ) ) {
-				e.Graphics.DrawString( strOdds, e.Font, brush, intLeftPos, intTopPos );
+				e.Graphics.DrawString( strOdds, e.Font, brush, fltLeftPos, fltTopPos );
 			}
 		}
 
@@ -1136,12 +1136,12 @@ namespace galnonia
 				double[] colIncomes = new double[this.lblSIncomes.Length];
 
 				for ( int intX = 0; intX < this.nudSBetStakes.Length; intX++ ) {
-					double dblStake = (double)this.nudSBetStakes[intX].Tag * this.dblStake;
+					double dblBetStake = (double)this.nudSBetStakes[intX].Tag * this.dblStake;
 
 					// The share can be NaN when dblRefStake is 0, and the stake is then shown as
 					// 0.
-					if ( !double.IsNaN( dblStake ) ) {
-						this.nudSBetStakes[intX].Text = dblStake.ToString( "###,##0.##" );
+					if ( !double.IsNaN( dblBetStake ) ) {
+						this.nudSBetStakes[intX].Text = dblBetStake.ToString( "###,##0.##" );
 					}
 					else {
 						this.nudSBetStakes[intX].Text = "0";
@@ -1152,7 +1152,7 @@ namespace galnonia
 					for ( int intY = 0; intY < this.lblSIncomes.Length; intY++ ) {
 						if ( this.lblSOutgoMatrix[intY, intX] != null ) {
 							( (BetOutgo)this.lblSOutgoMatrix[intY, intX].Tag ).Odds = Convert.ToDouble( lblOdd.Text );
-							( (BetOutgo)this.lblSOutgoMatrix[intY, intX].Tag ).Stake = dblStake;
+							( (BetOutgo)this.lblSOutgoMatrix[intY, intX].Tag ).Stake = dblBetStake;
 							this.lblSOutgoMatrix[intY, intX].Text = ( this.lblSOutgoMatrix[intY, intX].Tag as BetOutgo ).ToString();
 							colIncomes[intY] += ( (BetOutgo)this.lblSOutgoMatrix[intY, intX].Tag ).Income;
 						}
@@ -1226,11 +1226,11 @@ namespace galnonia
 			if ( this.lblSIncomes != null ) {
 				double[] colIncomes = new double[this.lblSIncomes.Length];
 
-				double dblStake = 0;
+				double dblTotalStake = 0;
 
 				for ( int intX = 0; intX < this.nudSBetStakes.Length; intX++ ) {
 					double dblStakeTemp = Convert.ToDouble( this.nudSBetStakes[intX].Text );
-					dblStake += dblStakeTemp;
+					dblTotalStake += dblStakeTemp;
 
 					if ( double.IsNaN( dblStakeTemp ) ) {
 						this.nudSBetStakes[intX].Text = "0";
@@ -1250,8 +1250,8 @@ namespace galnonia
 				}
 
 				NumericUpDown nudStake = (NumericUpDown)tlpArb.GetControlFromPosition( this.tlpArb.ColumnCount - 3, 5 );
-				nudStake.Text = dblStake.ToString();
-				this.dblStake = dblStake;
+				nudStake.Text = dblTotalStake.ToString();
+				this.dblStake = dblTotalStake;
 
 				//Calculate Income and profits
 				for ( int intY = 0; intY < this.lblSIncomes.Length; intY++ ) {
@@ -1429,7 +1429,7 @@ namespace galnonia
 				btnExplain.Text = "Explain";
 				btnExplain.Width = 60;
 				btnExplain.Location = new Point( intLeftPos + 180, 55 ); // btn eq textbox
-				btnExplain.Click += btn_Click;
+				btnExplain.Click += btnExplain_Click;
 				ucC.Controls.Add( btnExplain );
 
 				lblFT = new Label();
@@ -1472,7 +1472,7 @@ namespace galnonia
 				btnExplain.Text = "Explain";
 				btnExplain.Width = 60;
 				btnExplain.Location = new Point( intLeftPos + 95, 55 ); // btn eq textbox
-				btnExplain.Click += btn_Click;
+				btnExplain.Click += btnExplain_Click;
 				ucC.Controls.Add( btnExplain );
 
 				lblFT = new Label();
@@ -1495,7 +1495,7 @@ namespace galnonia
 		/// Checks the entered result, asks the server which bets win with it, and fills row 9 with
 		/// per-bet income, total income and profit.
 		/// </summary>
-		private void btn_Click(object sender, EventArgs e) {
+		private void btnExplain_Click(object sender, EventArgs e) {
 			if ( !ServerProxy.IsConnected ) {
 				MessageBox.Show( this, "Connection to server lost. Please check your Internet connection.", "Connection Lost", MessageBoxButtons.OK, MessageBoxIcon.Exclamation );
 				return;
@@ -1778,7 +1778,7 @@ namespace galnonia
 		/// Runs on the worker thread and only loads data. All control changes wait for
 		/// RunWorkerCompleted, which runs on the UI thread.
 		/// </summary>
-		private void bwGetData_DoWork( object sender, DoWorkEventArgs e ) {
+		private void bwData_DoWork( object sender, DoWorkEventArgs e ) {
 			AllArbs = ArbSync.AllArbs.GetArbDetails( this.BasicArb, out arbExplain );
 		}
 
@@ -1832,14 +1832,14 @@ namespace galnonia
 
 				if ( dblStake != 0 ) {
 					for ( int i = 0; i < this.lblSIncomes.Length; i++ ) {
-						double MinProfit = Math.Round( ( Convert.ToDouble( this.lblSIncomes[i].Text ) / this.dblStake - 1 ) * 100, 4 );
+						double dblProfit = Math.Round( ( Convert.ToDouble( this.lblSIncomes[i].Text ) / this.dblStake - 1 ) * 100, 4 );
 
-						if ( MinProfit < allMinProfit ) {
-							allMinProfit = MinProfit;
+						if ( dblProfit < allMinProfit ) {
+							allMinProfit = dblProfit;
 						}
 
-						if ( MinProfit > allMaxProfit ) {
-							allMaxProfit = MinProfit;
+						if ( dblProfit > allMaxProfit ) {
+							allMaxProfit = dblProfit;
 						}
 					}
 
@@ -1991,12 +1991,12 @@ namespace galnonia
 					BetOdds[i] = abs.Owner.Odds;
 				}
 
-				double[] opt = ArbSync.GetStakes( BetIDs, BetOdds, this.dblStake, 1, Convert.ToInt32( rb.Tag ) );
+				double[] arrStakes = ArbSync.GetStakes( BetIDs, BetOdds, this.dblStake, 1, Convert.ToInt32( rb.Tag ) );
 
-				if ( opt != null ) {
-					for ( int intRb = 0; intRb < BetCntCol; intRb++ ) {
-						NumericUpDown nUD = (NumericUpDown)( tlpArb.GetControlFromPosition( intRb + DeterminismColumns + intOffset, 5 ) );
-						double stake = opt[intRb];
+				if ( arrStakes != null ) {
+					for ( int intBet = 0; intBet < BetCntCol; intBet++ ) {
+						NumericUpDown nUD = (NumericUpDown)( tlpArb.GetControlFromPosition( intBet + DeterminismColumns + intOffset, 5 ) );
+						double stake = arrStakes[intBet];
 						nUD.Text = (stake * dblStake).ToString();
 						// Tag keeps the share of the total, so later total edits preserve the
 						// forced split.
