@@ -354,9 +354,7 @@ namespace galnonia
 			e.DrawBackground();
 			e.DrawFocusRectangle();
 
-			double dblOdds = abs.Owner.Odds;
-
-			string strOdds = dblOdds.ToString();
+			string strOdds = abs.Owner.Odds.ToString();
 
 			Label lbl = new Label();
 			Graphics g = lbl.CreateGraphics();
@@ -600,7 +598,7 @@ namespace galnonia
 					nudSBet.Enabled = false;
 				}
 
-				this.dblStake += Convert.ToDouble( arbb.Stake );
+				this.dblStake += arbb.Stake;
 				this.nudSBetStakes[i - 1] = nudSBet;
 				i++;
 			}
@@ -913,7 +911,7 @@ namespace galnonia
 				for ( int intIdx=0; intIdx<this.nudSBetStakes.Length; intIdx++ ) {
 					ArbBetSite absBet = this.GetArbBetSite( nudSBetStakes[intIdx] );
 					if ( absBet.IdSite == abs.IdSite ) {
-						colBD.Add( new BetSiteData( absBet, Convert.ToDouble( this.nudSBetStakes[intIdx].Text.ToString() ), absBet.Owner.Odds ) );
+						colBD.Add( new BetSiteData( absBet, Convert.ToDouble( this.nudSBetStakes[intIdx].Text ), absBet.Owner.Odds ) );
 					}
 				}
 
@@ -1025,7 +1023,7 @@ namespace galnonia
 						else {
 							int intSpan = intSameRange;
 							intSameRange = 0;
-							int intOutgoIdx = colIdOutgo.IndexOf( Convert.ToInt32( dr.IdOutgo ) );
+							int intOutgoIdx = colIdOutgo.IndexOf( dr.IdOutgo );
 
 							lbl = GetLabel( intOutgoIdx + 8 - intSpan );
 							lbl.Width = 120;
@@ -1078,7 +1076,7 @@ namespace galnonia
 
 			PictureBox pctForceOutcome = new PictureBox();
 			pctForceOutcome.Size = new Size( 110, 20 );
-			pctForceOutcome.Image = new Bitmap( galnonia.Properties.Resources.force_outcome as Image );
+			pctForceOutcome.Image = new Bitmap( galnonia.Properties.Resources.force_outcome );
 			pctForceOutcome.SizeMode = PictureBoxSizeMode.StretchImage;
 			this.tlpArb.Controls.Add( pctForceOutcome, this.tlpArb.ColumnCount - 1, 7 );
 			pctForceOutcome.Dock = DockStyle.Fill;
@@ -1153,7 +1151,7 @@ namespace galnonia
 						if ( this.lblSOutgoMatrix[intY, intX] != null ) {
 							( (BetOutgo)this.lblSOutgoMatrix[intY, intX].Tag ).Odds = Convert.ToDouble( lblOdd.Text );
 							( (BetOutgo)this.lblSOutgoMatrix[intY, intX].Tag ).Stake = dblBetStake;
-							this.lblSOutgoMatrix[intY, intX].Text = ( this.lblSOutgoMatrix[intY, intX].Tag as BetOutgo ).ToString();
+							this.lblSOutgoMatrix[intY, intX].Text = this.lblSOutgoMatrix[intY, intX].Tag.ToString();
 							colIncomes[intY] += ( (BetOutgo)this.lblSOutgoMatrix[intY, intX].Tag ).Income;
 						}
 					}
@@ -1318,12 +1316,12 @@ namespace galnonia
 		/// </summary>
 		private void GetSiteData( ArbBetSite abs, int i, object frm ) {
 			List<BetSiteData> colBD=new List<BetSiteData>();
-			colBD.Add( new BetSiteData( abs, Convert.ToDouble( this.nudSBetStakes[i].Text.ToString() ), abs.Owner.Odds ) );
+			colBD.Add( new BetSiteData( abs, Convert.ToDouble( this.nudSBetStakes[i].Text ), abs.Owner.Odds ) );
 
 			for ( int j = i + 1; j < nudSBetStakes.Length; j++ ) {
 				ArbBetSite absTemp = GetArbBetSite( nudSBetStakes[j] );
 				if ( absTemp.IdSite == abs.IdSite ) {
-					colBD.Add( new BetSiteData( absTemp, Convert.ToDouble( nudSBetStakes[j].Text.ToString() ), absTemp.Owner.Odds ) );
+					colBD.Add( new BetSiteData( absTemp, Convert.ToDouble( nudSBetStakes[j].Text ), absTemp.Owner.Odds ) );
 				}
 			}
 
@@ -1632,7 +1630,7 @@ namespace galnonia
 					double dblBetStake = arbb.Stake * this.dblStake / this.dblRefStake;
 
 					lbl.Tag = new BetOutgo( arrVal[0], arrVal[1], arbb.Odds, dblBetStake );
-					lbl.Text = ( lbl.Tag as BetOutgo ).ToString();
+					lbl.Text = lbl.Tag.ToString();
 					this.lblSOutgoMatrix[0, i] = lbl;
 
 					// Income for a bet: (KK * odds + KU) * stake. Example: KK 1, KU 0, odds 2.1,
