@@ -123,7 +123,7 @@ namespace galnonia
 			this.SelectComboItem( ref cb );
 
 			// A box with a single site has no choice to offer, so it is disabled.
-			cb.Enabled = cb.Items.Count > 1 ? true : false;
+			cb.Enabled = cb.Items.Count > 1;
 		}
 
 		/// <summary>
@@ -246,7 +246,7 @@ namespace galnonia
 					}
 				}
 
-				cb.Enabled = cb.Items.Count > 1 ? true : false;
+				cb.Enabled = cb.Items.Count > 1;
 			}
 
 			foreach ( ComboBox cb in colCb ) {
@@ -290,7 +290,7 @@ namespace galnonia
 					}
 				}
 
-				cb.Enabled = cb.Items.Count > 1 ? true : false;
+				cb.Enabled = cb.Items.Count > 1;
 			}
 
 			// Stakes, odds and incomes are redrawn for the narrowed arb set, and any forced
@@ -469,7 +469,7 @@ namespace galnonia
 				cb.SelectedIndex = intIdx;
 			}
 			else {
-				cb.SelectedIndex = 0; ;
+				cb.SelectedIndex = 0;
 			}
 		}
 
@@ -990,7 +990,7 @@ namespace galnonia
 
 			foreach ( DeterminismRow d in this.arbExplain.DeterminismRows ) {
 				if ( d.Version == intVersion ) {
-					lbl = GetLabel( 0 + 7 );
+					lbl = GetLabel( 7 );
 					lbl.Text = d.BetGroup.Name;
 					lbl.AutoSize = true;
 					this.tlpArb.Controls.Add( lbl, intCol, 7 );
@@ -1064,12 +1064,12 @@ namespace galnonia
 				intBet++;
 			}
 
-			lbl = GetLabel( 0 + 7 );
+			lbl = GetLabel( 7 );
 			lbl.Text = "Income";
 			this.tlpArb.Controls.Add( lbl, this.tlpArb.ColumnCount - 3, 7 );
 			lbl.Dock = DockStyle.Fill;
 
-			lbl = GetLabel( 0 + 7 );
+			lbl = GetLabel( 7 );
 			lbl.Text = "Profit";
 			this.tlpArb.Controls.Add( lbl, this.tlpArb.ColumnCount - 2, 7 );
 			lbl.Dock = DockStyle.Fill;
@@ -1092,10 +1092,10 @@ namespace galnonia
 						dblIncome += ( (BetOutgo)this.lblSOutgoMatrix[intY, i].Tag ).Income;
 					}
 				}
-				lbl = GetLabel( intY + 0 + 8 );
+				lbl = GetLabel( intY + 8 );
 				lbl.Text = dblIncome.ToString( "##,##0.##" );
 				lbl.AutoSize = true;
-				this.tlpArb.Controls.Add( lbl, this.tlpArb.ColumnCount - 3, intY + 0 + 8 );
+				this.tlpArb.Controls.Add( lbl, this.tlpArb.ColumnCount - 3, intY + 8 );
 				lbl.Dock = DockStyle.Fill;
 				this.lblSIncomes[intY] = lbl;
 
@@ -1103,10 +1103,10 @@ namespace galnonia
 				// gives 0.05, shown as 5 %.
 				dblIncome = ( dblIncome - this.dblStake ) / this.dblStake;
 
-				lbl = GetLabel( intY + 0 + 8 );
+				lbl = GetLabel( intY + 8 );
 				lbl.AutoSize = true;
 				lbl.Text = dblIncome.ToString( "##,##0.## %" );
-				this.tlpArb.Controls.Add( lbl, this.tlpArb.ColumnCount - 2, intY + 0 + 8 );
+				this.tlpArb.Controls.Add( lbl, this.tlpArb.ColumnCount - 2, intY + 8 );
 				lbl.Dock = DockStyle.Fill;
 				this.lblSProfits[intY] = lbl;
 
@@ -1116,7 +1116,7 @@ namespace galnonia
 				// outcome is forced.
 				rbForced.Tag = colIdOutgo[intY];
 				rbForced.CheckAlign = ContentAlignment.MiddleCenter;
-				this.tlpArb.Controls.Add( rbForced, this.tlpArb.ColumnCount - 1, intY + 0 + 8 );
+				this.tlpArb.Controls.Add( rbForced, this.tlpArb.ColumnCount - 1, intY + 8 );
 				this.toolTip1.SetToolTip( rbForced, "Check to maximize profit" );
 
 			}
@@ -1553,7 +1553,7 @@ namespace galnonia
 					return;
 				}
 				else {
-					strFilter = mbFT1.Text.Trim().Trim() + "-" + mbFT2.Text.Trim();
+					strFilter = mbFT1.Text.Trim() + "-" + mbFT2.Text.Trim();
 				}
 			}
 			else if ( d.BetGroup.MappingType == (int)BetGroup.MappingTypes.DrawHalfTime ) {
@@ -1594,7 +1594,7 @@ namespace galnonia
 					return;
 				}
 				else {
-					strFilter = mbHT1.Text.Trim().Trim() + "-" + mbHT2.Text.Trim() + " | " + mbFT1.Text.Trim().Trim() + "-" + mbFT2.Text.Trim();
+					strFilter = mbHT1.Text.Trim() + "-" + mbHT2.Text.Trim() + " | " + mbFT1.Text.Trim() + "-" + mbFT2.Text.Trim();
 				}
 			}
 			// The panel stays disabled while the server call runs.
