@@ -414,35 +414,35 @@ namespace galnonia
 		}
 
 		private Label GetLabel( int intRow ) {
-			Label lblOrds = new Label();
-			lblOrds.Margin = new Padding( 1 );
-			lblOrds.BorderStyle = BorderStyle.FixedSingle;
-			lblOrds.TextAlign = ContentAlignment.MiddleCenter;
+			Label lblCell = new Label();
+			lblCell.Margin = new Padding( 1 );
+			lblCell.BorderStyle = BorderStyle.FixedSingle;
+			lblCell.TextAlign = ContentAlignment.MiddleCenter;
 
 			if ( (intRow) % 2 == 0 ) {
-				lblOrds.BackColor = Color.White;
+				lblCell.BackColor = Color.White;
 			}
 			else {
-				lblOrds.BackColor = Color.WhiteSmoke;
+				lblCell.BackColor = Color.WhiteSmoke;
 			}
 
-			return lblOrds;
+			return lblCell;
 		}
 
 		private LinkLabel GetLinkLabel( int intRow ) {
-			LinkLabel lblReadMore = new LinkLabel();
-			lblReadMore.Margin = new Padding( 1 );
-			lblReadMore.BorderStyle = BorderStyle.FixedSingle;
+			LinkLabel lblLink = new LinkLabel();
+			lblLink.Margin = new Padding( 1 );
+			lblLink.BorderStyle = BorderStyle.FixedSingle;
 			// Left aligned: Mono draws a centred link's text outside the label.
-			lblReadMore.TextAlign = ContentAlignment.MiddleLeft;
+			lblLink.TextAlign = ContentAlignment.MiddleLeft;
 
 			if ( (intRow) % 2 == 0 ) {
-				lblReadMore.BackColor = Color.White;
+				lblLink.BackColor = Color.White;
 			}
 			else {
-				lblReadMore.BackColor = Color.WhiteSmoke;
+				lblLink.BackColor = Color.WhiteSmoke;
 			}
-			return lblReadMore;
+			return lblLink;
 		}
 
 		/// <summary>
