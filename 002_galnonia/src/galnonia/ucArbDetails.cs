@@ -1844,16 +1844,16 @@ namespace galnonia
 					// Profits that match to two decimals are shown as a single value.
 					if ( allMinProfit.ToString( "N2" ).Equals( allMaxProfit.ToString( "N2" ) ) || double.IsNaN( allMaxProfit ) ) {
 						this.ownerTab.Text = allMinProfit.ToString( "###0.##" ) + "%";
-						this.ProfiltLabelVisibility( true, allMinProfit, allMinProfit );
+						this.ProfitLabelVisibility( true, allMinProfit, allMinProfit );
 					}
 					else {
 						this.ownerTab.Text = allMinProfit.ToString( "###0.##" ) + "% - " + allMaxProfit.ToString( "###0.##" ) + "%";
-						this.ProfiltLabelVisibility( false, allMinProfit, allMaxProfit );
+						this.ProfitLabelVisibility( false, allMinProfit, allMaxProfit );
 					}
 				}
 				else {
 					this.ownerTab.Text = "-";
-					this.ProfiltLabelVisibility( true, 0, 0 );
+					this.ProfitLabelVisibility( true, 0, 0 );
 				}
 			}
 			else {
@@ -1861,17 +1861,17 @@ namespace galnonia
 				if ( arb != null ) {
 					if ( double.IsNaN( arb.MaxProfit ) == false && arb.MinProfit.ToString( "N2" ).Equals( arb.MaxProfit.ToString( "N2" ) ) == false ) {
 						this.ownerTab.Text = arb.MinProfit.ToString( "###0.##" ) + "%" + " - " + arb.MaxProfit.ToString( "###0.##" ) + "%";
-						ProfiltLabelVisibility( false, arb.MinProfit, arb.MaxProfit );
+						ProfitLabelVisibility( false, arb.MinProfit, arb.MaxProfit );
 					}
 					else {
 						this.ownerTab.Text = arb.MinProfit.ToString( "###0.##" ) + "%";
-						ProfiltLabelVisibility( true, arb.MinProfit, arb.MinProfit );
+						ProfitLabelVisibility( true, arb.MinProfit, arb.MinProfit );
 					}
 				}
 			}
 		}
 
-		private void ProfiltLabelVisibility( bool IsOnlyMinProfit, double dblMinProfit, double dblMaxProfit ) {
+		private void ProfitLabelVisibility( bool IsOnlyMinProfit, double dblMinProfit, double dblMaxProfit ) {
 			if ( IsOnlyMinProfit ) {
 				this.lblMaxProfit.Visible = false;
 				this.lblMaxProfitText.Visible = false;
