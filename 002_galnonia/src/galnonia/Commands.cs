@@ -243,19 +243,19 @@ namespace galnonia
             string strData = "";                 
             DataView dv = null;
             dv = new DataView(dt);
-            string Filter="";
+            string strFilter="";
             if (intType == 0)
             {
-                Filter = "Id < 200 and IdSubStep=" + IdStep.ToString();
+                strFilter = "Id < 200 and IdSubStep=" + IdStep.ToString();
             }
             else
             {
-                Filter = "Id >= 200 and IdSubStep=" + IdStep.ToString();
+                strFilter = "Id >= 200 and IdSubStep=" + IdStep.ToString();
             }
 
-            dv.RowFilter = (string)Filter ;
+            dv.RowFilter = strFilter ;
             dv.Sort = "Id asc";
-            System.Collections.Hashtable ht = new System.Collections.Hashtable();
+            Hashtable ht = new Hashtable();
             Regex regex;
             Match objMatch;
             string[] arrPattern;
@@ -289,9 +289,9 @@ namespace galnonia
                     }
                     idx=-1;
                     
-                    foreach (string pom in arrPattern)
+                    foreach (string strPattern in arrPattern)
                     {
-                      idx=strText.IndexOf(pom);
+                      idx=strText.IndexOf(strPattern);
                       if (idx>-1) break; 
                     }
                     if (idx > -1)
