@@ -504,23 +504,23 @@ namespace galnonia
 
                 bool IsAlreadyOpened = false;
                 DorreVia.Arb arb = arbsGridViewVithFilter1.GetByRow(arbsGridViewVithFilter1.SelectedRows[0]);
-                object opendArbs = null;
+                frmArbsDetails frmDetails = null;
                 foreach (Form f in Application.OpenForms)
                 {
                     if (f is frmArbsDetails)
                     {
                         IsAlreadyOpened = true;
-                        opendArbs = f;
+                        frmDetails = (frmArbsDetails)f;
                         break;
                     }
                 }
 
                 if (!IsAlreadyOpened)
                 {
-                    opendArbs = new frmArbsDetails(this);
-                    ((frmArbsDetails)opendArbs).Show();
+                    frmDetails = new frmArbsDetails(this);
+                    frmDetails.Show();
                 }
-                ((frmArbsDetails)opendArbs).AddNewTab(arb, alUnWantedSites);
+                frmDetails.AddNewTab(arb, alUnWantedSites);
             }
         }
         #endregion
