@@ -386,9 +386,9 @@ namespace galnonia
         {
             foreach (DorreVia.BookieSite bookieSite in DorreVia.ArbSync.AllSites.Values)
             {
-                CheckImage b = new CheckImage(bookieSite.Icon, bookieSite.IdSite);
-                b.CheckedState = CheckState.Indeterminate;
-                flpSites.Controls.Add(b);
+                CheckImage checkImage = new CheckImage(bookieSite.Icon, bookieSite.IdSite);
+                checkImage.CheckedState = CheckState.Indeterminate;
+                flpSites.Controls.Add(checkImage);
             }
         }
 
@@ -649,8 +649,8 @@ namespace galnonia
                     }
                 case "MaxProfit":
                     {
-                        double d = (double)this.arbsGridViewVithFilter1.Rows[e.RowIndex].Cells["MaxProfit"].Value;
-                        if (Double.IsNaN(d))
+                        double dblMaxProfit = (double)this.arbsGridViewVithFilter1.Rows[e.RowIndex].Cells["MaxProfit"].Value;
+                        if (Double.IsNaN(dblMaxProfit))
                             e.Value = "";
                         break;
                     }
