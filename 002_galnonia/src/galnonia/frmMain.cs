@@ -625,7 +625,7 @@ namespace galnonia
             {
                 case "IsFavorite":
                     {
-                        if ((bool)this.arbsGridViewVithFilter1.Rows[e.RowIndex].Cells["IsFavorite"].Value)
+                        if ((bool)row.Cells["IsFavorite"].Value)
                             e.Value = galnonia.Properties.Resources.favoritearb.ToBitmap();
                         else
                             e.Value = galnonia.Properties.Resources.unfavoritearb.ToBitmap();
@@ -633,7 +633,7 @@ namespace galnonia
                     }
                 case "IsDeleted":
                     {
-                        if ((bool)this.arbsGridViewVithFilter1.Rows[e.RowIndex].Cells["IsDeleted"].Value)
+                        if ((bool)row.Cells["IsDeleted"].Value)
                             e.Value = galnonia.Properties.Resources.addarb.ToBitmap();
                         else
                             e.Value = galnonia.Properties.Resources.deletearb.ToBitmap();
@@ -641,7 +641,7 @@ namespace galnonia
                     }
                 case "IsAvailable":
                     {
-                        if ((bool)this.arbsGridViewVithFilter1.Rows[e.RowIndex].Cells["IsAvailable"].Value)
+                        if ((bool)row.Cells["IsAvailable"].Value)
                             e.Value = galnonia.Properties.Resources.lupa;
                         else
                             e.Value = galnonia.Properties.Resources.exclamation;
@@ -649,7 +649,7 @@ namespace galnonia
                     }
                 case "MaxProfit":
                     {
-                        double dblMaxProfit = (double)this.arbsGridViewVithFilter1.Rows[e.RowIndex].Cells["MaxProfit"].Value;
+                        double dblMaxProfit = (double)row.Cells["MaxProfit"].Value;
                         if (Double.IsNaN(dblMaxProfit))
                             e.Value = "";
                         break;
