@@ -618,7 +618,7 @@ namespace galnonia
         }
 
         private void arbsGridViewVithFilter1_CellFormatting(object sender,
-            System.Windows.Forms.DataGridViewCellFormattingEventArgs e)
+            DataGridViewCellFormattingEventArgs e)
         {
             DataGridViewRow row = arbsGridViewVithFilter1.Rows[e.RowIndex];
             switch (arbsGridViewVithFilter1.Columns[e.ColumnIndex].Name)
@@ -880,7 +880,7 @@ namespace galnonia
         }
         private void lnklblContact_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            frmBrowserOnly frmBo = new frmBrowserOnly("http://www.ralvaren.example/RalvaRenContact.aspx?idsession=" + DorreVia.User.SessionID + "&email=" + System.Web.HttpUtility.UrlEncode(DorreVia.User.EMail), "Contact", 484, 362, this);
+            frmBrowserOnly frmBo = new frmBrowserOnly("http://www.ralvaren.example/RalvaRenContact.aspx?idsession=" + DorreVia.User.SessionID + "&email=" + HttpUtility.UrlEncode(DorreVia.User.EMail), "Contact", 484, 362, this);
             frmBo.Show();
         }
 
@@ -929,25 +929,25 @@ namespace galnonia
             switch (dgvc.Name)
             {
                 case "IsAvailable":
-                    this.arbsGridViewVithFilter1.Cursor = System.Windows.Forms.Cursors.Hand;
+                    this.arbsGridViewVithFilter1.Cursor = Cursors.Hand;
                     dgvCell.ToolTipText = "Arb details";
                     break;
                 case "IsDeleted":
-                    this.arbsGridViewVithFilter1.Cursor = System.Windows.Forms.Cursors.Hand;
+                    this.arbsGridViewVithFilter1.Cursor = Cursors.Hand;
                     if ((bool)dgvCell.Value)
                         dgvCell.ToolTipText = "Move to active arbs";
                     else
                         dgvCell.ToolTipText = "Delete arb";
                     break;
                 case "IsFavorite":
-                    this.arbsGridViewVithFilter1.Cursor = System.Windows.Forms.Cursors.Hand;
+                    this.arbsGridViewVithFilter1.Cursor = Cursors.Hand;
                     if ((bool)dgvCell.Value)
                         dgvCell.ToolTipText = "Remove from favorites";
                     else
                         dgvCell.ToolTipText = "Add to favorites";
                     break;
                 default:
-                    this.arbsGridViewVithFilter1.Cursor = System.Windows.Forms.Cursors.Default;
+                    this.arbsGridViewVithFilter1.Cursor = Cursors.Default;
                     break;
             }
         }
@@ -985,7 +985,7 @@ namespace galnonia
 
         private void arbsGridViewVithFilter1_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == System.Windows.Forms.Keys.Enter)
+            if (e.KeyCode == Keys.Enter)
                 if (arbsGridViewVithFilter1.SelectedRows.Count > 0 && arbsGridViewVithFilter1.SelectedRows[0] != null)
                     OpenDetails();
         }
@@ -997,7 +997,7 @@ namespace galnonia
 
         private void arbsGridViewVithFilter1_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
         {
-            if (e.KeyCode == System.Windows.Forms.Keys.Enter)
+            if (e.KeyCode == Keys.Enter)
                 SendKeys.Send("{up}");
         }
         #endregion
