@@ -95,8 +95,6 @@ namespace galnonia
 
         Dispatcher dis = Dispatcher.CurrentDispatcher;
 
-        #region REGION
-
         public string LastFilter
         {
             set
@@ -523,7 +521,6 @@ namespace galnonia
                 frmDetails.AddNewTab(arb, alUnWantedSites);
             }
         }
-        #endregion
 
         private void SetStatusImage()
         {
