@@ -33,7 +33,7 @@ namespace galnonia
                 {
                     // Handlers are attached before any form is created so errors raised during
                     // login are also caught.
-                    Application.ThreadException += new ThreadExceptionEventHandler(Form1_UIThreadException);
+                    Application.ThreadException += new ThreadExceptionEventHandler(Application_ThreadException);
                     // Set the unhandled exception mode to force all Windows Forms errors to go through   our handler 
                     Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
                     // Add the event handler for handling non-UI thread exceptions to the event. 
@@ -165,7 +165,7 @@ namespace galnonia
             }
         }
        
-        public static void Form1_UIThreadException(object sender, ThreadExceptionEventArgs t)
+        public static void Application_ThreadException(object sender, ThreadExceptionEventArgs t)
         {
             Log.LogError("Unexpected error, Unhandled Thread Exception", t.Exception);
             ShowMessage();
