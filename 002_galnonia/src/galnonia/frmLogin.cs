@@ -95,8 +95,8 @@ namespace galnonia.UI
                     Stream streamFromLink = this.GetStreamFromLink("http://www.ralvaren.example/galnonia/update/UpdateList.xml");
                     set.ReadXml(streamFromLink);
                     streamFromLink.Close();
-                    bool flag = false;
-                    bool flag2 = false;
+                    bool bNewProgram = false;
+                    bool bNewUpdater = false;
                     foreach (DataRow row in set.Tables[0].Rows)
                     {
                         string str2;
@@ -113,7 +113,7 @@ namespace galnonia.UI
                                 string fileName = Application.StartupPath + @"/RalvaRenUpdater.exe";
                                 if (!File.Exists(fileName))
                                 {
-                                    flag2 = true;
+                                    bNewUpdater = true;
                                     continue;
                                 }
                                 FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(fileName);
@@ -131,18 +131,18 @@ namespace galnonia.UI
                                 {
                                     continue;
                                 }
-                                flag = true;
+                                bNewProgram = true;
                                 continue;
                             }
                             if (comparison == FileComparison.Newer)
                             {
-                                flag2 = true;
+                                bNewUpdater = true;
                             }
                         }
                     }
                     set.Dispose();
                     client.Dispose();
-                    if (flag || flag2)
+                    if (bNewProgram || bNewUpdater)
                     {
                         if (this.IsAutoStart && !Settings.GetAutoUpdate())
                         {
@@ -155,7 +155,7 @@ namespace galnonia.UI
                             if (version.DialogResult == DialogResult.Yes)
                             {
                                 Settings.SetAutoUpdate(true);
-                                if (flag2)
+                                if (bNewUpdater)
                                 {
                                     try
                                     {
@@ -171,7 +171,7 @@ namespace galnonia.UI
                                         base.Close();
                                     }
                                 }
-                                if (flag)
+                                if (bNewProgram)
                                 {
                                     base.Refresh();
                                     try
