@@ -99,17 +99,17 @@ namespace galnonia.UI
                     bool bNewUpdater = false;
                     foreach (DataRow row in set.Tables[0].Rows)
                     {
-                        string str2;
-                        if ((str2 = row["Name"].ToString()) != null)
+                        string strName;
+                        if ((strName = row["Name"].ToString()) != null)
                         {
                             FileComparison comparison;
-                            if (!(str2 == "galnonia.exe"))
+                            if (!(strName == "galnonia.exe"))
                             {
-                                if (str2 != "RalvaRenUpdater.exe")
+                                if (strName != "RalvaRenUpdater.exe")
                                 {
                                     continue;
                                 }
-                                FileVersionInfoLike like5 = new FileVersionInfoLike(row["Version"].ToString());
+                                FileVersionInfoLike serverVersion = new FileVersionInfoLike(row["Version"].ToString());
                                 string fileName = Application.StartupPath + @"/RalvaRenUpdater.exe";
                                 if (!File.Exists(fileName))
                                 {
@@ -117,16 +117,14 @@ namespace galnonia.UI
                                     continue;
                                 }
                                 FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(fileName);
-                                string path = versionInfo.FileVersion;
-                                FileVersionInfoLike like6 = new FileVersionInfoLike(path);
-                                comparison = this.FileVersionCompare(like5, like6);
+                                FileVersionInfoLike localVersion = new FileVersionInfoLike(versionInfo.FileVersion);
+                                comparison = this.FileVersionCompare(serverVersion, localVersion);
                             }
                             else
                             {
-                                FileVersionInfoLike like = new FileVersionInfoLike(row["Version"].ToString());
-                                string productVersion = Application.ProductVersion;
-                                FileVersionInfoLike like2 = new FileVersionInfoLike(productVersion);
-                                comparison = this.FileVersionCompare(like, like2);
+                                FileVersionInfoLike serverVersion = new FileVersionInfoLike(row["Version"].ToString());
+                                FileVersionInfoLike localVersion = new FileVersionInfoLike(Application.ProductVersion);
+                                comparison = this.FileVersionCompare(serverVersion, localVersion);
                                 if (comparison != FileComparison.Newer)
                                 {
                                     continue;
