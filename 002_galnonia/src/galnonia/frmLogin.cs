@@ -43,7 +43,7 @@ namespace galnonia.UI
             }
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnOK_Click(object sender, EventArgs e)
         {
             base.Enabled = false;
             this.CheckCredentials(txtUsername.Text.Trim(), txtPassword.Text.Trim(), this.checkBox1.Checked, false);
@@ -75,7 +75,7 @@ namespace galnonia.UI
                     {
                         Program.IsAutoLogin = true;
                     }
-                    // Mono doesn't close a disabled form, and button1_Click disables it during the login.
+                    // Mono doesn't close a disabled form, and btnOK_Click disables it during the login.
                     base.Enabled = true;
                     base.Close();
                     return;
@@ -274,7 +274,7 @@ namespace galnonia.UI
             this.ShowHideForm();
         }
 
-        private void textBox1_KeyUp(object sender, KeyEventArgs e)
+        private void txtUsername_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
             {
@@ -425,7 +425,7 @@ namespace galnonia.UI
             txtUsername.Name = "txtUsername";
             txtUsername.Size = new Size(0xc3, 20);
             txtUsername.TabIndex = 0;
-            txtUsername.KeyUp += new KeyEventHandler(textBox1_KeyUp);
+            txtUsername.KeyUp += new KeyEventHandler(txtUsername_KeyUp);
             label2.AutoSize = true;
             label2.Location = new Point(26, 0x8d);
             label2.Name = "label2";
@@ -454,7 +454,7 @@ namespace galnonia.UI
             btnOK.TabIndex = 5;
             btnOK.Text = "OK";
             btnOK.UseVisualStyleBackColor = true;
-            btnOK.Click += new EventHandler(button1_Click);
+            btnOK.Click += new EventHandler(btnOK_Click);
             lblStatus.AutoSize = true;
             lblStatus.ForeColor = Color.Gray;
             lblStatus.Location = new Point(26, 270);
