@@ -38,7 +38,7 @@ namespace galnonia.UI
         {
             this.InitializeComponent();
             AppSettingsReader reader = new AppSettingsReader();
-            for (string str = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + reader.GetValue("LogDir", typeof(string)); !DorreVia.ArbSync.Initialize(str); Thread.Sleep(100))
+            for (string strLogDir = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + reader.GetValue("LogDir", typeof(string)); !DorreVia.ArbSync.Initialize(strLogDir); Thread.Sleep(100))
             {
             }
         }
@@ -90,14 +90,14 @@ namespace galnonia.UI
                 this.bLoading = true;
                 try
                 {
-                    DataSet set = new DataSet();
+                    DataSet dsUpdateList = new DataSet();
                     System.Net.WebClient client = new System.Net.WebClient();
                     Stream streamFromLink = this.GetStreamFromLink("http://www.ralvaren.example/galnonia/update/UpdateList.xml");
-                    set.ReadXml(streamFromLink);
+                    dsUpdateList.ReadXml(streamFromLink);
                     streamFromLink.Close();
                     bool bNewProgram = false;
                     bool bNewUpdater = false;
-                    foreach (DataRow row in set.Tables[0].Rows)
+                    foreach (DataRow row in dsUpdateList.Tables[0].Rows)
                     {
                         string strName;
                         if ((strName = row["Name"].ToString()) != null)
@@ -138,7 +138,7 @@ namespace galnonia.UI
                             }
                         }
                     }
-                    set.Dispose();
+                    dsUpdateList.Dispose();
                     client.Dispose();
                     if (bNewProgram || bNewUpdater)
                     {
@@ -174,11 +174,11 @@ namespace galnonia.UI
                                     base.Refresh();
                                     try
                                     {
-                                        Process process2 = new Process {
+                                        Process process = new Process {
                                             StartInfo = { FileName = Application.StartupPath + @"\RalvaRenUpdater.exe" }
                                         };
-                                        process2.Start();
-                                        process2.WaitForExit();
+                                        process.Start();
+                                        process.WaitForExit();
                                     }
                                     catch (Exception ex)
                                     {
