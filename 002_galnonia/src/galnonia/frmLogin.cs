@@ -91,7 +91,7 @@ namespace galnonia.UI
                 try
                 {
                     DataSet dsUpdateList = new DataSet();
-                    System.Net.WebClient client = new System.Net.WebClient();
+                    WebClient client = new WebClient();
                     Stream streamFromLink = this.GetStreamFromLink("http://www.ralvaren.example/galnonia/update/UpdateList.xml");
                     dsUpdateList.ReadXml(streamFromLink);
                     streamFromLink.Close();
@@ -214,7 +214,6 @@ namespace galnonia.UI
 
         private FileComparison FileVersionCompare(FileVersionInfoLike file1Version, FileVersionInfoLike file2Version)
         {
-            FileComparison comparison = FileComparison.Error;
             if (file1Version.FileMajorPart > file2Version.FileMajorPart)
             {
                 return FileComparison.Newer;
