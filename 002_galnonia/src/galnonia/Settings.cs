@@ -274,7 +274,7 @@ namespace galnonia
         public static bool GetAutoRun()
         {
             string strFile = strDir + "/" + Settings.strFile;
-            bool flag = true;
+            bool bAutoRun = true;
 
             if (!File.Exists(strFile))
                 return true; //return default value when file is not found.
@@ -290,7 +290,7 @@ namespace galnonia
                     XmlElement ele = (XmlElement)root.SelectSingleNode("AutoRun");
                     if ((ele != null) && (ele.Attributes["IsAutoRun"] != null))
                     {
-                        flag = Convert.ToBoolean(ele.Attributes["IsAutoRun"].Value.ToString());
+                        bAutoRun = Convert.ToBoolean(ele.Attributes["IsAutoRun"].Value.ToString());
                     }
                 }
             }
@@ -299,7 +299,7 @@ namespace galnonia
                 return true;//return default value incase of exception
             }
 
-            return flag;
+            return bAutoRun;
         }
         public static int GetRefreshTime()
         {
@@ -618,7 +618,7 @@ namespace galnonia
         public static bool GetAutoUpdate()
         {
             string strFile = strDir + "/" + Settings.strFile;
-            bool flag = true;
+            bool bAutoUpdate = true;
             if (!File.Exists(strFile))
                 return true; //return default value when file is not found.
 
@@ -633,7 +633,7 @@ namespace galnonia
                     XmlElement ele = (XmlElement)root.SelectSingleNode("AutoUpdate");
                     if ((ele != null) && (ele.Attributes["IsAutoUpdate"] != null))
                     {
-                        flag = Convert.ToBoolean(ele.Attributes["IsAutoUpdate"].Value.ToString());
+                        bAutoUpdate = Convert.ToBoolean(ele.Attributes["IsAutoUpdate"].Value.ToString());
                     }
                 }
             }
@@ -642,7 +642,7 @@ namespace galnonia
                 return true;//return default value incase of exception
             }
 
-            return flag;
+            return bAutoUpdate;
         }
         #endregion
     }
