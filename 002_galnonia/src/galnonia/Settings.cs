@@ -208,7 +208,7 @@ namespace galnonia
                 //append 1st setting
                 ele = doc.CreateElement("Login");
 
-                ele.SetAttribute("UserName", uname.ToString());
+                ele.SetAttribute("UserName", uname);
                 ele.SetAttribute("IsAutoLogin", alogin.ToString());
 
                 root.AppendChild(ele);
@@ -290,7 +290,7 @@ namespace galnonia
                     XmlElement ele = (XmlElement)root.SelectSingleNode("AutoRun");
                     if ((ele != null) && (ele.Attributes["IsAutoRun"] != null))
                     {
-                        bAutoRun = Convert.ToBoolean(ele.Attributes["IsAutoRun"].Value.ToString());
+                        bAutoRun = Convert.ToBoolean(ele.Attributes["IsAutoRun"].Value);
                     }
                 }
             }
@@ -320,7 +320,7 @@ namespace galnonia
                     XmlElement ele = (XmlElement)root.SelectSingleNode("Refresh");
                     if ((ele != null) && (ele.Attributes["RefreshDataInterval"] != null))
                     {
-                        intRefreshTime = Convert.ToInt32(ele.Attributes["RefreshDataInterval"].Value.ToString());
+                        intRefreshTime = Convert.ToInt32(ele.Attributes["RefreshDataInterval"].Value);
                     }
                 }
             }
@@ -339,7 +339,7 @@ namespace galnonia
                     Directory.CreateDirectory(strDir);
 
                 XmlDocument doc = new XmlDocument();
-                int intRefreshTime = Convert.ToInt32(strRefreshTime.ToString()) * 60000;
+                int intRefreshTime = Convert.ToInt32(strRefreshTime) * 60000;
                 try
                 {
                     if (File.Exists(strFile))
@@ -430,10 +430,10 @@ namespace galnonia
                     if (el != null)
                     {
                         if (el.Attributes["UserName"] != null)
-                            strUserName = el.Attributes["UserName"].Value.ToString();
+                            strUserName = el.Attributes["UserName"].Value;
 
                         if (el.Attributes["IsAutoLogin"] != null)
-                            strIsAutoLogin = el.Attributes["IsAutoLogin"].Value.ToString();
+                            strIsAutoLogin = el.Attributes["IsAutoLogin"].Value;
                     }
                 }
 
@@ -633,7 +633,7 @@ namespace galnonia
                     XmlElement ele = (XmlElement)root.SelectSingleNode("AutoUpdate");
                     if ((ele != null) && (ele.Attributes["IsAutoUpdate"] != null))
                     {
-                        bAutoUpdate = Convert.ToBoolean(ele.Attributes["IsAutoUpdate"].Value.ToString());
+                        bAutoUpdate = Convert.ToBoolean(ele.Attributes["IsAutoUpdate"].Value);
                     }
                 }
             }
