@@ -218,11 +218,11 @@ namespace galnonia
                 string strBinFie = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/RalvaRen/user.bin";
                 upass = Encrypt(upass);
                 byte[] b = Class.SerializeHelp.BinarySerialize(upass, false);
-                System.IO.FileStream fs = new System.IO.FileStream(strBinFie, System.IO.FileMode.Create);
-                System.IO.BinaryWriter br = new System.IO.BinaryWriter(fs);
-                br.Write(b);
-                br.Close();
-                br.Dispose();
+                FileStream fs = new FileStream(strBinFie, FileMode.Create);
+                BinaryWriter bw = new BinaryWriter(fs);
+                bw.Write(b);
+                bw.Close();
+                bw.Dispose();
                 fs.Dispose();
             }
             catch (Exception ex)
