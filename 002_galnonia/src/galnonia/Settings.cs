@@ -521,14 +521,12 @@ namespace galnonia
 
         public static string UnsubscribedMessage()
         {
-            string msg = "Arbs over 1% are available to subscribed users only.If you want to access those arbs, click on the link below.";
-            return msg;
+            return "Arbs over 1% are available to subscribed users only.If you want to access those arbs, click on the link below.";
         }
 
         public static string SubscribedMessage()
         {
-            string msg = "Thank you for subscribing and becoming a full member.We are convinced that you will multiply your investment if you use our service.Application help can be found on the link below.";
-            return msg;
+            return "Thank you for subscribing and becoming a full member.We are convinced that you will multiply your investment if you use our service.Application help can be found on the link below.";
         }
         #endregion
 
