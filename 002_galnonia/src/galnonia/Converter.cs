@@ -73,7 +73,7 @@ namespace galnonia
       }
       catch { }
       
-      dblOutput = dblOutput / Convert.ToDouble(Math.Pow(10, GDS));
+      dblOutput = dblOutput / Math.Pow(10, GDS);
       return dblOutput;
     }
 
