@@ -150,7 +150,7 @@ namespace galnonia
 						}
 						finally
 						{
-						    if (tabBrush != null) ((IDisposable)tabBrush).Dispose();
+						    if (tabBrush != null) tabBrush.Dispose();
 						}
 						tabPath.Dispose();
 					}
