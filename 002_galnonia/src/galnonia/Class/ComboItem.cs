@@ -44,7 +44,7 @@ namespace galnonia.Class
         // return current value
         internal static string GetItemValue(ComboBox combo)
         {
-            if ((ComboItem)combo.SelectedItem == null) return null;
+            if (combo.SelectedItem == null) return null;
             return ((ComboItem)combo.SelectedItem).Value;
         }
 
