@@ -79,8 +79,7 @@ namespace galnonia.Class
                 System.IO.Stream s = new System.IO.Compression.GZipStream(ms, System.IO.Compression.CompressionMode.Compress);
                 s.Write(bytData, 0, bytData.Length);
                 s.Close();
-                byte[] compressedData = (byte[])ms.ToArray();
-                return compressedData;
+                return ms.ToArray();
             }
             catch
             {
