@@ -38,16 +38,16 @@ namespace galnonia.Class
 
         public static void GetSavedUserData()
         {
-            string[] users = Settings.GetUsersData();
-            if (users != null)
+            string[] arrUserData = Settings.GetUsersData();
+            if (arrUserData != null)
             {
-                mbsUsername = users[0];
-                mbsAutologin = Convert.ToBoolean(users[1]);
+                mbsUsername = arrUserData[0];
+                mbsAutologin = Convert.ToBoolean(arrUserData[1]);
                 // An empty saved password leaves any earlier password in place instead of clearing
                 // it.
-                if (users[2] != null && users[2].Length > 0)
+                if (arrUserData[2] != null && arrUserData[2].Length > 0)
                 {
-                    mbsPassword = users[2];
+                    mbsPassword = arrUserData[2];
                 }
             }
         }
