@@ -22,7 +22,7 @@ namespace galnonia.Class
             _mbpUser = string.Empty; 
             _mbpPwd = string.Empty;
 
-            if (GetP(_Profile))
+            if (ReadProfile(_Profile))
             {
                 readstatus = true;
             }
@@ -30,7 +30,7 @@ namespace galnonia.Class
             return readstatus;
         }
 
-        private bool GetP(string _Profile)
+        private bool ReadProfile(string _Profile)
         {
             bool readstatus = false;
             _mbpUser = string.Empty;
