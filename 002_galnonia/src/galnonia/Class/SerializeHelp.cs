@@ -101,11 +101,11 @@ namespace galnonia.Class
         {
             byte[] writeData = new byte[4096];
             MemoryStream outputMemStream = new MemoryStream();
-            System.IO.Stream s2 = new System.IO.Compression.GZipStream(new MemoryStream(bytInput), System.IO.Compression.CompressionMode.Decompress);
+            System.IO.Stream s = new System.IO.Compression.GZipStream(new MemoryStream(bytInput), System.IO.Compression.CompressionMode.Decompress);
             int size;
             while (true)
             {
-                size = s2.Read(writeData, 0, writeData.Length);
+                size = s.Read(writeData, 0, writeData.Length);
                 if (size > 0)
                     outputMemStream.Write(writeData, 0, size);
                 else break;
