@@ -36,7 +36,7 @@ namespace galnonia.Class
         // populate control with bookie filter names
         internal static void SetItems(ComboBox combo, BookieFilters bfilters)
         {
-            foreach (BookieFilter s in bfilters) combo.Items.Add(new ComboItem(s.Name));
+            foreach (BookieFilter filter in bfilters) combo.Items.Add(new ComboItem(filter.Name));
         }
 
 
