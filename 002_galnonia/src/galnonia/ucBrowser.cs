@@ -210,7 +210,7 @@ namespace galnonia
             }
 
             DataRow[] drSubSteps = dsKoraci.Tables["SubSteps"].Select("IdStep=" + intStep, "Id asc");
-            String strName1 = "", strName2 = "", strSecondHtmlType = "", strSecondName = "";
+            String strName = "", strPattern = "", strSecondHtmlType = "", strSecondName = "";
             //Needs to go to next step
             bool IsGoToNext = true;
             String status = "";
@@ -287,13 +287,13 @@ namespace galnonia
                     case "NAVIGATE":
                         if (liBetData != null)
                         {
-                            strName1 = GetName((String)drSub["Name"], liBetData[0]);
+                            strName = GetName((String)drSub["Name"], liBetData[0]);
                         }
                         else
                         {
-                            strName1 = GetName((String)drSub["Name"], null);
+                            strName = GetName((String)drSub["Name"], null);
                         }
-                        Commands.Navigate(win, strName1);
+                        Commands.Navigate(win, strName);
                         break;
                     case "INV":
                         if (liBetData != null)
@@ -318,54 +318,54 @@ namespace galnonia
                     case "ODDCLICK":
                         foreach (BetSiteData item in liBetData)
                         {
-                            strName1 = GetName((String)drSub["Name"], item);
-                            Commands.ClickOnControl(strName1, "", win);
+                            strName = GetName((String)drSub["Name"], item);
+                            Commands.ClickOnControl(strName, "", win);
                         }
                         break;
                     case "ODDNAVIGATE":
                         foreach (BetSiteData item in liBetData)
                         {
-                            strName1 = GetName((String)drSub["Name"], item);
-                            Commands.Navigate(win, strName1);
+                            strName = GetName((String)drSub["Name"], item);
+                            Commands.Navigate(win, strName);
                         }
                         break;
                     case "FIND_CONTROL":
                         if (liBetData != null)
                         {
-                            strName1 = GetName((String)drSub["Name"], liBetData[0]);
-                            strName2 = GetName((String)drSub["Other"].ToString(), liBetData[0]);
+                            strName = GetName((String)drSub["Name"], liBetData[0]);
+                            strPattern = GetName((String)drSub["Other"].ToString(), liBetData[0]);
                         }
                         else
                         {
-                            strName1 = GetName((String)drSub["Name"], null);
-                            strName2 = GetName((String)drSub["Other"].ToString(), null);
+                            strName = GetName((String)drSub["Name"], null);
+                            strPattern = GetName((String)drSub["Other"].ToString(), null);
                         }
-                        Commands.FindControlAndClick(strName1, strName2, win, "");
+                        Commands.FindControlAndClick(strName, strPattern, win, "");
                         break;
                     case "FIND_CONTROL_SPEC":
                         if (liBetData != null)
                         {
-                            strName1 = GetName((String)drSub["Name"], liBetData[0]);
-                            strName2 = GetName((String)drSub["Other"].ToString(), liBetData[0]);
+                            strName = GetName((String)drSub["Name"], liBetData[0]);
+                            strPattern = GetName((String)drSub["Other"].ToString(), liBetData[0]);
                         }
                         else
                         {
-                            strName1 = GetName((String)drSub["Name"], null);
-                            strName2 = GetName((String)drSub["Other"].ToString(), null);
+                            strName = GetName((String)drSub["Name"], null);
+                            strPattern = GetName((String)drSub["Other"].ToString(), null);
                         }
-                        Commands.FindSpecificControlAndClick(strName1, strName2, win, "");
+                        Commands.FindSpecificControlAndClick(strName, strPattern, win, "");
                         break;
                     case "FIND_ODDS_CONTROL_BF":
                         pnlWorking.Visible = true;
                         IsGoToNext = false;
                         foreach (BetSiteData item in liBetData)
                         {
-                            strName1 = GetName((String)drSub["Name"], item);
-                            strName2 = GetName(drSub["Other"].ToString(), item);
+                            strName = GetName((String)drSub["Name"], item);
+                            strPattern = GetName(drSub["Other"].ToString(), item);
                             // Result codes from the finder: -9999 means the odds control was not
                             // found, -1 means the odds are unchanged, any other value is the new
                             // odds sent to the server.
-                            double dblChanged = Commands.FindControlBF(strName1, strName2, drSub["OtherPom"].ToString(), win, dsKoraci.Tables["OddsSteps"],
+                            double dblChanged = Commands.FindControlBF(strName, strPattern, drSub["OtherPom"].ToString(), win, dsKoraci.Tables["OddsSteps"],
                                                                           item.Odds, (int)drSub["Id"]);
                             if (dblChanged > -9999)
                             {
@@ -403,32 +403,32 @@ namespace galnonia
                     case "FIND_CONTROL_ALL":
                         if (liBetData != null)
                         {
-                            strName1 = GetName((String)drSub["Name"], liBetData[0]);
-                            strName2 = GetName((String)drSub["Other"].ToString(), liBetData[0]);
+                            strName = GetName((String)drSub["Name"], liBetData[0]);
+                            strPattern = GetName((String)drSub["Other"].ToString(), liBetData[0]);
                         }
                         else
                         {
-                            strName1 = GetName((String)drSub["Name"], null);
-                            strName2 = GetName((String)drSub["Other"].ToString(), null);
+                            strName = GetName((String)drSub["Name"], null);
+                            strPattern = GetName((String)drSub["Other"].ToString(), null);
                         }
-                        Commands.FindAllControlsAndClick(strName1, strName2, win);
+                        Commands.FindAllControlsAndClick(strName, strPattern, win);
                         IsGoToNext = true;
                         break;
                     // Advances intStep before clicking because the click is expected to load a new
                     // document handled by the next step.
                     case "FIND_CONTROL_ADDSTEP":
-                        strName1 = GetName((String)drSub["Name"], liBetData[0]);
-                        strName2 = GetName((String)drSub["Other"].ToString(), liBetData[0]);
+                        strName = GetName((String)drSub["Name"], liBetData[0]);
+                        strPattern = GetName((String)drSub["Other"].ToString(), liBetData[0]);
                         intStep++;
-                        Commands.FindControlAndClick(strName1, strName2, win, "");
+                        Commands.FindControlAndClick(strName, strPattern, win, "");
                         IsGoToNext = false;
                         break;
                     case "FIND_ODDS_CONTROL":
                         pnlWorking.Visible = true;
                         foreach (BetSiteData item in liBetData)
                         {
-                            strName1 = GetName((String)drSub["Name"], item);
-                            strName2 = GetName((String)drSub["Other"].ToString(), item);
+                            strName = GetName((String)drSub["Name"], item);
+                            strPattern = GetName((String)drSub["Other"].ToString(), item);
                             if (drSub["BetSite"].ToString().Length > 0)
                             {
                                 strSecondHtmlType = GetName((String)drSub["BetSite"].ToString(), item);
@@ -446,12 +446,12 @@ namespace galnonia
                             // matching key.
                             if (IdSite == 38)
                             {
-                                dblChanged = Commands.FindControl(strName1, strName2, drSub["OtherPom"].ToString(), item.Bet_Site, strSecondHtmlType, strSecondName, drSub["BetSiteData"].ToString(), win, dsKoraci.Tables["OddsSteps"],
+                                dblChanged = Commands.FindControl(strName, strPattern, drSub["OtherPom"].ToString(), item.Bet_Site, strSecondHtmlType, strSecondName, drSub["BetSiteData"].ToString(), win, dsKoraci.Tables["OddsSteps"],
                                                                           item.Odds, item.Bet_Site.Replace("(", "").Replace(")", ""), (int)drSub["Id"]);
                             }
                             else
                             {
-                                dblChanged = Commands.FindControl(strName1, strName2, drSub["OtherPom"].ToString(), item.Bet_Site, strSecondHtmlType, strSecondName, drSub["BetSiteData"].ToString(), win, dsKoraci.Tables["OddsSteps"],
+                                dblChanged = Commands.FindControl(strName, strPattern, drSub["OtherPom"].ToString(), item.Bet_Site, strSecondHtmlType, strSecondName, drSub["BetSiteData"].ToString(), win, dsKoraci.Tables["OddsSteps"],
                                                                           item.Odds, "", (int)drSub["Id"]);
                             }
                             if (dblChanged > -9999)
@@ -531,22 +531,22 @@ namespace galnonia
             }
 
             DataRow[] drSubSteps = dsKoraci.Tables["SubSteps"].Select("IdStep=" + drStep["Id"], "Id asc");
-            String strName1 = "", strName2 = "";
+            String strName = "", strPattern = "";
             foreach (DataRow drSub in drSubSteps)
             {
-                strName1 = "";
-                strName2 = "";
+                strName = "";
+                strPattern = "";
                 foreach (BetSiteData item in liBetData)
                 {
-                    strName1 = GetName((String)drSub["Name"], item);
-                    strName2 = GetName((String)drSub["Other"].ToString(), item);
+                    strName = GetName((String)drSub["Name"], item);
+                    strPattern = GetName((String)drSub["Other"].ToString(), item);
                     if (IdSite == 38)
                     {
-                        Commands.FindControlAndClick(strName1, strName2, win, item.Bet_Site.Replace("(", "").Replace(")", ""));
+                        Commands.FindControlAndClick(strName, strPattern, win, item.Bet_Site.Replace("(", "").Replace(")", ""));
                     }
                     else
                     {
-                        Commands.FindControlAndClick(strName1, strName2, win, "");
+                        Commands.FindControlAndClick(strName, strPattern, win, "");
                     }
                 }
             }
