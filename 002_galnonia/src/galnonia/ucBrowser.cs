@@ -333,12 +333,12 @@ namespace galnonia
                         if (liBetData != null)
                         {
                             strName = GetName((String)drSub["Name"], liBetData[0]);
-                            strPattern = GetName((String)drSub["Other"].ToString(), liBetData[0]);
+                            strPattern = GetName(drSub["Other"].ToString(), liBetData[0]);
                         }
                         else
                         {
                             strName = GetName((String)drSub["Name"], null);
-                            strPattern = GetName((String)drSub["Other"].ToString(), null);
+                            strPattern = GetName(drSub["Other"].ToString(), null);
                         }
                         Commands.FindControlAndClick(strName, strPattern, win, "");
                         break;
@@ -346,12 +346,12 @@ namespace galnonia
                         if (liBetData != null)
                         {
                             strName = GetName((String)drSub["Name"], liBetData[0]);
-                            strPattern = GetName((String)drSub["Other"].ToString(), liBetData[0]);
+                            strPattern = GetName(drSub["Other"].ToString(), liBetData[0]);
                         }
                         else
                         {
                             strName = GetName((String)drSub["Name"], null);
-                            strPattern = GetName((String)drSub["Other"].ToString(), null);
+                            strPattern = GetName(drSub["Other"].ToString(), null);
                         }
                         Commands.FindSpecificControlAndClick(strName, strPattern, win, "");
                         break;
@@ -404,12 +404,12 @@ namespace galnonia
                         if (liBetData != null)
                         {
                             strName = GetName((String)drSub["Name"], liBetData[0]);
-                            strPattern = GetName((String)drSub["Other"].ToString(), liBetData[0]);
+                            strPattern = GetName(drSub["Other"].ToString(), liBetData[0]);
                         }
                         else
                         {
                             strName = GetName((String)drSub["Name"], null);
-                            strPattern = GetName((String)drSub["Other"].ToString(), null);
+                            strPattern = GetName(drSub["Other"].ToString(), null);
                         }
                         Commands.FindAllControlsAndClick(strName, strPattern, win);
                         IsGoToNext = true;
@@ -418,7 +418,7 @@ namespace galnonia
                     // document handled by the next step.
                     case "FIND_CONTROL_ADDSTEP":
                         strName = GetName((String)drSub["Name"], liBetData[0]);
-                        strPattern = GetName((String)drSub["Other"].ToString(), liBetData[0]);
+                        strPattern = GetName(drSub["Other"].ToString(), liBetData[0]);
                         intStep++;
                         Commands.FindControlAndClick(strName, strPattern, win, "");
                         IsGoToNext = false;
@@ -428,11 +428,11 @@ namespace galnonia
                         foreach (BetSiteData item in liBetData)
                         {
                             strName = GetName((String)drSub["Name"], item);
-                            strPattern = GetName((String)drSub["Other"].ToString(), item);
+                            strPattern = GetName(drSub["Other"].ToString(), item);
                             if (drSub["BetSite"].ToString().Length > 0)
                             {
-                                strSecondHtmlType = GetName((String)drSub["BetSite"].ToString(), item);
-                                strSecondName = GetName((String)drSub["BetSitePom"].ToString(), item);
+                                strSecondHtmlType = GetName(drSub["BetSite"].ToString(), item);
+                                strSecondName = GetName(drSub["BetSitePom"].ToString(), item);
                             }
                             else
                             {
@@ -539,7 +539,7 @@ namespace galnonia
                 foreach (BetSiteData item in liBetData)
                 {
                     strName = GetName((String)drSub["Name"], item);
-                    strPattern = GetName((String)drSub["Other"].ToString(), item);
+                    strPattern = GetName(drSub["Other"].ToString(), item);
                     if (IdSite == 38)
                     {
                         Commands.FindControlAndClick(strName, strPattern, win, item.Bet_Site.Replace("(", "").Replace(")", ""));
@@ -915,7 +915,7 @@ namespace galnonia
             String strName = "new_window";
             if (wb.Document.Domain != null)
             {
-                strName = wb.Document.Domain.ToString();
+                strName = wb.Document.Domain;
             }
             // The popup opens in a new tab with id -3, and its browser object is handed back so
             // the page loads there instead of a separate window.
@@ -929,7 +929,7 @@ namespace galnonia
             String strName = "new_window";
             if (wb.Document.Domain != null)
             {
-                strName = wb.Document.Domain.ToString();
+                strName = wb.Document.Domain;
             }
             owner.addNewTab("about:blank", strName, null, -3, false);
             e.PPDisp = owner.GetTab(-3).browser.Application;
