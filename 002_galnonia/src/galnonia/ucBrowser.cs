@@ -184,7 +184,7 @@ namespace galnonia
 
             //Search if user is logged in some site (specific for each site)
             String strLoggedIn = "";
-            String strBetSite = drStep["Comment"].ToString();
+            String strStepComment = drStep["Comment"].ToString();
             int intLoggedIn = CheckLoggedIn(ref win, ref drStep, strUrl);
 
             if (intLoggedIn == 1)
@@ -200,9 +200,9 @@ namespace galnonia
             {
                 if (drStep != null && (int)drStep["Type"] > 1 && statusBox2.LastStep == null)
                 {
-                    statusBox2.CreateStepLabel(strBetSite);
+                    statusBox2.CreateStepLabel(strStepComment);
                     statusBox2.CreateStatusLabel(strLoggedIn, false);
-                    statusBox1.CreateStepLabel(strBetSite);
+                    statusBox1.CreateStepLabel(strStepComment);
                     statusBox1.CreateStatusLabel(strLoggedIn, false);
                     IsWaitingStatus = false;
                 }
@@ -218,10 +218,10 @@ namespace galnonia
             // step of a different type, so repeated pages of one step do not add labels.
             if (IsWaitingStatus && intPrevoiousStep < intStep && intPreviousType != (int)drStep["Type"])
             {
-                if (strBetSite.Length > 0 && strBetSite != drStep["Comment"].ToString())
+                if (strStepComment.Length > 0 && strStepComment != drStep["Comment"].ToString())
                 {
-                    statusBox2.CreateStepLabel(strBetSite);
-                    statusBox1.CreateStepLabel(strBetSite);
+                    statusBox2.CreateStepLabel(strStepComment);
+                    statusBox1.CreateStepLabel(strStepComment);
                 }
                 if (intPreviousType == 1 || intPreviousType == 0)
                 {
