@@ -615,7 +615,7 @@ namespace galnonia
         {
             // -5 is a sentinel meaning no bet decided the result yet.
             int intStatus = -5;
-            bool isAllFail = true;
+            bool isAllChecked = true;
             String status = "";
             bool askBookie = false;
             // The first bet whose status is not 2 decides: status 1 gives "Odds changed", 3 gives
@@ -626,7 +626,7 @@ namespace galnonia
             {
                 if (item.Status == -1)
                 {
-                    isAllFail = false;
+                    isAllChecked = false;
                 }
                 if (item.Status == 1)
                 {
@@ -646,7 +646,7 @@ namespace galnonia
             }
             // Reached only when all bets are status 2 (or the list is empty), so the result is
             // green "Ok"; askBookie is always false here because status 3 stops the loop earlier.
-            if (isAllFail && intStatus == -5)
+            if (isAllChecked && intStatus == -5)
             {
                 if (!askBookie)
                 {
