@@ -255,8 +255,8 @@ namespace galnonia
             // 
             // bw
             // 
-            this.bw.DoWork += new System.ComponentModel.DoWorkEventHandler(this.bw10Bet_DoWork);
-            this.bw.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.bw10Bet_RunWorkerCompleted);
+            this.bw.DoWork += new System.ComponentModel.DoWorkEventHandler(this.bw_DoWork);
+            this.bw.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.bw_RunWorkerCompleted);
             // 
             // pnlWorking
             // 

@@ -935,7 +935,7 @@ namespace galnonia
             e.PPDisp = owner.GetTab(-3).browser.Application;
         }
 
-        private void bw10Bet_DoWork(object sender, DoWorkEventArgs e)
+        private void bw_DoWork(object sender, DoWorkEventArgs e)
         {
             // Runs on a worker thread only to wait 5 seconds; the result carries the URL back to
             // the completion handler, which runs on the UI thread.
@@ -943,7 +943,7 @@ namespace galnonia
             e.Result = e.Argument;
         }
 
-        private void bw10Bet_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             if (IdSite == 25)
             {
