@@ -246,7 +246,7 @@ namespace galnonia
             intPreviousType = (int)drStep["Type"];
             foreach (DataRow drSub in drSubSteps)
             {
-                Object[] pp = null;
+                Object[] arrParams = null;
                 switch (drSub["Command"].ToString())
                 {
                     case "AUN":
@@ -298,21 +298,21 @@ namespace galnonia
                     case "INV":
                         if (liBetData != null)
                         {
-                            pp = GetParameters(liBetData[0], (int)drSub["Id"]);
+                            arrParams = GetParameters(liBetData[0], (int)drSub["Id"]);
                         }
                         else
                         {
-                            pp = GetParameters(null, (int)drSub["Id"]);
+                            arrParams = GetParameters(null, (int)drSub["Id"]);
                         }
-                        Commands.InvokeScript((String)drSub["Name"], pp, win);
+                        Commands.InvokeScript((String)drSub["Name"], arrParams, win);
                         break;
                     case "INVS":
                         // INVS, ODDCLICK, ODDNAVIGATE and the odds checks iterate every listed
                         // bet; liBetData must be set through AddDescription before such steps run.
                         foreach (BetSiteData item in liBetData)
                         {
-                            pp = GetParameters(item, (int)drSub["Id"]);
-                            Commands.InvokeScript((String)drSub["Name"], pp, win);
+                            arrParams = GetParameters(item, (int)drSub["Id"]);
+                            Commands.InvokeScript((String)drSub["Name"], arrParams, win);
                         }
                         break;
                     case "ODDCLICK":
@@ -797,10 +797,10 @@ namespace galnonia
             // Parameters are returned in the order Select yields them for the sub-step; the script
             // receives them positionally. Returns null when the sub-step has no parameter rows.
             DataRow[] drsPars = dsKoraci.Tables["Parameters"].Select("IdSubStep=" + intIdSubstep);
-            Object[] pp = null;
+            Object[] arrParams = null;
             if (drsPars.Length > 0)
             {
-                pp = new Object[drsPars.Length];
+                arrParams = new Object[drsPars.Length];
                 int i = 0;
                 foreach (DataRow drp in drsPars)
                 {
@@ -809,41 +809,41 @@ namespace galnonia
                         case "@Bet_Site_Id":
                             // Every "@..." case dereferences data, so a parameterised script
                             // called with null bet data throws here.
-                            pp[i] = data.Bet_Site_Id;
+                            arrParams[i] = data.Bet_Site_Id;
                             break;
                         case "@EventType_Site":
-                            pp[i] = data.EventType_Site_Id;
+                            arrParams[i] = data.EventType_Site_Id;
                             break;
                         case "@EventGroup_Site":
-                            pp[i] = data.EventGroup_Site_Id;
+                            arrParams[i] = data.EventGroup_Site_Id;
                             break;
                         case "@Event_Site":
-                            pp[i] = data.Event_Site_Id;
+                            arrParams[i] = data.Event_Site_Id;
                             break;
                         case "@Numerator":
                             // Fractional odds derived from decimal odds over a fixed denominator
                             // of 100, e.g. odds 2.75 give (2.75-1)*100 = 175, so the pair is
                             // 175/100. Convert.ToInt32 rounds to nearest (banker's rounding on
                             // .5), so odds with more than two decimals lose precision.
-                            pp[i] = Convert.ToInt32((data.Odds - 1) * 100);
+                            arrParams[i] = Convert.ToInt32((data.Odds - 1) * 100);
                             break;
                         case "@Denominator":
-                            pp[i] = 100;
+                            arrParams[i] = 100;
                             break;
                         case "@Odd":
-                            pp[i] = data.Odds;
+                            arrParams[i] = data.Odds;
                             break;
                         case "@Bet_Site":
-                            pp[i] = data.Bet_Site;
+                            arrParams[i] = data.Bet_Site;
                             break;
                         default:
-                            pp[i] = drp["Value"].ToString();
+                            arrParams[i] = drp["Value"].ToString();
                             break;
                     }
                     i++;
                 }
             }
-            return pp;
+            return arrParams;
         }
         private String GetName(String strName, BetSiteData data)
         {
