@@ -588,11 +588,11 @@ namespace galnonia
                         {
                             if (frame.Document.Window.Frames.Count > 0)
                             {
-                                foreach (HtmlWindow frame1 in frame.Document.Window.Frames)
+                                foreach (HtmlWindow childFrame in frame.Document.Window.Frames)
                                 {
-                                    if (frame1.Name == strFrame || frame1.Url.ToString().IndexOf(strFrame) > -1)
+                                    if (childFrame.Name == strFrame || childFrame.Url.ToString().IndexOf(strFrame) > -1)
                                     {
-                                        winFrame = frame1;
+                                        winFrame = childFrame;
                                         break;
                                     }
                                 }
