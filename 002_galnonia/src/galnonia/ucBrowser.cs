@@ -155,7 +155,7 @@ namespace galnonia
         }
         private int IdSite;
         DataSet dsKoraci;
-        int intPrevoiousStep = 0;
+        int intPreviousStep = 0;
         int intPreviousType = 0;
         bool IsWaitingStatus = false;
         List<BetSiteData> liBetData;
@@ -216,7 +216,7 @@ namespace galnonia
             String status = "";
             // The status of the previous labelled step is written only when moving forward into a
             // step of a different type, so repeated pages of one step do not add labels.
-            if (IsWaitingStatus && intPrevoiousStep < intStep && intPreviousType != (int)drStep["Type"])
+            if (IsWaitingStatus && intPreviousStep < intStep && intPreviousType != (int)drStep["Type"])
             {
                 if (strStepComment.Length > 0 && strStepComment != drStep["Comment"].ToString())
                 {
@@ -235,14 +235,14 @@ namespace galnonia
                 statusBox1.CreateStatusLabel(strLoggedIn, false);
                 IsWaitingStatus = false;
             }
-            if (drStep["Comment"].ToString().Length > 0 && intPrevoiousStep < intStep)
+            if (drStep["Comment"].ToString().Length > 0 && intPreviousStep < intStep)
             {
                 statusBox2.CreateStepLabel(drStep["Comment"].ToString());
                 statusBox1.CreateStepLabel(drStep["Comment"].ToString());
                 IsWaitingStatus = true;
             }
             // Remembered so the next document can tell whether the flow advanced.
-            intPrevoiousStep = intStep;
+            intPreviousStep = intStep;
             intPreviousType = (int)drStep["Type"];
             foreach (DataRow drSub in drSubSteps)
             {
