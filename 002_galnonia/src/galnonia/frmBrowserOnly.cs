@@ -39,12 +39,12 @@ namespace galnonia
             this.webBrowser1.MinimumSize = new Size(20, 20);
             this.webBrowser1.Name = "webBrowser1";
             this.webBrowser1.ScriptErrorsSuppressed = true;
-            this.webBrowser1.Size = new Size(0x1e4, 0x16a);
+            this.webBrowser1.Size = new Size(484, 362);
             this.webBrowser1.TabIndex = 0;
             base.AutoScaleDimensions = new SizeF(6f, 13f);
             base.AutoScaleMode = AutoScaleMode.Font;
             base.AutoScroll = true;
-            base.ClientSize = new Size(0x1e4, 0x16a);
+            base.ClientSize = new Size(484, 362);
             base.Controls.Add(this.webBrowser1);
             base.FormBorderStyle = FormBorderStyle.FixedSingle;
             base.Icon = (Icon) resources.GetObject("$this.Icon");
