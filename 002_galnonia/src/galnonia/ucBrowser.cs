@@ -665,19 +665,19 @@ namespace galnonia
                 {
                     case 2:
                         status = "Ok";
-                        img = galnonia.Properties.Resources.traffic_light_green;
+                        img = Properties.Resources.traffic_light_green;
                         break;
                     case 1:
                         status = "Odds changed";
-                        img = galnonia.Properties.Resources.traffic_light_red;
+                        img = Properties.Resources.traffic_light_red;
                         break;
                     case 3:
                         status = "Check odds manualy";
-                        img = galnonia.Properties.Resources.refresh;
+                        img = Properties.Resources.refresh;
                         break;
                     default:
                         status = "Failed";
-                        img = galnonia.Properties.Resources.traffic_light_red;
+                        img = Properties.Resources.traffic_light_red;
                         break;
                 }
             }
