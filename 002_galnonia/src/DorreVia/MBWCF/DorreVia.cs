@@ -120,7 +120,6 @@ namespace DorreVia.Windows.Forms
 
 
 
-    // MARK: Delegates definition.
     
     internal delegate void FilterFieldChangedEventHandler (object sender, FilterFieldChangedEventArgs e);
 }
