@@ -734,22 +734,22 @@ namespace DorreVia
             System.Globalization.NumberFormatInfo nfiProvider = new System.Globalization.NumberFormatInfo();
             nfiProvider.NumberDecimalSeparator = ".";
 
-            foreach (string str in strBetS)
+            foreach (string strBet in strBetS)
             {
                 // Each record must have exactly five '!'-separated fields: bet id, bet group id,
                 // name, payout, margin. A name containing '!' breaks the count and throws.
-                string[] strS = str.Split('!');
-                if (strS.Length != 5)
+                string[] strFieldS = strBet.Split('!');
+                if (strFieldS.Length != 5)
                     throw new InvalidOperationException("Invalid input string.");
-                int intIdBet = Convert.ToInt32(strS[0]);
-                int intIdBetGroup = Convert.ToInt32(strS[1]);
+                int intIdBet = Convert.ToInt32(strFieldS[0]);
+                int intIdBetGroup = Convert.ToInt32(strFieldS[1]);
                 // The group must already be present in BetGroups; an unknown group id throws
                 // KeyNotFoundException partway through the batch, leaving the bets before it
                 // cached.
                 BetGroup bgOwner = this.BetGroups[intIdBetGroup];
-                string strName = strS[2].Trim();
-                double dblPayout = Convert.ToDouble(strS[3], nfiProvider);
-                double dblMargin = Convert.ToDouble(strS[4], nfiProvider);
+                string strName = strFieldS[2].Trim();
+                double dblPayout = Convert.ToDouble(strFieldS[3], nfiProvider);
+                double dblMargin = Convert.ToDouble(strFieldS[4], nfiProvider);
                 Bet b = new Bet(intIdBet, strName, dblPayout, dblMargin, bgOwner);
                 // Throws if the server returns an id that is already cached, so the requested ids
                 // must not already be in dctBets.
