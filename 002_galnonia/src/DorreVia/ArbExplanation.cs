@@ -19,18 +19,18 @@ namespace DorreVia
             DeterminismRow DR = new DeterminismRow(Version, OrderIndex, BG);
 
             //insert insorted by orderindex
-            bool ToBeInserted = false;
+            bool isInserted = false;
 
             for (int i = 0; i < DeterminismRows.Count; i++)
             {
                 if (DeterminismRows[i].OrderIndex > OrderIndex)
                 {
                     DeterminismRows.Insert(i, DR);
-                    ToBeInserted = true;
+                    isInserted = true;
                     break;
                 }
             }
-            if (!ToBeInserted)
+            if (!isInserted)
                 DeterminismRows.Add(DR);
 
         }
