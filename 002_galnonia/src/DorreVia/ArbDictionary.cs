@@ -130,11 +130,10 @@ namespace DorreVia {
 
 			//first entry: number of deleted arbs, version
 
-			string strTmp1 = arrRes[0];
-			string[] arrTmp1 = strTmp1.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-			int intCurrentVersion = Convert.ToInt32(arrTmp1[1]);
+			string[] arrHeader = arrRes[0].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+			int intCurrentVersion = Convert.ToInt32(arrHeader[1]);
 
-			int intToDeleteTilIndex = Convert.ToInt32(arrTmp1[0]);
+			int intToDeleteTilIndex = Convert.ToInt32(arrHeader[0]);
 			for (int i = 1; i <= intToDeleteTilIndex; i++) {
 				if (!colDeletedArbs.Contains(arrRes[i])) colDeletedArbs.Add(arrRes[i]);
 			}
