@@ -528,10 +528,10 @@ namespace DorreVia {
 				ar.CheckBookieFilter(alForbiddenBookies, alMustHaveBookies);
 				detailedArbs.Add(ar.IdArb, ar);
 			}
-			Dictionary<int, Bet> colRetrieveddBets = ArbSync.Bets.GetBetsByIdS(colIdsToRetrieve);
+			Dictionary<int, Bet> dctRetrievedBets = ArbSync.Bets.GetBetsByIdS(colIdsToRetrieve);
 			foreach (object[] o in arrMatrixRows) {
 				ae.AddDeterminismMatrixRow((int)o[0], (int)o[1], ArbSync.Bets.BetGroups[(int)o[2]],
-					(colRetrieveddBets.ContainsKey((int)o[3]) ? colRetrieveddBets[(int)o[3]] : null),
+					(dctRetrievedBets.ContainsKey((int)o[3]) ? dctRetrievedBets[(int)o[3]] : null),
 					(double)o[4], (double)o[5]);
 			}
 
