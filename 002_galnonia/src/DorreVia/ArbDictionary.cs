@@ -176,7 +176,7 @@ namespace DorreVia {
 		/// <summary>
 		/// This returns null for an unknown id instead of throwing as the indexer would.
 		/// </summary>
-		internal new Arb Find(long IdArb) {
+		internal Arb Find(long IdArb) {
 			if (ContainsKey(IdArb)) return this[IdArb];
 			return null;
 		}
