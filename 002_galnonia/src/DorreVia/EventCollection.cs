@@ -102,14 +102,14 @@ namespace DorreVia
 
       // Reply fields are '!'-separated: type id at 1, two names at 2 and 3, start time at 4; a
       // short reply throws IndexOutOfRangeException.
-      string[] strEvnt = strEvent.Split(new char[] { '!' });
-      EventType et = ArbSync.AllEventTypes.GetById(Convert.ToInt32(strEvnt[1]));
-      DateTime dtEventStart = TimeConverter.DateFromString(strEvnt[4].Trim());
+      string[] arrEvent = strEvent.Split(new char[] { '!' });
+      EventType et = ArbSync.AllEventTypes.GetById(Convert.ToInt32(arrEvent[1]));
+      DateTime dtEventStart = TimeConverter.DateFromString(arrEvent[4].Trim());
       dtEventStart = TimeConverter.GetLocalTimeFromServerTime(dtEventStart, false);
-      Event Evnt = new Event(this, IdEvent, et, strEvnt[2].Trim(), strEvnt[3].Trim(), dtEventStart);
+      Event e = new Event(this, IdEvent, et, arrEvent[2].Trim(), arrEvent[3].Trim(), dtEventStart);
 
-      dct.Add(Evnt.IdEvent, Evnt);
-      base.Add(Evnt);
+      dct.Add(e.IdEvent, e);
+      base.Add(e);
     }   
   }
 }
