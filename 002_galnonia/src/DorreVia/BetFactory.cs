@@ -70,8 +70,8 @@ namespace DorreVia
     /// </summary>
     internal BetGroup(string BetGroupData)
     {         
-      string[] strData = BetGroupData.Split(new char[] { '!' });
-      if (strData.Length != 8)
+      string[] arrData = BetGroupData.Split(new char[] { '!' });
+      if (arrData.Length != 8)
       {
         throw new InvalidOperationException("Invalid input string.");
       }
@@ -79,14 +79,14 @@ namespace DorreVia
       System.Globalization.NumberFormatInfo NumInfo = new System.Globalization.NumberFormatInfo();
       NumInfo.NumberDecimalSeparator = ".";
 
-      this.intIdBetGroup = Convert.ToInt32(strData[0]);
-      this.EventType = ArbSync.AllEventTypes.GetById(Convert.ToInt32(strData[1]));
-      this.strName = strData[2];
-      this.strShortName = strData[3];
-      this.dblMinValue = Convert.ToDouble(strData[4], NumInfo);
-      this.dblMaxValue = Convert.ToDouble(strData[5], NumInfo);
-      this.dblValueIncrement = Convert.ToDouble(strData[6], NumInfo);
-      this.intMappingType = Convert.ToInt32(strData[7]);
+      this.intIdBetGroup = Convert.ToInt32(arrData[0]);
+      this.EventType = ArbSync.AllEventTypes.GetById(Convert.ToInt32(arrData[1]));
+      this.strName = arrData[2];
+      this.strShortName = arrData[3];
+      this.dblMinValue = Convert.ToDouble(arrData[4], NumInfo);
+      this.dblMaxValue = Convert.ToDouble(arrData[5], NumInfo);
+      this.dblValueIncrement = Convert.ToDouble(arrData[6], NumInfo);
+      this.intMappingType = Convert.ToInt32(arrData[7]);
     }
     
     internal void AddBet(Bet b)
