@@ -76,16 +76,16 @@ namespace DorreVia
         throw new InvalidOperationException("Invalid input string.");
       }
 
-      System.Globalization.NumberFormatInfo NumInfo = new System.Globalization.NumberFormatInfo();
-      NumInfo.NumberDecimalSeparator = ".";
+      System.Globalization.NumberFormatInfo nfi = new System.Globalization.NumberFormatInfo();
+      nfi.NumberDecimalSeparator = ".";
 
       this.intIdBetGroup = Convert.ToInt32(arrData[0]);
       this.EventType = ArbSync.AllEventTypes.GetById(Convert.ToInt32(arrData[1]));
       this.strName = arrData[2];
       this.strShortName = arrData[3];
-      this.dblMinValue = Convert.ToDouble(arrData[4], NumInfo);
-      this.dblMaxValue = Convert.ToDouble(arrData[5], NumInfo);
-      this.dblValueIncrement = Convert.ToDouble(arrData[6], NumInfo);
+      this.dblMinValue = Convert.ToDouble(arrData[4], nfi);
+      this.dblMaxValue = Convert.ToDouble(arrData[5], nfi);
+      this.dblValueIncrement = Convert.ToDouble(arrData[6], nfi);
       this.intMappingType = Convert.ToInt32(arrData[7]);
     }
     
