@@ -392,7 +392,7 @@ namespace DorreVia
             {
                 return;
             }
-            System.Collections.Generic.Dictionary<int, Bet> dctBets = ArbSync.Bets.GetBetsByIdS(idBetsToLoad);
+            Dictionary<int, Bet> dctBets = ArbSync.Bets.GetBetsByIdS(idBetsToLoad);
             if (dctBets == null)
             {
                 return;
@@ -410,7 +410,7 @@ namespace DorreVia
 
         #region Internal Members
 
-        internal System.Collections.Generic.Dictionary<int, ArbBet> ArbBets = new System.Collections.Generic.Dictionary<int, ArbBet>();
+        internal Dictionary<int, ArbBet> ArbBets = new Dictionary<int, ArbBet>();
 
         internal Arb ParentArb;
         internal Event Event;
@@ -470,7 +470,7 @@ namespace DorreVia
         /// A root that moves under another arb leaves the roots, and its basic arb goes into the
         /// list passed in, as FindBasic reports one.
         /// </summary>
-        internal void ChangeParent(long lngNewParent, System.Collections.Generic.List<Arb> BasicArbsToDelete)
+        internal void ChangeParent(long lngNewParent, List<Arb> BasicArbsToDelete)
         {
             if (this.lngIdParentArb == lngNewParent)
             {
@@ -530,7 +530,7 @@ namespace DorreVia
         /// else the first passing child, which has the highest MinProfit. Changes go into the two
         /// lists passed in, so the caller can update its display. Non-roots return null.
         /// </summary>
-        internal Arb FindBasic(ref System.Collections.Generic.List<Arb> NewBasicArbs, ref System.Collections.Generic.List<Arb> BasicArbsToDelete)
+        internal Arb FindBasic(ref List<Arb> NewBasicArbs, ref List<Arb> BasicArbsToDelete)
         {
             if (this.Children == null)
                 return null;
@@ -644,7 +644,7 @@ namespace DorreVia
             return this.isBookieFilter;
         }
 
-        internal System.Collections.Generic.Dictionary<int, Collection<ArbBetSite>> GetBookies()
+        internal Dictionary<int, Collection<ArbBetSite>> GetBookies()
         {
             return null;
         }
@@ -753,7 +753,7 @@ namespace DorreVia
 
             int[] betIds = new int[arrBets.Length - 1];
             double[] arrOdd = new double[betIds.Length];
-            System.Collections.Generic.Dictionary<int, Collection<int>> dct = new System.Collections.Generic.Dictionary<int, Collection<int>>();
+            Dictionary<int, Collection<int>> dct = new Dictionary<int, Collection<int>>();
 
             NumberFormatInfo ni = new NumberFormatInfo();
             ni.NumberDecimalSeparator = ".";
@@ -774,7 +774,7 @@ namespace DorreVia
 
             // When the batch fetch fails, the ArbBets are built with ids only and isAllBetsLoaded
             // stays false, so ReloadBets can fetch them later.
-            System.Collections.Generic.Dictionary<int, Bet> bets = ArbSync.Bets.GetBetsByIdS(betIds);
+            Dictionary<int, Bet> bets = ArbSync.Bets.GetBetsByIdS(betIds);
 
             if (bets == null)
             {
