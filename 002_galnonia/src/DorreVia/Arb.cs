@@ -753,7 +753,7 @@ namespace DorreVia
 
             int[] betIds = new int[arrBets.Length - 1];
             double[] arrOdd = new double[betIds.Length];
-            Dictionary<int, Collection<int>> dct = new Dictionary<int, Collection<int>>();
+            Dictionary<int, Collection<int>> dctSites = new Dictionary<int, Collection<int>>();
 
             NumberFormatInfo ni = new NumberFormatInfo();
             ni.NumberDecimalSeparator = ".";
@@ -763,13 +763,13 @@ namespace DorreVia
                 string[] arrBetData = arrBets[i].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 betIds[i - 1] = Convert.ToInt32(arrBetData[0]);
                 arrOdd[i - 1] = Convert.ToDouble(arrBetData[1], ni);
-                Collection<int> col = new Collection<int>();
+                Collection<int> colSites = new Collection<int>();
 
                 for (int j = 2; j < arrBetData.Length; j++)
                 {
-                    col.Add(Convert.ToInt32(arrBetData[j]));
+                    colSites.Add(Convert.ToInt32(arrBetData[j]));
                 }
-                dct.Add(betIds[i - 1], col);
+                dctSites.Add(betIds[i - 1], colSites);
             }
 
             // When the batch fetch fails, the ArbBets are built with ids only and isAllBetsLoaded
@@ -781,7 +781,7 @@ namespace DorreVia
                 for (int i = 0; i < betIds.Length; i++)
                 {
                     ArbBet ab = new ArbBet(this, betIds[i], arrOdd[i]);
-                    foreach (int site in dct[betIds[i]])
+                    foreach (int site in dctSites[betIds[i]])
                     {
                         ab.AddSite(site);
                     }
@@ -793,7 +793,7 @@ namespace DorreVia
             for (int i = 0; i < betIds.Length; i++)
             {
                 ArbBet ab = new ArbBet(this, bets[betIds[i]], arrOdd[i]);
-                foreach (int site in dct[betIds[i]])
+                foreach (int site in dctSites[betIds[i]])
                 {
                     ab.AddSite(site);
                 }
