@@ -10,7 +10,7 @@ namespace DorreVia
   /// </summary>
   internal class EventCollection : ObservableCollection<Event>
   {    
-    private Dictionary<long, Event> dct = new Dictionary<long,Event>();
+    private Dictionary<long, Event> dctEvents = new Dictionary<long,Event>();
    
     internal EventCollection() : base ()
     {
@@ -21,7 +21,7 @@ namespace DorreVia
       foreach (Event e in Events)
       {
         // Duplicate IdEvent values throw ArgumentException.
-        dct.Add(e.IdEvent, e);
+        dctEvents.Add(e.IdEvent, e);
       }
     }
 
@@ -29,32 +29,32 @@ namespace DorreVia
     {
       foreach (Event e in Events)
       {
-        dct.Add(e.IdEvent, e);
+        dctEvents.Add(e.IdEvent, e);
       }
     }
     
     
     internal new void Add(Event item)    
     {      
-      dct.Add(item.IdEvent, item);
+      dctEvents.Add(item.IdEvent, item);
       base.Add(item);       
     }
 
     internal new void Clear()
     {
-      dct.Clear();
+      dctEvents.Clear();
       base.Clear();
     }
 
     internal new void Insert(int index, Event item)
     {
-      dct.Add(item.IdEvent, item);
+      dctEvents.Add(item.IdEvent, item);
       base.Insert(index, item);
     }
 
     internal new void Remove(Event item)
     {
-      dct.Remove(item.IdEvent);
+      dctEvents.Remove(item.IdEvent);
       base.Remove(item);
     }
 
@@ -64,7 +64,7 @@ namespace DorreVia
       Event e = this[index];
       if (e != null)
       {
-        dct.Remove(e.IdEvent);
+        dctEvents.Remove(e.IdEvent);
       }
       base.RemoveAt(index);
     }
@@ -75,19 +75,19 @@ namespace DorreVia
     /// </summary>
     internal Event FindByIdEvent(long IdEvent, bool isForceLoad)
     {
-      if (!dct.ContainsKey(IdEvent))
+      if (!dctEvents.ContainsKey(IdEvent))
       {
         if (isForceLoad)
         {
           LoadEvent(IdEvent);
-          if (!dct.ContainsKey(IdEvent))
+          if (!dctEvents.ContainsKey(IdEvent))
             return null;
         }
         else
           return null;
       }
 
-      return dct[IdEvent];
+      return dctEvents[IdEvent];
     }
    
     private void LoadEvent(long IdEvent)
@@ -108,7 +108,7 @@ namespace DorreVia
       dtEventStart = TimeConverter.GetLocalTimeFromServerTime(dtEventStart, false);
       Event e = new Event(this, IdEvent, et, arrEvent[2].Trim(), arrEvent[3].Trim(), dtEventStart);
 
-      dct.Add(e.IdEvent, e);
+      dctEvents.Add(e.IdEvent, e);
       base.Add(e);
     }   
   }
