@@ -198,7 +198,7 @@ namespace DorreVia {
 						if (ar != null) {
 							// A removed root's basic arb is collected here, because FindBasic only
 							// walks the remaining roots and would never report it.
-							if ((colRootArbs.Contains(ar))) {
+							if (colRootArbs.Contains(ar)) {
 								if (ar.BasicArb != null) basicArbsToDelete.Add(ar.BasicArb);
 								colRootArbs.Remove(ar);
 							}
