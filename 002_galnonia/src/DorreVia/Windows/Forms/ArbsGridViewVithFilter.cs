@@ -778,9 +778,9 @@ namespace DorreVia.Windows.Forms
         {
             #region Method Code
             DataGridViewColumn tmpColumn = null;
-            foreach (Control tmpTextBox in dctFilterControls.Values)
+            foreach (FilterControl tmpControl in dctFilterControls.Values)
             {
-                tmpColumn = ((FilterControl)tmpTextBox).Column;
+                tmpColumn = tmpControl.Column;
                 // Columns with a negative DisplayIndex are not placed, and their control stays
                 // hidden.
                 if (tmpColumn.DisplayIndex >= 0)
@@ -794,18 +794,18 @@ namespace DorreVia.Windows.Forms
                         // left edge, even when part of it is scrolled off. Example: width 100,
                         // visible 60 from x 0 puts the control at x -39, so it is clipped the same
                         // way as the column.
-                        tmpTextBox.Location = new System.Drawing.Point(rectTmp.Location.X + 1 + rectTmp.Width - tmpColumn.Width, rectTmp.Location.Y + 1);
-                        tmpTextBox.Size = new System.Drawing.Size(tmpColumn.Width - 2, rectTmp.Size.Height - 2);
-                        tmpTextBox.Visible = true;
+                        tmpControl.Location = new System.Drawing.Point(rectTmp.Location.X + 1 + rectTmp.Width - tmpColumn.Width, rectTmp.Location.Y + 1);
+                        tmpControl.Size = new System.Drawing.Size(tmpColumn.Width - 2, rectTmp.Size.Height - 2);
+                        tmpControl.Visible = true;
                     }
                     else
                     {
-                        tmpTextBox.Visible = false;
+                        tmpControl.Visible = false;
                     }
                 }
                 else
                 {
-                    tmpTextBox.Visible = false;
+                    tmpControl.Visible = false;
                 }
             }
             #endregion
