@@ -138,9 +138,9 @@ namespace DorreVia.Windows.Forms
             Columns["EventTypeIcon"].DisplayIndex = 3;
 
             // Built before ColumnAdded is hooked, so it holds exactly the columns added above.
-            foreach (DataGridViewColumn tmpColumn1 in Columns)
+            foreach (DataGridViewColumn tmpFixedColumn in Columns)
             {
-                dctColumnProperties.Add(tmpColumn1, typeof(Arb).GetProperty(tmpColumn1.DataPropertyName));
+                dctColumnProperties.Add(tmpFixedColumn, typeof(Arb).GetProperty(tmpFixedColumn.DataPropertyName));
             }
 
             #region Controls Movement
@@ -523,11 +523,11 @@ namespace DorreVia.Windows.Forms
                         // Matched by EventBetSignature, not by reference, so an incoming arb that
                         // is a different object for the same bet still finds its row. The scan is
                         // linear in tracked arbs.
-                        foreach (Arb tmpArb1 in dctArbRows.Keys)
+                        foreach (Arb tmpTrackedArb in dctArbRows.Keys)
                         {
-                            if (tmpArb1.EventBetSignature == tmpArb.EventBetSignature)
+                            if (tmpTrackedArb.EventBetSignature == tmpArb.EventBetSignature)
                             {
-                                tmpFoundArb = tmpArb1;
+                                tmpFoundArb = tmpTrackedArb;
                                 break;
                             }
                         }
@@ -575,8 +575,8 @@ namespace DorreVia.Windows.Forms
                             object[] objCells = new object[Columns.Count];
                             for (int intCounter = 0; intCounter < Columns.Count; intCounter++)
                             {
-                                DataGridViewColumn tmpColumn1 = Columns[intCounter];
-                                objCells[intCounter] = dctColumnProperties[tmpColumn1].GetValue(tmpArb, null);
+                                DataGridViewColumn tmpColumn = Columns[intCounter];
+                                objCells[intCounter] = dctColumnProperties[tmpColumn].GetValue(tmpArb, null);
                             }
                             int intRowIndex = -1;
                             DataGridViewRow newRow = null;
