@@ -454,7 +454,7 @@ namespace DorreVia.Windows.Forms
 
                 // The cell is updated even when the row is hidden, so it shows current values when
                 // the filter lets it back in.
-                tmpRow.Cells[tmpColumn.Index].Value = (dctColumnProperties[tmpColumn].GetValue((Arb)sender, null));
+                tmpRow.Cells[tmpColumn.Index].Value = dctColumnProperties[tmpColumn].GetValue(tmpArb, null);
 
                 if (Rows.Contains(tmpRow))
                 {
@@ -678,7 +678,7 @@ namespace DorreVia.Windows.Forms
             // assumes data starts at row 1.
             Rows.Add(new object[Columns.Count]);
             Rows[0].Height = 27;
-            Rows[0].Resizable = System.Windows.Forms.DataGridViewTriState.False;
+            Rows[0].Resizable = DataGridViewTriState.False;
             // Frozen keeps row 0 in view when scrolling vertically, so the controls over it stay
             // aligned.
             Rows[0].Frozen = true;
@@ -852,10 +852,10 @@ namespace DorreVia.Windows.Forms
             #region Method Code
             // Without an active sort column and direction there is nothing to redo. The view
             // position is then left as the grid leaves it.
-            if ((SortedColumn != null) && (SortOrder != System.Windows.Forms.SortOrder.None))
+            if ((SortedColumn != null) && (SortOrder != SortOrder.None))
             {
                 ListSortDirection listSortDirection = ListSortDirection.Ascending;
-                if (SortOrder == System.Windows.Forms.SortOrder.Descending)
+                if (SortOrder == SortOrder.Descending)
                 {
                     listSortDirection = ListSortDirection.Descending;
                 }
