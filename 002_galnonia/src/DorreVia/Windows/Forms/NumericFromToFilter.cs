@@ -70,16 +70,16 @@ namespace DorreVia.Windows.Forms
 
         private void SetLocationsAndSize()
         {
-            int Width = (this.Width - 6) / 2;
+            int intBoxWidth = (this.Width - 6) / 2;
             if (lblTo.Visible)
             {
-                Width = (this.Width - lblTo.Width - 8) / 2;
-                lblTo.Location = new Point(5 + Width, lblTo.Location.Y);
+                intBoxWidth = (this.Width - lblTo.Width - 8) / 2;
+                lblTo.Location = new Point(5 + intBoxWidth, lblTo.Location.Y);
             }
             txtFrom.Location = new Point(2, txtFrom.Location.Y);
-            txtFrom.Width = Width;
-            txtTo.Location = new Point(this.Width - Width - 2, txtTo.Location.Y);
-            txtTo.Width = Width;
+            txtFrom.Width = intBoxWidth;
+            txtTo.Location = new Point(this.Width - intBoxWidth - 2, txtTo.Location.Y);
+            txtTo.Width = intBoxWidth;
 
         }
 
