@@ -150,19 +150,18 @@ namespace DorreVia.Windows.Forms
                     return;
                 }
             }
-            object[] CurrentValueChanged = null;
+            object[] objNewValues = null;
             //if  value is unchanged do not update filter value
             if (objValue.Equals(((object[])objCurrentValue)[0]))
             {
-                CurrentValueChanged = (object[])objCurrentValue;
+                objNewValues = (object[])objCurrentValue;
             }
             else
             {
-                object[] tempObj = { objValue, ((object[])this.objCurrentValue)[1] };
-                CurrentValueChanged = tempObj;
+                objNewValues = new object[] { objValue, ((object[])this.objCurrentValue)[1] };
             }
 
-            OnFilterFieldChanged(CurrentValueChanged);
+            OnFilterFieldChanged(objNewValues);
         }
 
         private void txtTo_TextChanged(object sender, EventArgs e)
@@ -203,19 +202,18 @@ namespace DorreVia.Windows.Forms
                     return;
                 }
             }
-            object[] CurrentValueChanged = null;
+            object[] objNewValues = null;
             //if  value is unchanged do not update filter value
             if (objValue.Equals(((object[])this.objCurrentValue)[1]))
             {
-                CurrentValueChanged = (object[])objCurrentValue;
+                objNewValues = (object[])objCurrentValue;
             }
             else
             {
-                object[] tempObj = { ((object[])this.objCurrentValue)[0], objValue };
-                CurrentValueChanged = tempObj;
+                objNewValues = new object[] { ((object[])this.objCurrentValue)[0], objValue };
             }
 
-            OnFilterFieldChanged(CurrentValueChanged);
+            OnFilterFieldChanged(objNewValues);
         }
 
         private void InitializeComponent()
