@@ -332,26 +332,26 @@ namespace DorreVia.Windows.Forms
         FilterFunction = filter;
         // Walks the full list so items newly passing the filter come back at their sorted position
         // and failing ones get removed.
-        foreach (T arb in lstOriginalList)
+        foreach (T item in lstOriginalList)
         {
-          if (FilterFunction(arb))
+          if (FilterFunction(item))
           {
-            if (!base.Contains(arb))
+            if (!base.Contains(item))
             {
-              Index = IndexOfNewItem(arb);
+              Index = IndexOfNewItem(item);
               if (Index < 0)
               {
-                base.Add(arb);
+                base.Add(item);
               }
               else
               {
-                base.Insert(Index, arb);
+                base.Insert(Index, item);
               }
             }
           }
           else
           {
-            base.Remove(arb);
+            base.Remove(item);
           }
         }
       }
@@ -451,9 +451,9 @@ namespace DorreVia.Windows.Forms
       SetFilter(new FilterFunctionDelegate(Filter.IsSatisfies));
       Filter.FilterChanged += new ArbFilter.FilterChangedHandler(DoFilter);
 
-      List<Arb> lst = adSource.GetBasicArbs();
+      List<Arb> lstArbs = adSource.GetBasicArbs();
       adSource.BasicArbsChanged += new ArbDictionary.BasicArbsChangedDelegate(adSource_BasicArbsChanged);
-      Update(lst, null);      
+      Update(lstArbs, null);      
     }
 
     private void adSource_BasicArbsChanged(object sender, BasicArbsChangedEventArgs e)
