@@ -70,9 +70,9 @@ namespace DorreVia.Windows.Forms
             // DisplayMember, is shown as an empty entry.
             if (this.intDefaultIndex < 0)
             {
-                object[] objNewList = this.objListItems;
-                this.objListItems = new object[objNewList.Length + 1];
-                objNewList.CopyTo(this.objListItems, 1);
+                object[] objOldList = this.objListItems;
+                this.objListItems = new object[objOldList.Length + 1];
+                objOldList.CopyTo(this.objListItems, 1);
                 this.objListItems[0] = DefaultValue;
                 this.intDefaultIndex = 0;
                 this.pi = null;
