@@ -90,13 +90,13 @@ namespace DorreVia.Windows.Forms
 
         private void SetLocationsAndSize()
         {
-            int iMin = 0;
+            int intTextBoxLeft = 0;
             if (this.lblFilterText.Visible)
             {
-                iMin = this.lblFilterText.Width + 2;
+                intTextBoxLeft = this.lblFilterText.Width + 2;
             }
-            this.txtFilter.Location = new Point(iMin, this.txtFilter.Location.Y);
-            this.txtFilter.Width = this.Width - iMin - 2;
+            this.txtFilter.Location = new Point(intTextBoxLeft, this.txtFilter.Location.Y);
+            this.txtFilter.Width = this.Width - intTextBoxLeft - 2;
         }
 
         private void NumericFilter_Resize(object sender, EventArgs e)
