@@ -48,8 +48,8 @@ namespace DorreVia
             
             string[] strFilterData;
             string[] strSpecificBooksIds;
-            System.Collections.ArrayList intForbiddenBooksIds;
-            System.Collections.ArrayList intMustHaveBooksIds;
+            System.Collections.ArrayList alForbiddenBooksIds;
+            System.Collections.ArrayList alMustHaveBooksIds;
             BookieFilter bf;
             foreach (string strFilter in strFilters)
             {
@@ -59,18 +59,18 @@ namespace DorreVia
                 // than eight fields throws.
                 strFilterData = strFilter.Split(new char[] { '!' });
                 strSpecificBooksIds = null;
-                intForbiddenBooksIds = null;
-                intMustHaveBooksIds = null;
+                alForbiddenBooksIds = null;
+                alMustHaveBooksIds = null;
 
                 if (strFilterData[2].Trim() != "")
                 {
                     strSpecificBooksIds = strFilterData[2].Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
                     if (strSpecificBooksIds.Length > 0)
                     {
-                        intForbiddenBooksIds = new System.Collections.ArrayList();
+                        alForbiddenBooksIds = new System.Collections.ArrayList();
                         foreach (string strId in strSpecificBooksIds)
                         {
-                            intForbiddenBooksIds.Add(Convert.ToInt32(strId));
+                            alForbiddenBooksIds.Add(Convert.ToInt32(strId));
                         }
                     }
                 }
@@ -79,17 +79,17 @@ namespace DorreVia
                     strSpecificBooksIds = strFilterData[3].Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
                     if (strSpecificBooksIds.Length > 0)
                     {
-                        intMustHaveBooksIds = new System.Collections.ArrayList();
+                        alMustHaveBooksIds = new System.Collections.ArrayList();
                         foreach (string strId in strSpecificBooksIds)
                         {
-                            intMustHaveBooksIds.Add(Convert.ToInt32(strId));
+                            alMustHaveBooksIds.Add(Convert.ToInt32(strId));
                         }
                     }
                 }
 
                 // The BookieFilter constructor always saves through UserFilterAdd, so each loaded
                 // record is written back to the service.
-                bf = new BookieFilter(strFilterData[0].Trim(), intForbiddenBooksIds, intMustHaveBooksIds, Convert.ToDouble(strFilterData[6], dblFormatInfo), Convert.ToDouble(strFilterData[7], dblFormatInfo), Convert.ToBoolean(strFilterData[1]), Convert.ToInt32(strFilterData[4]), Convert.ToInt32(strFilterData[5]));
+                bf = new BookieFilter(strFilterData[0].Trim(), alForbiddenBooksIds, alMustHaveBooksIds, Convert.ToDouble(strFilterData[6], dblFormatInfo), Convert.ToDouble(strFilterData[7], dblFormatInfo), Convert.ToBoolean(strFilterData[1]), Convert.ToInt32(strFilterData[4]), Convert.ToInt32(strFilterData[5]));
                 // Only the first record flagged as default stays the default. Later flagged
                 // records are demoted, and each demotion is saved.
                 if (bf.IsDefault)
