@@ -306,9 +306,9 @@ namespace DorreVia
                 return "";
             }
             string strResult = "";
-            foreach (int a in al)
+            foreach (int intId in al)
             {
-                strResult += a.ToString() + ",";
+                strResult += intId.ToString() + ",";
             }
             strResult = strResult.Substring(0, strResult.Length - 1);
             return strResult;
