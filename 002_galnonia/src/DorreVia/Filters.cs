@@ -286,12 +286,12 @@ namespace DorreVia
         {
             ServerProxy.UserFilterAdd(User.SessionID,
                 strName, //string FilterName
-                isDefault, // bool isDefault
+                isDefault, // bool IsDefault
                 CollectionToString(ForbiddenBookies), // string ForbiddenBookies
                 CollectionToString(MustHaveBookies), // string MustHaveBookies
                 intStartOffset, // int StartOffset
-                intMaxNoOfBets, // int intMaxNoOfBets
-                dblMinProfit, // double dblMinProfit
+                intMaxNoOfBets, // int MaxNoOfBets
+                dblMinProfit, // double MinProfit
                 dblMaxProfit);
         }
 
