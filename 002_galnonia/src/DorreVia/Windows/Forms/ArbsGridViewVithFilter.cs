@@ -505,17 +505,17 @@ namespace DorreVia.Windows.Forms
         private void Update_Dispatched(List<Arb> ArbsToAdd, List<Arb> ArbsToRemove)
         {
             #region Method Code
-            bool refresh;
+            bool blnRowsChanged;
             lock (objLock)
             {
 
-                refresh = false;
+                blnRowsChanged = false;
 
                 #region //Remove rows
                 if (ArbsToRemove != null)
                 {
                     // Set as soon as the list is non-empty, even when none of its arbs is found.
-                    refresh = ArbsToRemove.Count > 0;
+                    blnRowsChanged = ArbsToRemove.Count > 0;
                     foreach (Arb tmpArb in ArbsToRemove)
                     {
                         #region //Find row in current rows
@@ -552,7 +552,7 @@ namespace DorreVia.Windows.Forms
                 #region //Add rows
                 if (ArbsToAdd != null)
                 {
-                    refresh = refresh || ArbsToAdd.Count > 0;
+                    blnRowsChanged = blnRowsChanged || ArbsToAdd.Count > 0;
                     bool blnListIsSorted = true;
                     DataGridViewCell cellCurrent = null;
                     int intDisplayOffset = -1;
@@ -623,7 +623,7 @@ namespace DorreVia.Windows.Forms
                 #endregion
                 #region //Raise RowsChanged
                 // Raised only once per batch, after both removals and additions.
-                if (refresh && (!(RowsChanged == null)))
+                if (blnRowsChanged && (!(RowsChanged == null)))
                     RowsChanged();
                 #endregion
             }
