@@ -138,15 +138,15 @@ namespace DorreVia.Windows.Forms
             {
                 if (Value2 is object[])
                 {
-                    object[] ParamList1 = (object[])Value1;
-                    object[] ParamList2 = (object[])Value2;
+                    object[] objValues1 = (object[])Value1;
+                    object[] objValues2 = (object[])Value2;
 
                     // Arrays of different length are never equal, whatever their contents.
-                    if (ParamList1.Length == ParamList2.Length)
+                    if (objValues1.Length == objValues2.Length)
                     {
-                        for (int i = 0; i < ParamList1.Length; i++)
+                        for (int i = 0; i < objValues1.Length; i++)
                         {
-                            if (!object.Equals(ParamList1[i], ParamList2[i]))
+                            if (!object.Equals(objValues1[i], objValues2[i]))
                             {
                                 return false;
                             }
