@@ -249,7 +249,7 @@ namespace DorreVia
         #endregion Public Properties
 
         #region Private Data
-        private System.Collections.Generic.Dictionary<string, BookieFilter> dctByName = new Dictionary<string, BookieFilter>();
+        private Dictionary<string, BookieFilter> dctByName = new Dictionary<string, BookieFilter>();
         private bool isInitialized = false;
         #endregion Private Data
     }
