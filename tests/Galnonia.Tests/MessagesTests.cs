@@ -15,7 +15,7 @@ namespace Galnonia.Tests
             Assert.Equal(1, DorreVia.User.Login("demo", "demo"));
             try
             {
-                // As frmMain.CheckMesssages shows it: id, text, icon type, message type.
+                // As frmMain.CheckMessages shows it: id, text, icon type, message type.
                 object[] msg = DorreVia.ServerProxy.GetUserMessage(DorreVia.User.SessionID);
                 Assert.Equal(1, msg[0]);
                 using (frmMyMessageBox frm = new frmMyMessageBox((string)msg[2], null, (string)msg[1], "", -1, (int)msg[3], (int)msg[0]))

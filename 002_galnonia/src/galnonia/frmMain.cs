@@ -528,7 +528,7 @@ namespace galnonia
             toolTip1.SetToolTip(pbStatus, "Refreshing data");
         }
 
-        private void CheckMesssages()
+        private void CheckMessages()
         {
             object[] result = DorreVia.ServerProxy.GetUserMessage(DorreVia.User.SessionID);
 
@@ -611,7 +611,7 @@ namespace galnonia
             GetSites();
             GetFilters();
             LoadSetting();
-            CheckMesssages();
+            CheckMessages();
         }
 
         private void arbsGridViewVithFilter1_CellFormatting(object sender,
