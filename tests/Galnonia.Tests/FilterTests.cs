@@ -392,6 +392,11 @@ namespace Galnonia.Tests
                 foreach (var d in new[] { System.ComponentModel.ListSortDirection.Ascending, System.ComponentModel.ListSortDirection.Descending })
                 {
                     g.Sort(profit, d);
+                    // As a header click sorts: the filter row stays first, the arbs follow in order (1 before 1.11).
+                    Assert.Throws<KeyNotFoundException>(() => g.GetByRow(g.Rows[0]));
+                    double[] profits = g.Rows.Cast<DataGridViewRow>().Skip(1).Select(r => g.GetByRow(r).MinProfit).ToArray();
+                    Assert.Contains(1.11, profits);
+                    Assert.Equal(d == System.ComponentModel.ListSortDirection.Ascending ? profits.OrderBy(p => p) : profits.OrderByDescending(p => p), profits);
                     int turn = d == System.ComponentModel.ListSortDirection.Ascending ? 1 : -1;
                     DataGridViewSortCompareEventArgs first = new DataGridViewSortCompareEventArgs(profit, null, 2.5, 0, 3);
                     DataGridViewSortCompareEventArgs second = new DataGridViewSortCompareEventArgs(profit, 2.5, null, 3, 0);

@@ -60,6 +60,7 @@ namespace DorreVia.Windows.Forms
         private object objLock = new object();
         public ArbFilter Filter = new ArbFilter();
         private object objFilterLock = new object();
+        private bool blnSortCompareRaised;
         #endregion
 
         #region " Constructors / Destructors "
@@ -178,13 +179,14 @@ namespace DorreVia.Windows.Forms
             #endregion
         }
         #endregion
-        #region " Sort compare (DataGridView) "
+        #region " Sort compare, Sort (DataGridView) "
         /// <summary>
         /// Method overriden to prevent dummy row from beeing sorted.
         /// </summary>
         protected override void OnSortCompare(DataGridViewSortCompareEventArgs e)
         {
             #region Method Code
+            blnSortCompareRaised = true;
             // Row 0 sorts before every other row in either direction (the grid turns the result
             // round for a descending sort), and base sorting handles every other pair.
             if (e.RowIndex1 == 0 || e.RowIndex2 == 0)
@@ -194,6 +196,31 @@ namespace DorreVia.Windows.Forms
                 return;
             }
             base.OnSortCompare(e);
+            #endregion
+        }
+        /// <summary>
+        /// Where the runtime sorts without raising SortCompare (Mono orders the rows by their text),
+        /// the rows are put in the order OnSortCompare gives: row 0 first, then the arbs by the
+        /// sorted column's property, compared as in GetIndexOfNewArb.
+        /// </summary>
+        public override void Sort(DataGridViewColumn dataGridViewColumn, ListSortDirection direction)
+        {
+            #region Method Code
+            blnSortCompareRaised = false;
+            base.Sort(dataGridViewColumn, direction);
+            if (blnSortCompareRaised == false)
+            {
+                PropertyInfo tmpPropertyInfo = dctColumnProperties[dataGridViewColumn];
+                Func<DataGridViewRow, object> getValue = tmpRow => tmpPropertyInfo.GetValue(dctRowArbs[tmpRow], null);
+                IEnumerable<DataGridViewRow> arbRows = Rows.Cast<DataGridViewRow>().Where(dctRowArbs.ContainsKey);
+                Comparer<object> tmpComparer = Comparer<object>.Create(Comparer.Default.Compare);
+                // Each arb row is taken out and added at the end in turn, which leaves row 0 first.
+                foreach (DataGridViewRow tmpRow in (direction == ListSortDirection.Ascending ? arbRows.OrderBy(getValue, tmpComparer) : arbRows.OrderByDescending(getValue, tmpComparer)).ToList())
+                {
+                    Rows.Remove(tmpRow);
+                    Rows.Add(tmpRow);
+                }
+            }
             #endregion
         }
         #endregion
