@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Threading;
+using System.Windows.Threading;
 using galnonia.Class;
 using galnonia.UI;
 using DorreVia;
@@ -16,6 +17,7 @@ namespace galnonia
         public static string strHeadLine = "RalvaRen - Ultimate Arbitrage Tool";
         public static int intIdTypeOfUser = -1;
         public static bool IsHaveMessages = true;
+        private static Dispatcher dspUI;
 
        
 
@@ -46,6 +48,7 @@ namespace galnonia
                     // It makes the thread's marshaling window, so it comes after the calls above,
                     // which .NET refuses once a window exists.
                     UISynchronizationContext.Install();
+                    dspUI = Dispatcher.CurrentDispatcher;
 
                     // Only the first argument is checked, and a substring match is enough to take
                     // the minimized, automatic login path.
@@ -135,7 +138,9 @@ namespace galnonia
             // time to release the mutex before a new copy starts, which would otherwise only bring
             // this one to the front. It runs on a thread of its own, as sleeping on the UI thread
             // would hold the forms and the mutex, and that thread keeps the process until it is done.
-            Application.Exit();
+            // Exit closes the forms on the calling thread under Mono, so a forced logout or an error
+            // on another thread hands it to the UI thread.
+            dspUI.Invoke(new MethodInvoker(Application.Exit));
 
             new Thread(delegate()
             {
