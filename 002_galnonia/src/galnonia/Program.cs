@@ -138,9 +138,10 @@ namespace galnonia
             // time to release the mutex before a new copy starts, which would otherwise only bring
             // this one to the front. It runs on a thread of its own, as sleeping on the UI thread
             // would hold the forms and the mutex, and that thread keeps the process until it is done.
-            // Exit closes the forms on the calling thread under Mono, so a forced logout or an error
-            // on another thread hands it to the UI thread.
-            dspUI.Invoke(new MethodInvoker(Application.Exit));
+            // Exit closes and disposes the forms on the calling thread under Mono, so it is queued to
+            // the UI thread: a forced logout or an error on another thread hands it there, and an
+            // error in a form's Load lets that form finish opening before it is disposed.
+            dspUI.BeginInvoke(new MethodInvoker(Application.Exit), DispatcherPriority.Normal);
 
             new Thread(delegate()
             {

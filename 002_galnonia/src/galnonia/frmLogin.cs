@@ -260,10 +260,16 @@ namespace galnonia.UI
         {
             foreach (Process process in Process.GetProcesses())
             {
-                if (process.ProcessName.StartsWith("mb_loader") || process.ProcessName.StartsWith("RalvaRenUpdater"))
+                try
                 {
-                    return true;
+                    if (process.ProcessName.StartsWith("mb_loader") || process.ProcessName.StartsWith("RalvaRenUpdater"))
+                    {
+                        return true;
+                    }
                 }
+                // Under Mono the name is read after the list is made; a process that has ended since
+                // throws, and it is no running loader.
+                catch (InvalidOperationException) {}
             }
             return false;
         }
@@ -377,7 +383,9 @@ namespace galnonia.UI
         private void frmLogin_FormClosing(object sender, FormClosingEventArgs e)
         {
             this.previusState = base.WindowState;
-            if (DorreVia.User.SessionID.Length < 5)
+            // Application.Exit raises this event again; .NET ignores that nested Exit, Mono would
+            // recurse until the process crashed.
+            if (DorreVia.User.SessionID.Length < 5 && e.CloseReason != CloseReason.ApplicationExitCall)
             {
                 Application.Exit();
             }
